@@ -1,0 +1,92 @@
+using Melbeto.Communication.Modbus.Crc;
+using Melbeto.Communication.Modbus.DataTypes;
+using Melbeto.Communication.Modbus.Protocols;
+
+namespace Melbeto.Communication.Modbus.Messages
+{
+    /// <summary>
+    /// Reply to a write-multiple-registers request, echoing the start address and quantity. The
+    /// frame and CRC are computed when the instance is built.
+    /// </summary>
+    public sealed class X10RtuResponseMessage : IRtuResponseMessage
+    {
+        private static readonly ModbusRtuProtocol Protocol = ProtocolConservator.Rtu;
+        private readonly byte add;
+        private readonly Word startAddres;
+        private readonly Word quantity;
+        private readonly Word crc;
+        private readonly int[] package;
+
+        //Address Function Starting Address
+        //Hi Lo Hi Lo
+        //No. of Registers
+        //LO Error Check (CRC)
+        public X10RtuResponseMessage(byte add, Word startAddres, Word quantity)
+        {
+            this.add = add;
+            this.startAddres = startAddres;
+            this.quantity = quantity;
+
+            PairData<byte, byte> adr = DataConverter.ToBytes(this.startAddres);
+            PairData<byte, byte> quant = DataConverter.ToBytes(this.quantity);
+
+            // Six header bytes feed the CRC, and the frame comes to 8 bytes once the CRC is
+            // appended.
+            int[] forCrc = { add, (byte)Function, adr.Hight, adr.Low, quant.Hight, quant.Low };
+            this.crc = new Word(Protocol.CalcCrc(forCrc));
+
+            this.package = Protocol.CreatePackage(forCrc, (int)this.crc);
+        }
+
+
+        #region Члены IMessage
+
+        public byte[] ToBytes()
+        {
+            return DataConverter.ToBytesWithCut(package);
+            
+        }
+
+        /// <summary>
+        /// Returns a copy so the stored frame stays unchanged.
+        /// </summary>
+        public int[] ToArray()
+        {
+            var dueCopy = new int[package.Length];
+            package.CopyTo(dueCopy, 0);
+
+            return dueCopy;
+        }
+
+        #endregion
+
+        #region Члены IRtuMessage
+
+        public byte Address
+        {
+            get { return add; }
+        }
+
+        public Word Crc
+        {
+            get { return crc; }
+        }
+
+        public Functions Function
+        {
+            get { return Functions.X10WriteMultipleRegisters; }
+        }
+
+        public Word StartingAddress
+        {
+            get { return startAddres; }
+        }
+
+        public Word OuantityOfRegisters
+        {
+            get { return quantity; }
+        }
+
+        #endregion
+    }
+}

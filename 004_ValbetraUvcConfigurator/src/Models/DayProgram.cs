@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+
+namespace Valbetra.Uvc.Configurator.Models
+{
+
+    /// <summary>
+    /// Maps each hour to its state for one day.
+    /// </summary>
+    public class DayProgram : Dictionary<Hours, WeekProgramHourState>, ICloneable
+    {
+
+        /// <summary>
+        /// Copies the entries into a new dictionary, so adding or removing keys on the copy leaves
+        /// the original as it was.
+        /// </summary>
+        public object Clone()
+        {
+            DayProgram new2 = new DayProgram();
+            foreach (KeyValuePair<Hours, WeekProgramHourState> keyValuePair in this)
+            {
+                new2.Add(keyValuePair.Key, keyValuePair.Value);
+            }
+            return new2;
+        }
+
+        public static DayProgram CreateEmpty()
+        {
+            DayProgram res = new DayProgram();
+            // Add throws if Hours has two names with the same value.
+            foreach (Hours key in (Hours[])Enum.GetValues(typeof(Hours)))
+            {
+                res.Add(key, WeekProgramHourState.Passive);
+            }
+            return res;
+        }
+    }
+}

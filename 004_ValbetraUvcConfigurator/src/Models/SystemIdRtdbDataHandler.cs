@@ -1,0 +1,29 @@
+using Valbetra.Uvc.Rtdb;
+
+namespace Valbetra.Uvc.Configurator.Models
+{
+    public class SystemIdRtdbDataHandler : SystemComponentsRtdbDataHandler
+    {
+        private BoardSystems boardSystems;
+
+        public SystemIdRtdbDataHandler(UIntRtdbRow row) : base(row)
+        {
+        }
+
+        public BoardSystems BoardSystems
+        {
+            get { return boardSystems; }
+        }
+
+        protected override void OnChanged(IRtdbRow sender)
+        {
+            uint val = ((UIntRtdbRow) sender).Data;
+            // The system id sits in the top byte. For example, 0x03000000 gives 3.
+            var raw = (byte)((val >> 24));
+            var m = (BoardSystems)raw;
+
+            boardSystems = m;
+            base.OnChanged(sender);
+        }
+    }
+}

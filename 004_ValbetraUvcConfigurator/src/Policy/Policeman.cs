@@ -1,0 +1,194 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Valbetra.Uvc.Configurator.Policy
+{
+    /// <summary>
+    /// Предоставление доступа к элементам интерфейса.
+    /// </summary>
+    public class Policeman : IPoliceman
+    {
+        public Policeman()
+        {
+            // Access is granted by listing it: a (citizen, role) pair that does not appear is
+            // denied. Roles.None appears in no rule, so every registered citizen is hidden until
+            // SetRole is called. Duplicate pairs are harmless because the check only asks whether
+            // any rule matches.
+            rules = new[]
+            {
+                new Rule(CitizenId.TabMain, Roles.Admin),
+                new Rule(CitizenId.TabMain, Roles.Installer),
+                new Rule(CitizenId.TabMain, Roles.User),
+                new Rule(CitizenId.TabAbout, Roles.Admin),
+                new Rule(CitizenId.TabAbout, Roles.Installer),
+                new Rule(CitizenId.TabAbout, Roles.User),
+                new Rule(CitizenId.TabAlarm, Roles.Admin),
+                new Rule(CitizenId.TabAlarm, Roles.Installer),
+                new Rule(CitizenId.TabAlarm, Roles.User),
+                new Rule(CitizenId.TabPlot, Roles.Admin),
+                new Rule(CitizenId.TabPlot, Roles.Installer),
+                new Rule(CitizenId.TabPlot, Roles.User),
+                new Rule(CitizenId.TabCalibration, Roles.Admin),
+                new Rule(CitizenId.TabCalibration, Roles.Installer),
+                new Rule(CitizenId.TabSoftware, Roles.Admin),
+                new Rule(CitizenId.TabSoftware, Roles.Installer),
+                new Rule(CitizenId.TabSoftware, Roles.User),
+                new Rule(CitizenId.TabDataBase, Roles.Admin),
+                new Rule(CitizenId.TabSettings, Roles.Admin),
+                new Rule(CitizenId.TabSettings, Roles.Installer),
+                new Rule(CitizenId.TabSettings, Roles.User),
+                new Rule(CitizenId.SettingWeekProg11, Roles.Admin),
+                new Rule(CitizenId.SettingWeekProg11, Roles.Installer),
+                new Rule(CitizenId.SettingWeekProg11, Roles.User),
+                new Rule(CitizenId.SettingFilter, Roles.Admin),
+                new Rule(CitizenId.SettingFilter, Roles.Installer),
+                new Rule(CitizenId.SettingFilter, Roles.User),
+                new Rule(CitizenId.SettingDateTime, Roles.Admin),
+                new Rule(CitizenId.SettingDateTime, Roles.Installer),
+                new Rule(CitizenId.SettingDateTime, Roles.User),
+                new Rule(CitizenId.SettingAfterheat, Roles.Admin),
+                new Rule(CitizenId.SettingAfterheat, Roles.Installer),
+                new Rule(CitizenId.SettingAfterheat, Roles.User),
+                new Rule(CitizenId.SettingTcpIp, Roles.Admin),
+                new Rule(CitizenId.SettingTcpIp, Roles.Installer),
+                new Rule(CitizenId.SettingTcpIp, Roles.User),
+                new Rule(CitizenId.SettingUnitType, Roles.Admin),
+                new Rule(CitizenId.SettingUnitType, Roles.Installer),
+                new Rule(CitizenId.SettingUnitSettings, Roles.Admin),
+                new Rule(CitizenId.SettingUnitSettings, Roles.Installer),
+                new Rule(CitizenId.SettingHouse, Roles.Admin),
+                new Rule(CitizenId.SettingHouse, Roles.Installer),
+                new Rule(CitizenId.SettingBypass, Roles.Admin),
+                new Rule(CitizenId.SettingBypass, Roles.Installer),
+                new Rule(CitizenId.SettingAutoSetpointDemand, Roles.Admin),
+                new Rule(CitizenId.SettingAutoSetpointDemand, Roles.Installer),
+                new Rule(CitizenId.SettingExternalOverride, Roles.Admin),
+                new Rule(CitizenId.SettingExternalOverride, Roles.Installer),
+                new Rule(CitizenId.SettingFanSteps, Roles.Admin),
+                new Rule(CitizenId.SettingDefrost, Roles.Admin),
+                new Rule(CitizenId.SettingPreheat, Roles.Admin),
+                new Rule(CitizenId.TrandRamIdxT0, Roles.Admin),
+                new Rule(CitizenId.TrandRamIdxT0, Roles.Installer),
+                new Rule(CitizenId.TrandRamIdxT0, Roles.User),
+                new Rule(CitizenId.TrandRamIdxT1, Roles.Admin),
+                new Rule(CitizenId.TrandRamIdxT1, Roles.Installer),
+                new Rule(CitizenId.TrandRamIdxT1, Roles.User),
+                new Rule(CitizenId.TrandRamIdxT2, Roles.Admin),
+                new Rule(CitizenId.TrandRamIdxT2, Roles.Installer),
+                new Rule(CitizenId.TrandRamIdxT2, Roles.User),
+                new Rule(CitizenId.TrandRamIdxT3, Roles.Admin),
+                new Rule(CitizenId.TrandRamIdxT3, Roles.Installer),
+                new Rule(CitizenId.TrandRamIdxT3, Roles.User),
+                new Rule(CitizenId.TrandRamIdxT4, Roles.Admin),
+                new Rule(CitizenId.TrandRamIdxT4, Roles.Installer),
+                new Rule(CitizenId.TrandRamIdxT4, Roles.User),
+                new Rule(CitizenId.TrandHALTI1, Roles.Admin),
+                new Rule(CitizenId.TrandHALTI1, Roles.Installer),
+                new Rule(CitizenId.TrandHALTI2, Roles.Admin),
+                new Rule(CitizenId.TrandHALTI2, Roles.Installer),
+                new Rule(CitizenId.TrandHALTI3, Roles.Admin),
+                new Rule(CitizenId.TrandHALTI3, Roles.Installer),
+                new Rule(CitizenId.TrandHALTI4, Roles.Admin),
+                new Rule(CitizenId.TrandHALTI4, Roles.Installer),
+                new Rule(CitizenId.TrandHALPressIN1, Roles.Admin),
+                new Rule(CitizenId.TrandHALPressIN1, Roles.Installer),
+                new Rule(CitizenId.TrandHALPressIN2, Roles.Admin),
+                new Rule(CitizenId.TrandHALPressIN2, Roles.Installer),
+                new Rule(CitizenId.TrandHALTaho1, Roles.Admin),
+                new Rule(CitizenId.TrandHALTaho1, Roles.Installer),
+                new Rule(CitizenId.TrandHALTaho2, Roles.Admin),
+                new Rule(CitizenId.TrandHALTaho2, Roles.Installer),
+                new Rule(CitizenId.TrandTemperature1Err, Roles.Admin),
+                new Rule(CitizenId.TrandTemperature1Err, Roles.Installer),
+                new Rule(CitizenId.TrandTemperature2Err, Roles.Admin),
+                new Rule(CitizenId.TrandTemperature2Err, Roles.Installer),
+                new Rule(CitizenId.TrandTemperature3Err, Roles.Admin),
+                new Rule(CitizenId.TrandTemperature3Err, Roles.Installer),
+                new Rule(CitizenId.TrandTemperature4Err, Roles.Admin),
+                new Rule(CitizenId.TrandTemperature4Err, Roles.Installer),
+                new Rule(CitizenId.TrandHALFAN_Pow, Roles.Admin),
+                new Rule(CitizenId.TrandHALFAN_Pow, Roles.Installer),
+                new Rule(CitizenId.TrandHALByp_F, Roles.Admin),
+                new Rule(CitizenId.TrandHALByp_F, Roles.Installer),
+                new Rule(CitizenId.TrandHALByp_R, Roles.Admin),
+                new Rule(CitizenId.TrandHALByp_R, Roles.Installer),
+                new Rule(CitizenId.TrandHALNTC_Enable, Roles.Admin),
+                new Rule(CitizenId.TrandHALNTC_Enable, Roles.Installer),
+                new Rule(CitizenId.TrandHALDI1, Roles.Admin),
+                new Rule(CitizenId.TrandHALDI1, Roles.Installer),
+                new Rule(CitizenId.TrandHALDI2, Roles.Admin),
+                new Rule(CitizenId.TrandHALDI2, Roles.Installer),
+                new Rule(CitizenId.TrandHALLeft, Roles.Admin),
+                new Rule(CitizenId.TrandHALLeft, Roles.Installer),
+                new Rule(CitizenId.TrandHALRight, Roles.Admin),
+                new Rule(CitizenId.TrandHALRight, Roles.Installer),
+                new Rule(CitizenId.TrandRamIdxRh3Corrected, Roles.Admin),
+                new Rule(CitizenId.TrandRamIdxRh3Corrected, Roles.Installer),
+                new Rule(CitizenId.TrandRamIdxRh3Corrected, Roles.User),
+                new Rule(CitizenId.TrandRomIdxRhSetPoint, Roles.Admin),
+                new Rule(CitizenId.TrandRomIdxRhSetPoint, Roles.Installer),
+                new Rule(CitizenId.TrandVOC, Roles.Admin),
+                new Rule(CitizenId.TrandVOC, Roles.Installer),
+                new Rule(CitizenId.TrandVOC, Roles.User),
+                new Rule(CitizenId.TrandHACCO2Val, Roles.Admin),
+                new Rule(CitizenId.TrandHACCO2Val, Roles.Installer),
+                new Rule(CitizenId.TrandHACCO2Val, Roles.User),
+                new Rule(CitizenId.AlarmEraseFunction, Roles.Admin),
+                new Rule(CitizenId.AlarmEraseFunction, Roles.Installer),
+                new Rule(CitizenId.EditSerialNumberFunction, Roles.Admin),
+                new Rule(CitizenId.EditSerialNumberFunction, Roles.Installer),
+                new Rule(CitizenId.ResetDateTimeExpFunction, Roles.Admin)
+            };
+
+            role = Roles.None;
+            tabs = new List<ICitizen>();
+        }
+
+        /// <summary>
+        /// Регулирование доступа.
+        /// </summary>
+        public void Raid()
+        {
+            foreach (var citizen in tabs)
+            {
+                // Needs an exact match on both Id and role, so role values are never combined or
+                // ordered: Admin gets nothing that is not listed for Admin by name. Each call
+                // scans the whole rules array, costing citizens times rules.
+                var allowed = rules.Any(rule => citizen.Id == rule.Id && role == rule.Role);
+                // Every registered citizen gets exactly one call, either Release or Arrest, each
+                // time, so Raid can be repeated after a role change to apply the new role.
+                if (allowed)
+                {
+                    citizen.Release();
+                }
+                else
+                {
+                    citizen.Arrest();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Регистрация новых вкладок и новых типов функций..
+        /// </summary>
+        /// <param name="citizen"></param>
+        public void Register(ICitizen citizen)
+        {
+            // Registering does not apply the current role; the citizen keeps its state until the
+            // next Raid. Registering the same citizen twice makes it evaluated twice per Raid.
+            tabs.Add(citizen);
+        }
+        /// <summary>
+        /// Установка новой роли текущего пользователя.
+        /// </summary>
+        /// <param name="newRole"></param>
+        public void SetRole(Roles newRole)
+        {
+            // Only stores the role; nothing changes in the interface until Raid is called.
+            role = newRole;
+        }
+        private readonly List<ICitizen> tabs;
+        private readonly Rule[] rules;
+        private Roles role;
+    }
+}

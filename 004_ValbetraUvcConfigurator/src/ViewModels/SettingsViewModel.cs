@@ -1,0 +1,437 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Valbetra.Uvc.Rtdb.Models;
+using Valbetra.Uvc.Rtdb;
+using GalaSoft.MvvmLight.Command;
+using Valbetra.Uvc.Configurator.Policy;
+using Valbetra.Uvc.Core;
+using System.Windows;
+using System.Windows.Input;
+using System.Collections.ObjectModel;
+
+namespace Valbetra.Uvc.Configurator.ViewModels
+{
+    /// <summary>
+    /// View model for the settings sections; the installer picks a part, then loads, saves or
+    /// resets it, and save/load stay disabled except between the LoadStarted and LoadFinished
+    /// application events.
+    /// </summary>
+    public class SettingsViewModel : CitizenViewModel, ISettingsViewModel
+    {
+        #region Members
+
+        /// <summary>
+        /// Never assigned in the shown constructor, so OnReset, OnLoad and OnSave dereference it
+        /// without a null check.
+        /// </summary>
+        private readonly IBoardInfoViewModal boardInfoViewModal;
+
+        private readonly NetworkSettingsViewModel networkSettingsViewModel;
+        private readonly ObservableCollection<SettingPartViewModel> settingParts;
+        private SettingPartViewModel currentSettingPart;
+
+
+        /// <summary>
+        /// Save Settngs Command
+        /// </summary>
+        private readonly ICommand saveCmd;
+
+        /// <summary>
+        /// Load Settngs Command
+        /// </summary>
+        private readonly ICommand loadCmd;
+
+        private readonly WeekProgramEditorViewModel weekProgramEditorViewModel;
+        private readonly AfterheatSettingsViewModel afterheatViewModel;
+        private readonly HouseSettingsViewModel houseViewModel;
+        private readonly BypassSettingsViewModel bypassViewModel;
+        private readonly AutoSetpointSettingsViewModel autoSetpointViewModel;
+        private readonly DefrostSettingsViewModel defrostViewModel;
+
+        #endregion
+
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="SettingsViewModel"/> class.
+        /// </summary>
+        public SettingsViewModel()
+        {
+            weekProgramEditorViewModel = new WeekProgramEditorViewModel();
+            networkSettingsViewModel = new NetworkSettingsViewModel();
+            currentSettingPart = null;
+
+            saveCmd = new RelayCommand(OnSave, CanSave);
+            loadCmd = new RelayCommand(OnLoad, CanLoad);
+            resetCmd = new RelayCommand(OnReset, CanReset);
+
+            afterheatViewModel = new AfterheatSettingsViewModel();
+            houseViewModel = new HouseSettingsViewModel();
+            bypassViewModel = new BypassSettingsViewModel();
+            autoSetpointViewModel = new AutoSetpointSettingsViewModel();
+            defrostViewModel = new DefrostSettingsViewModel();
+
+            // These two informed objects are exposed through InformedObjects; the handlers only
+            // run once whatever consumes that collection routes the matching application events to
+            // them.
+            var loadStartedEvent = new InformedObject(ApplicationEventTypes.LoadStarted);
+            loadStartedEvent.Informed += OnLoadStarted;
+            var loadFinishedEvent = new InformedObject(ApplicationEventTypes.LoadFinished);
+            loadFinishedEvent.Informed += OnLoadFinished;
+
+            io = new InformedObject[]
+                    {   loadStartedEvent,
+                        loadFinishedEvent
+                    };
+            // Save and load start disabled until a LoadStarted event arrives.
+            isCanChange = false;
+
+            // Registers this view model as an observer of every parameter the week program editor
+            // reads, so those values reach it when the store publishes them.
+            foreach (ParameterRawData rawData in weekProgramEditorViewModel.GetRtdbData())
+            {
+                HousePresentData.Instance.Subscriber.Observe(rawData.Name, this);
+            }
+        }
+
+        #region Commands
+
+        /// <summary>
+        /// Reset is offered only when a part is selected and that part declares reset as Allowed.
+        /// </summary>
+        private bool CanReset()
+        {
+            if (currentSettingPart == null) return false;
+            return (currentSettingPart.ResetAvialable == ResetSettingsAvailable.Allowed);
+
+        }
+        /// <summary>
+        /// Resets the selected part first, then the filter and week program parts also reset their
+        /// state on the board info view model.
+        /// </summary>
+        private void OnReset()
+        {
+            if (currentSettingPart == null) return;
+            currentSettingPart.OnReset();
+            if (currentSettingPart.Id == CitizenId.SettingFilter)
+            {
+                boardInfoViewModal.OnResetSettings();
+            }
+            if (currentSettingPart.Id == CitizenId.SettingWeekProg11)
+            {
+                boardInfoViewModal.WeekProgramEditorViewModel.ResetWeekProgram();
+            }
+
+        }
+        /// <summary>
+        /// Call when Load command.
+        /// </summary>
+        private void OnLoadWp11()
+        {
+            if (LoadWp11Request != null)
+            {
+                this.LoadWp11Request();
+            }
+        }
+
+        /// <summary>
+        /// Call when Save command.
+        /// </summary>
+        private void OnSaveWp11()
+        {
+            if (SaveWp11Request != null)
+            {
+                this.SaveWp11Request();
+            }
+        }
+
+        /// <summary>
+        /// Enables save and load, and asks WPF to re-query CanExecute so bound buttons update at
+        /// once instead of on the next input event.
+        /// </summary>
+        private void OnLoadStarted(object sender, InformedEventArgs args)
+        {
+            isCanChange = true;
+            // Check CanUpdated in WeekProgramUcView
+            CommandManager.InvalidateRequerySuggested();
+        }
+
+        /// <summary>
+        /// Disables save and load again and forces the same CanExecute re-query.
+        /// </summary>
+        private void OnLoadFinished(object sender, InformedEventArgs args)
+        {
+            isCanChange = false;
+            // Check CanUpdated in WeekProgramUcView
+            CommandManager.InvalidateRequerySuggested();
+        }
+
+        private bool CanLoad()
+        {
+            return isCanChange;
+        }
+
+        /// <summary>
+        /// Определяет возможно ли сохранение данных. 
+        /// В момент когда идет загрузка данных запись отключается.
+        /// </summary>
+        /// <returns></returns>
+        private bool CanSave()
+        {
+            return isCanChange;
+        }
+
+        /// <summary>
+        /// Call when Load command.
+        /// </summary>
+        private void OnLoad()
+        {
+            OnLoadWp11();
+            boardInfoViewModal.ResetSystemType();
+
+            var parameterNamesForReadDataFromRtdb = (ParameterNames[])Enum.GetValues(typeof(ParameterNames));
+            RaiseLoadRequest(parameterNamesForReadDataFromRtdb);
+        }
+
+        /// <summary>
+        /// Call when Save command.
+        /// </summary>
+        private void OnSave()
+        {
+            IEnumerable<ParameterRawData> prmRawData = null;
+            // Throws if no part is selected; CanSave does not check the selection.
+            switch (currentSettingPart.Id)
+            {
+                case CitizenId.SettingWeekProg11:
+                        OnSaveWp11();
+                    break;
+
+                case CitizenId.SettingFilter:
+                        prmRawData = BoardInfoViewModal.GetRtdbData().Where(p => p.Name == ParameterNames.FilterCleaning);
+                    break;
+
+                case CitizenId.SettingDateTime:
+                    break;
+
+                case CitizenId.SettingAfterheat:
+                        prmRawData = Afterheat.GetRtdbData();
+                    break;
+
+                case CitizenId.SettingTcpIp:
+                        // With DHCP on, the network parameters are not written.
+                        if (!NetworkSettingsViewModel.IsDhcp)
+                        {
+                                prmRawData = NetworkSettingsViewModel.GetRtdbData();
+                        }
+                    break;
+
+                case CitizenId.SettingUnitType:
+                        prmRawData = BoardInfoViewModal.GetRtdbData().Where(p =>
+                            (p.Name == ParameterNames.TempUnitType) ||
+                            (p.Name == ParameterNames.FlowSensingFormat) ||
+                            (p.Name == ParameterNames.FlowSettingFormat) ||
+                            (p.Name == ParameterNames.BlockedFilter) ||
+                            (p.Name == ParameterNames.RamTempUnitType) ||
+                            (p.Name == ParameterNames.RamFlowSensingFormat) ||
+                            (p.Name == ParameterNames.RamFlowSettingFormat) ||
+                            (p.Name == ParameterNames.SystemType) ||
+                            (p.Name == ParameterNames.RamSystemType) ||
+                            (p.Name == ParameterNames.SensorType) ||
+                            (p.Name == ParameterNames.SystemBlock));
+                    break;
+
+                // Writes only the temperature unit type from the unit type group, followed by all
+                // bypass parameters, in that order.
+                case CitizenId.SettingUnitSettings:
+                        // Save
+                        // 1. Unit type data
+                        // 2. Bypass
+
+                        var prmList = new List<ParameterRawData>(BoardInfoViewModal.GetRtdbData().Where(p => p.Name == ParameterNames.TempUnitType));
+                        prmList.AddRange(Bypass.GetRtdbData());
+                        
+                        prmRawData = prmList;
+                    break;
+
+                case CitizenId.SettingHouse:
+                        prmRawData = House.GetRtdbData();
+                    break;
+
+                case CitizenId.SettingBypass:
+                        prmRawData = Bypass.GetRtdbData();
+                    break;
+
+                case CitizenId.SettingAutoSetpointDemand:
+                        prmRawData = AutoSetpoint.GetRtdbData();
+                    break;
+
+                case CitizenId.SettingExternalOverride:
+                    break;
+
+                // The fan steps part writes the same house parameters as the house part.
+                case CitizenId.SettingFanSteps:
+                        prmRawData = House.GetRtdbData();
+                    break;
+
+                case CitizenId.SettingDefrost:
+                        prmRawData = Defrost.GetRtdbData();
+                    break;
+
+                case CitizenId.SettingPreheat:
+                    break;
+            }
+                // A part that yields no data skips the save request, but the reload below still
+                // runs.
+                if (prmRawData != null)
+                    OnSaveRequest(prmRawData);
+            // Reloads after every save so the UI reflects the unit's stored values.
+            OnLoad();
+        }
+
+        public IBoardInfoViewModal BoardInfoViewModal
+        {
+            get { return this.boardInfoViewModal; }
+        }
+        /// <summary>
+        /// Gets the network settings view model.
+        /// </summary>
+        /// <value>The network settings view model.</value>
+        public NetworkSettingsViewModel NetworkSettingsViewModel
+        {
+            get { return networkSettingsViewModel; }
+        }
+
+        /// <summary>
+        /// Gets the week program editor view model.
+        /// </summary>
+        /// <value>The week program editor view model.</value>
+        public WeekProgramEditorViewModel WeekProgramEditorViewModel
+        {
+            get { return weekProgramEditorViewModel; }
+        }
+
+        public IEnumerable<SettingPartViewModel> SettingParts
+        {
+            get { return this.settingParts; }
+        }
+
+        public SettingPartViewModel CurrentSettingPart
+        {
+            get { return currentSettingPart; }
+            // Raises PartChanged before the property change notification, then re-queries command
+            // state so reset availability follows the new part.
+            set
+            {
+                currentSettingPart = value;
+                OnPartChanged(currentSettingPart);
+                RaisePropertyChanged("CurrentSettingPart");
+
+                // Check CanUpdated in WeekProgramUcView
+                CommandManager.InvalidateRequerySuggested();
+            }
+        }
+
+        public AfterheatSettingsViewModel Afterheat
+        {
+            get { return this.afterheatViewModel; }
+        }
+
+        public HouseSettingsViewModel House
+        {
+            get
+            {
+                return this.houseViewModel; 
+            }
+        }
+
+        public BypassSettingsViewModel Bypass
+        {
+            get 
+            {
+                return this.bypassViewModel; 
+            }
+        }
+
+        public AutoSetpointSettingsViewModel AutoSetpoint
+        {
+            get { return this.autoSetpointViewModel; }
+        }
+
+        public DefrostSettingsViewModel Defrost
+        {
+            get
+            {
+                return this.defrostViewModel;
+            }
+        }
+
+        /// <summary>
+        /// Gets the save command.
+        /// </summary>
+        /// <value>The save command.</value>
+        public ICommand SaveSettingsCommand
+        {
+            get { return saveCmd; }
+        }
+
+        /// <summary>
+        /// Gets the Load command.
+        /// </summary>
+        /// <value>The load command.</value>
+        public ICommand LoadSettingsCommand
+        {
+            get { return loadCmd; }
+        }
+
+        /// <summary>
+        /// Gets the Reset command.
+        /// </summary>
+        /// <value>The Reset command.</value>
+        public ICommand ResetSettingsCommand
+        {
+            get { return resetCmd; }
+        }
+        #endregion
+
+        #region Events
+        /// <summary>
+        /// Raised with the parameters to write; the handler performs the actual write.
+        /// </summary>
+        public event Action<IEnumerable<ParameterRawData>> SaveRequest;
+        public event Action SaveWp11Request;
+        public event Action LoadWp11Request;
+        private void OnSaveRequest(IEnumerable<ParameterRawData> prmRawData)
+        {
+            if (SaveRequest != null) SaveRequest(prmRawData);
+        }
+
+        public event Action<SettingPartViewModel> PartChanged;
+
+        /// <summary>
+        /// Raised with the parameter names to read; the handler performs the actual read.
+        /// </summary>
+        public event Action<IEnumerable<ParameterNames>> LoadRequest;
+
+        private void RaiseLoadRequest(IEnumerable<ParameterNames> parameterNamesForReadDataFromRtdb)
+        {
+            if (LoadRequest != null) LoadRequest(parameterNamesForReadDataFromRtdb);
+        }
+
+        private void OnPartChanged(SettingPartViewModel partVM)
+        {
+            if (PartChanged != null) PartChanged(partVM);
+        }
+        #endregion
+
+        public IEnumerable<IInformedObject> InformedObjects
+        {
+            get { return this.io; }
+        }
+
+        private readonly IEnumerable<IInformedObject> io;
+
+        private bool isCanChange;
+
+        private readonly ICommand resetCmd;
+    }
+}
