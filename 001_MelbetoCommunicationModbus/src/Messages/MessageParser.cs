@@ -351,7 +351,7 @@ namespace Melbeto.Communication.Modbus.Messages
             {
                 int lastIndex;
                 X14RtuSubResponse s = GetSubResponse(response, i, out lastIndex);
-                i += lastIndex + 1;
+                i = lastIndex + 1;
                 subResps.Add(s);
             }
 

@@ -1,0 +1,18 @@
+namespace Melbeto.Communication.Modbus.DataTypes
+{
+    /// <summary>
+    /// A high and a low part, such as the two bytes of a register.
+    /// </summary>
+    public sealed class PairData<T1, T2>
+    {
+        public PairData(T1 hight, T2 low)
+        {
+            Hight = hight;
+            Low = low;
+        }
+
+        public T1 Hight { get; private set; }
+
+        public T2 Low { get; private set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Melbeto.Communication.Modbus.Messages
+{
+    public interface IRtuResponseMessage : IRtuMessage
+    {
+    }
+}

@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using Melbeto.Communication.Modbus.DataTypes;
+
+namespace Melbeto.Communication.Modbus.Messages
+{
+    /// <summary>
+    /// Write-multiple-registers request: address, function, start address, quantity, byte count,
+    /// the registers high byte first, CRC.
+    /// </summary>
+    public sealed class X10RtuRequestMessage : RtuFrameMessage, IRtuRequestMessage
+    {
+        private readonly Word startAddres;
+        private readonly Word quantity;
+        private readonly Word[] registers;
+
+        public X10RtuRequestMessage(byte address, Word startAddres, Word quantity, Word[] registers)
+            : base(address, Functions.X10WriteMultipleRegisters)
+        {
+            this.startAddres = startAddres;
+            this.quantity = quantity;
+            this.registers = registers;
+
+            var body = new List<int>();
+            DataConverter.AddWords(body, new[] {startAddres, quantity});
+            body.Add(registers.Length * 2);
+            DataConverter.AddWords(body, registers);
+            Build(body);
+        }
+
+        public Word StartingAddress
+        {
+            get { return startAddres; }
+        }
+
+        public Word OuantityOfRegisters
+        {
+            get { return quantity; }
+        }
+
+        public Word[] RegistersData
+        {
+            get { return registers; }
+        }
+    }
+}

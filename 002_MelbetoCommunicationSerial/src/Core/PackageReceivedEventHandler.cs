@@ -1,0 +1,4 @@
+namespace Melbeto.Communication.Core
+{
+    public delegate void PackageReceivedEventHandler(object sender, PackageRecievedEventArgs args);
+}
