@@ -11,7 +11,6 @@ namespace Valbetra.Uvc.Configurator
     using Valbetra.Uvc.Configurator.Properties;
     using Valbetra.Uvc.Configurator.Utils;
     using Valbetra.Uvc.Configurator.ViewModels;
-    using Valbetra.Uvc.Configurator.ViewModels.Controls;
     using Valbetra.Uvc.Core;
     using Valbetra.Uvc.Core.FlowControl;
     using Valbetra.Uvc.Rtdb;
@@ -21,7 +20,7 @@ namespace Valbetra.Uvc.Configurator
     using Melbeto.Communication.Modbus.Transports;
     using Melbeto.Communication.Serial;
 
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     using NLog;
 

@@ -6,7 +6,7 @@ using Valbetra.Uvc.Configurator.View;
 using Valbetra.Uvc.Configurator.ViewModels;
 using Valbetra.Uvc.Core;
 using Valbetra.Uvc.Rtdb.Models;
-using Microsoft.Practices.Unity;
+using Unity;
 using NLog;
 using MessageBox = System.Windows.MessageBox;
 using Thread = System.Threading.Thread;

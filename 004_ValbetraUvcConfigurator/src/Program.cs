@@ -1,9 +1,8 @@
 using System.Windows;
-using Microsoft.Practices.Unity;
+using Unity;
 
 using Valbetra.Uvc.Core;
 using Valbetra.Uvc.Configurator.View;
-using Valbetra.Uvc.Configurator.Helpers;
 using NLog;
 using System.Globalization;
 using System.Windows.Markup;

@@ -4,7 +4,8 @@ using Valbetra.Uvc.Configurator.Policy;
 using Valbetra.Uvc.Configurator.ViewModels;
 using Valbetra.Uvc.Core;
 using Valbetra.Uvc.Rtdb;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Valbetra.Uvc.Configurator.Models;
 using Valbetra.Uvc.Configurator.Utils;
 

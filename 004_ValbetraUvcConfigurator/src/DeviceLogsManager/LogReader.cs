@@ -13,17 +13,6 @@ using NLog;
 namespace Valbetra.Uvc.Configurator.DeviceLogsManager
 {
     /// <summary>
-    /// Tracks whether the out buffer holds usable data; GetOutBuffer returns it only in the Readed
-    /// state.
-    /// </summary>
-    enum LogReaderState
-    {
-        NotReaded,
-        Reading,
-        Readed 
-     }
-
-    /// <summary>
     /// Reads one memory range from the device, or from a dump file, into a word buffer. Addresses
     /// are byte addresses. The device memory is split into numbered files of FileSize bytes
     /// (EndRecordNumberInFile words).

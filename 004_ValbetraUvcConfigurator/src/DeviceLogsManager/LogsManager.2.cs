@@ -1,7 +1,6 @@
 using Valbetra.Uvc.Configurator.Models;
 using Valbetra.Uvc.Configurator.Utils;
 using Valbetra.Uvc.Core;
-using Valbetra.Uvc.Log;
 using Valbetra.Uvc.Rtdb;
 using Melbeto.Communication.Core;
 

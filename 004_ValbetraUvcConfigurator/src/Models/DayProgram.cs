@@ -30,7 +30,7 @@ namespace Valbetra.Uvc.Configurator.Models
             // Add throws if Hours has two names with the same value.
             foreach (Hours key in (Hours[])Enum.GetValues(typeof(Hours)))
             {
-                res.Add(key, WeekProgramHourState.Passive);
+                res.Add(key, WeekProgramHourState.None);
             }
             return res;
         }

@@ -13,7 +13,7 @@ namespace Valbetra.Uvc.Configurator.Models
     using Melbeto.Communication.Modbus.Transports;
     using Melbeto.Communication.Serial;
 
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     using NLog;
 

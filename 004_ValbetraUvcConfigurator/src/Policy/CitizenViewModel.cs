@@ -1,8 +1,7 @@
-using Valbetra.Uvc.Configurator.API;
 using Valbetra.Uvc.Configurator.Models;
 using Valbetra.Uvc.Configurator.ViewModels;
 using Valbetra.Uvc.Core;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Valbetra.Uvc.Configurator.Policy
 {

@@ -15,7 +15,7 @@ namespace Valbetra.Uvc.Configurator.Utils
 	using Valbetra.Uvc.Rtdb.Logs;
 	using Valbetra.Uvc.Core.Exceptions;
 	using System.IO;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using System.Collections.Generic;
     using System.Windows.Forms;
 

@@ -1,17 +1,12 @@
 using System;
 using System.Security.Cryptography;
 using System.Windows;
-using Valbetra.Uvc.Configurator.Dialogs;
 using Valbetra.Uvc.Configurator.Models;
-using Valbetra.Uvc.Configurator.Models.Tools;
 using Valbetra.Uvc.Configurator.Properties;
 using Valbetra.Uvc.Core;
 using Valbetra.Uvc.Rtdb;
 using Valbetra.Uvc.Rtdb.Logs;
 using Valbetra.Uvc.Rtdb.Models;
-using Valbetra.Uvc.Configurator.ViewModels.Commands;
-using Valbetra.Uvc.Configurator.ViewModels.Models;
-using Valbetra.Uvc.Configurator.Policy.Configuration;
 
 namespace Valbetra.Uvc.Configurator.ViewModels {
 	/// <summary>

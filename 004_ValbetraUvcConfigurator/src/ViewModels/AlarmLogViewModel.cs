@@ -6,8 +6,8 @@ using System.Windows.Threading;
 using Valbetra.Uvc.Configurator.Policy;
 using Valbetra.Uvc.Configurator.Properties;
 using Valbetra.Uvc.Rtdb.Logs;
-using GalaSoft.MvvmLight.Command;
-using Microsoft.Practices.Unity;
+using GalaSoft.MvvmLight.CommandWpf;
+using Unity;
 
 namespace Valbetra.Uvc.Configurator.ViewModels
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Valbetra.Uvc.Configurator.API;
 using Valbetra.Uvc.Configurator.Models;
-using Valbetra.Uvc.Configurator.ViewModels.Xml;
 
 namespace Valbetra.Uvc.Configurator.ViewModels
 {

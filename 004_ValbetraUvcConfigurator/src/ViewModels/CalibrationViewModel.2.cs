@@ -1,18 +1,13 @@
 using System.Security.Cryptography;
 using System.Windows;
-using Valbetra.Uvc.Configurator.Dialogs;
 using Valbetra.Uvc.Configurator.Models;
-using Valbetra.Uvc.Configurator.Models.Tools;
 using Valbetra.Uvc.Configurator.Properties;
 using Valbetra.Uvc.Core;
 using Valbetra.Uvc.Rtdb;
 using Valbetra.Uvc.Rtdb.Logs;
 using Valbetra.Uvc.Rtdb.Models;
-using Valbetra.Uvc.Configurator.ViewModels.Commands;
-using Valbetra.Uvc.Configurator.ViewModels.Models;
-using Microsoft.Practices.Unity;
+using Unity;
 using Valbetra.Uvc.Configurator.ViewModels;
-using Valbetra.Uvc.Configurator.Policy.Configuration;
 using Valbetra.Uvc.Configurator.Policy;
 
 namespace Valbetra.Uvc.Configurator.ViewModels {

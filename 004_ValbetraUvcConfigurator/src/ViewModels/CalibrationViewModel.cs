@@ -8,11 +8,10 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
     using Valbetra.Uvc.Configurator.Models;
     using Valbetra.Uvc.Configurator.Policy;
-    using Valbetra.Uvc.Configurator.ViewModels.Messages;
     using Valbetra.Uvc.Rtdb;
     using Valbetra.Uvc.Rtdb.Logs;
 
-    using GalaSoft.MvvmLight.Command;
+    using GalaSoft.MvvmLight.CommandWpf;
 
     using IObserver = Valbetra.Uvc.Core.IObserver;
 

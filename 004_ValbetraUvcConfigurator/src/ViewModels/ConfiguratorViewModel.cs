@@ -4,7 +4,7 @@ using System.Windows.Threading;
 using Valbetra.Uvc.Configurator.Properties;
 using Valbetra.Uvc.Core;
 using GalaSoft.MvvmLight;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Valbetra.Uvc.Configurator.ViewModels
 {

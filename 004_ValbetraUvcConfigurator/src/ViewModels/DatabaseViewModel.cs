@@ -18,7 +18,7 @@ using Valbetra.Uvc.Rtdb.Models;
 
 using Microsoft.Win32;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
 using NLog;
 

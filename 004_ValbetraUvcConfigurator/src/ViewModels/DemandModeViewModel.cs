@@ -10,7 +10,7 @@ using Valbetra.Uvc.Core;
 using Valbetra.Uvc.Rtdb;
 using Valbetra.Uvc.Rtdb.Models;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Valbetra.Uvc.Configurator.ViewModels
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using C1.WPF.C1Chart;
 using Valbetra.Uvc.Configurator.Properties;
-using ModbusLibrary.MasterWork;
-using Valbetra.Uvc.Configurator.Logic;
 
 namespace Valbetra.Uvc.Configurator.ViewModels
 {

@@ -1,12 +1,11 @@
 using System.Collections.Generic;
 using Valbetra.Uvc.Configurator.Policy;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using System.Windows.Input;
 using Valbetra.Uvc.Core;
 
 namespace Valbetra.Uvc.Configurator.ViewModels
 {
-    public delegate void LoadRequestCommandEventHandler(LoadRequestCommandEventArgs args);
     /// <summary>
     /// Base for log tabs. It owns a load command that is disabled while a read is in progress, with
     /// the reading state driven by application load events.

@@ -2,7 +2,7 @@ using C1.WPF;
 using C1.WPF.C1Chart;
 using Valbetra.Uvc.Configurator.Policy;
 using Valbetra.Uvc.Rtdb.Logs;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Valbetra.Uvc.Rtdb.Models;
 using Valbetra.Uvc.Rtdb;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using Valbetra.Uvc.Configurator.Policy;
 using Valbetra.Uvc.Core;
 using System.Windows;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using System.Windows.Input;
 using Valbetra.Uvc.Configurator.Models;
 using System.Collections.ObjectModel;
@@ -12,7 +12,7 @@ using Valbetra.Uvc.Configurator.View;
 using System.Windows;
 using System.Reflection;
 using Valbetra.Uvc.Rtdb;
-using Microsoft.Practices.Unity;
+using Unity;
 using Valbetra.Uvc.Core;
 
 namespace Valbetra.Uvc.Configurator.ViewModels

@@ -4,7 +4,6 @@ using System.Windows.Data;
 using System.Globalization;
 using C1.WPF.C1Chart;
 using Valbetra.Uvc.Configurator.Properties;
-using Valbetra.Uvc.Configurator.Logic;
 
 namespace Valbetra.Uvc.Configurator.ViewModels
 {

@@ -21,22 +21,6 @@ namespace Valbetra.Uvc.Configurator.ViewModels
     public class ViewModelLocal : ViewModelBase
     {
         /// <summary>
-        /// These overrides only forward to the base class. They exist so each can carry its own
-        /// Localizable flag.
-        /// </summary>
-        [Localizable(false)]
-        protected override void RaisePropertyChanged(string propertyName)
-        {
-            base.RaisePropertyChanged(propertyName);
-        }
-
-        [Localizable(false)]
-        protected override void RaisePropertyChanging(string propertyName)
-        {
-            base.RaisePropertyChanging(propertyName);
-        }
-
-        /// <summary>
         /// This is marked localizable, unlike the notification methods, which pass property names
         /// that must stay untranslated.
         /// </summary>

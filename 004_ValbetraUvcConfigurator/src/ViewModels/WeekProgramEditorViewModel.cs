@@ -1,6 +1,6 @@
 using Valbetra.Uvc.Configurator.Models;
 
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 
 using System;
 using System.Collections.Generic;

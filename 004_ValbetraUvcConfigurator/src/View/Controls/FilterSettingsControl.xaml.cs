@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using C1.WPF;
 using C1.WPF.C1Chart;
 using Valbetra.Uvc.Configurator.Properties;
-using Valbetra.Uvc.Configurator.View.ControlBinding;
 using Valbetra.Uvc.Configurator.ViewModels;
 using Valbetra.Uvc.Core;
 using Valbetra.Uvc.Rtdb;

@@ -2,7 +2,6 @@ using System.Runtime;
 using System.Windows;
 using System.Windows.Controls;
 using Valbetra.Uvc.Configurator.Properties;
-using Valbetra.Uvc.Configurator.View.ControlBinding;
 
 namespace Valbetra.Uvc.Configurator.View.Controls
 {

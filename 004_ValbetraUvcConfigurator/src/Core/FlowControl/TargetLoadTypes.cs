@@ -1,0 +1,10 @@
+namespace Valbetra.Uvc.Core.FlowControl
+{
+    public enum TargetLoadTypes
+    {
+        WeekProgram,
+        History,
+        Calibration,
+        Alarms
+    }
+}

@@ -1,0 +1,7 @@
+namespace Valbetra.Uvc.Core
+{
+    public interface IActionDistributor
+    {
+        void RegisterObserver(IObserver observer);
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Valbetra.Uvc.Core
+{
+    public class InformedEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace Valbetra.Uvc.Rtdb
+{
+    public interface IRtdbConfigEntry
+    {
+        ParameterNames Parameter { get; }
+
+        ParameterTypes Type { get; }
+
+        ParameterAccess Access { get; }
+    }
+}
