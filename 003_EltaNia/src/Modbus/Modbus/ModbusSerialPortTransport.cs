@@ -49,6 +49,27 @@ namespace EltaNia.Modbus.Modbus
             }
         }
 
+        /// <summary>
+        /// The value of the send timeout for serial communication.
+        /// </summary>
+        private int _sendTimeout = 2000;
+
+        /// <summary>
+        /// Value of the send timeout for communication on serial port.
+        /// </summary>
+        public int SendTimeout
+        {
+            get
+            {
+                return _sendTimeout;
+            }
+
+            set
+            {
+                _sendTimeout = value;
+            }
+        }
+
         #endregion
 
         #region Constructors
