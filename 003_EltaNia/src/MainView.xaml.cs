@@ -636,14 +636,14 @@ namespace EltaNia
                                 if (di != null)
                                 {
                                     mvm.Result = GetResult();
-                                    // res takes only the DONE check. For step 2 the comparison
-                                    // with CURRENT_VERSION_WITH_PATCH goes to mvm.Result, not to
-                                    // the return value.
+                                    // res takes the DONE check and, for step 2, the comparison
+                                    // with CURRENT_VERSION_WITH_PATCH, which the caller keeps in
+                                    // mvm.Result.
                                     res = mvm.Result;
                                     if (mvm.Result)
                                     {
                                         mvm.fVersion = fGetVersion();
-                                        if (step == 2) mvm.Result = (mvm.fVersion == mvm.CURRENT_VERSION_WITH_PATCH);
+                                        if (step == 2) res = mvm.Result = (mvm.fVersion == mvm.CURRENT_VERSION_WITH_PATCH);
                                         break;
                                     }
                                  
