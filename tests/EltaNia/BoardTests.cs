@@ -1,0 +1,39 @@
+using System;
+using EltaNia.Modbus;
+using EltaNia.Modbus.Modbus;
+using Xunit;
+
+namespace Tests.EltaNia
+{
+    // Board talks only to a real SerialPort, which Mono can't open on a pseudo-terminal: these
+    // tests check the frame and CRC pieces ReadHoldRegister is built from, and its failure result.
+    public class BoardTests
+    {
+        // The board's answer to the version read: register 24 = 02 44, version 2.68.
+        private static readonly byte[] Reply = {0x01, 0x03, 0x02, 0x02, 0x44, 0xB9, 0x17};
+
+        private static bool CrcMatches(byte[] response)
+        {
+            ushort crc = ModbusCRC.Get(response, 0, response.Length - 2);
+            return crc == BitConverter.ToUInt16(response, response.Length - 2);
+        }
+
+        [Fact]
+        public void VersionReadCarriesTheStandardCrcLowByteFirstAndItsReplyChecks()
+        {
+            byte[] frame = new ModbusFunctionRHR0x03().PackQueryCRC(24, 1);
+            Assert.Equal(new byte[] {0x01, 0x03, 0x00, 0x18, 0x00, 0x01, 0x00, 0x00}, frame);
+            Assert.Equal(0x0D04, ModbusCRC.Get(frame, 0, frame.Length - 2));
+            Assert.True(CrcMatches(Reply));
+        }
+
+        [Fact]
+        public void AReplyWithAWrongCrcFailsAndAFailedReadGivesFFFF()
+        {
+            byte[] corrupt = (byte[]) Reply.Clone();
+            corrupt[4] = 0x45;
+            Assert.False(CrcMatches(corrupt));
+            Assert.Equal(new byte[] {0xFF, 0xFF}, new Board("NO_SUCH_PORT", 115200, false).ReadHoldRegister(24, 1));
+        }
+    }
+}
