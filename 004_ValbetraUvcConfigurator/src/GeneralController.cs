@@ -404,7 +404,8 @@ namespace Valbetra.Uvc.Configurator
             // view.
             var port = new SerialPortWrapper
             {
-                PortName = portName
+                PortName = portName,
+                BaudRate = 115200
             };
             port.StateChanged += this.confVm.GeneralInformationViewModel.UpdateTransportState;
 

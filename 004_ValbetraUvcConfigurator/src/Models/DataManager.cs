@@ -88,7 +88,10 @@ namespace Valbetra.Uvc.Configurator.Models
             IsDhcp = new BoolRtdbDataHandler(U(P.DhcpEnable));
         }
 
-        private UIntRtdbRow U(P name)
+        /// <summary>
+        /// The row of a parameter that only passes through, without a handler of its own.
+        /// </summary>
+        public UIntRtdbRow U(P name)
         {
             return rtdb.GetUInt(name);
         }

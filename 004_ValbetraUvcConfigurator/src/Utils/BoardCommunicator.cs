@@ -264,33 +264,33 @@ namespace Valbetra.Uvc.Configurator.Utils
 
                 // ReadParameterFromRtdb uses the throwing parser, so any failed read aborts the
                 // whole week read instead of producing a partial program.
-                var Mon_SP_N = ReadParameterFromRtdb(ParameterNames.Mon_SP_N);
-                var Mon_SP_PHI = ReadParameterFromRtdb(ParameterNames.Mon_SP_PHI);
-                var Mon_DIFFSP2 = ReadParameterFromRtdb(ParameterNames.Mon_DIFFSP2);
+                var Mon_SP_N = ReadParameterFromRtdb(ParameterNames.DayProgram_Monday_0);
+                var Mon_SP_PHI = ReadParameterFromRtdb(ParameterNames.DayProgram_Monday_1);
+                var Mon_DIFFSP2 = ReadParameterFromRtdb(ParameterNames.DayProgram_Monday_2);
 
-                var Tue_SP_N = ReadParameterFromRtdb(ParameterNames.Tue_SP_N);
-                var Tue_SP_PHI = ReadParameterFromRtdb(ParameterNames.Tue_SP_PHI);
-                var Tue_DIFFSP2 = ReadParameterFromRtdb(ParameterNames.Tue_DIFFSP2);
+                var Tue_SP_N = ReadParameterFromRtdb(ParameterNames.DayProgram_Tuesday_0);
+                var Tue_SP_PHI = ReadParameterFromRtdb(ParameterNames.DayProgram_Tuesday_1);
+                var Tue_DIFFSP2 = ReadParameterFromRtdb(ParameterNames.DayProgram_Tuesday_2);
 
-                var Wed_SP_N = ReadParameterFromRtdb(ParameterNames.Wed_SP_N);
-                var Wed_SP_PHI = ReadParameterFromRtdb(ParameterNames.Wed_SP_PHI);
-                var Wed_DIFFSP2 = ReadParameterFromRtdb(ParameterNames.Wed_DIFFSP2);
+                var Wed_SP_N = ReadParameterFromRtdb(ParameterNames.DayProgram_Wednesday_0);
+                var Wed_SP_PHI = ReadParameterFromRtdb(ParameterNames.DayProgram_Wednesday_1);
+                var Wed_DIFFSP2 = ReadParameterFromRtdb(ParameterNames.DayProgram_Wednesday_2);
 
-                var Thu_SP_N = ReadParameterFromRtdb(ParameterNames.Thu_SP_N);
-                var Thu_SP_PHI = ReadParameterFromRtdb(ParameterNames.Thu_SP_PHI);
-                var Thu_DIFFSP2 = ReadParameterFromRtdb(ParameterNames.Thu_DIFFSP2);
+                var Thu_SP_N = ReadParameterFromRtdb(ParameterNames.DayProgram_Thursday_0);
+                var Thu_SP_PHI = ReadParameterFromRtdb(ParameterNames.DayProgram_Thursday_1);
+                var Thu_DIFFSP2 = ReadParameterFromRtdb(ParameterNames.DayProgram_Thursday_2);
 
-                var Fri_SP_N = ReadParameterFromRtdb(ParameterNames.Fri_SP_N);
-                var Fri_SP_PHI = ReadParameterFromRtdb(ParameterNames.Fri_SP_PHI);
-                var Fri_DIFFSP2 = ReadParameterFromRtdb(ParameterNames.Fri_DIFFSP2);
+                var Fri_SP_N = ReadParameterFromRtdb(ParameterNames.DayProgram_Friday_0);
+                var Fri_SP_PHI = ReadParameterFromRtdb(ParameterNames.DayProgram_Friday_1);
+                var Fri_DIFFSP2 = ReadParameterFromRtdb(ParameterNames.DayProgram_Friday_2);
 
-                var Sat_SP_N = ReadParameterFromRtdb(ParameterNames.Sat_SP_N);
-                var Sat_SP_PHI = ReadParameterFromRtdb(ParameterNames.Sat_SP_PHI);
-                var Sat_DIFFSP2 = ReadParameterFromRtdb(ParameterNames.Sat_DIFFSP2);
+                var Sat_SP_N = ReadParameterFromRtdb(ParameterNames.DayProgram_Saturday_0);
+                var Sat_SP_PHI = ReadParameterFromRtdb(ParameterNames.DayProgram_Saturday_1);
+                var Sat_DIFFSP2 = ReadParameterFromRtdb(ParameterNames.DayProgram_Saturday_2);
 
-                var Sun_SP_N = ReadParameterFromRtdb(ParameterNames.Sun_SP_N);
-                var Sun_SP_PHI = ReadParameterFromRtdb(ParameterNames.Sun_SP_PHI);
-                var Sun_DIFFSP2 = ReadParameterFromRtdb(ParameterNames.Sun_DIFFSP2);
+                var Sun_SP_N = ReadParameterFromRtdb(ParameterNames.DayProgram_Sunday_0);
+                var Sun_SP_PHI = ReadParameterFromRtdb(ParameterNames.DayProgram_Sunday_1);
+                var Sun_DIFFSP2 = ReadParameterFromRtdb(ParameterNames.DayProgram_Sunday_2);
 
                 newProg[DayOfWeek.Monday] = DayProgramUtility.Convert(Mon_SP_N, Mon_SP_PHI, Mon_DIFFSP2);
                 newProg[DayOfWeek.Tuesday] = DayProgramUtility.Convert(Tue_SP_N, Tue_SP_PHI, Tue_DIFFSP2);

@@ -7,6 +7,13 @@ namespace Valbetra.Uvc.Configurator.ViewModels
     {
         Initial,
 
-        Weekly
+        Weekly,
+
+        /// <summary>
+        /// The first record of the log is the initial calibration, the later ones the weekly runs.
+        /// </summary>
+        Start = Initial,
+
+        Run = Weekly
     }
 }

@@ -9,22 +9,19 @@ using Valbetra.Uvc.Core;
 using System.Windows;
 using System.Windows.Input;
 using System.Collections.ObjectModel;
+using Unity;
 
 namespace Valbetra.Uvc.Configurator.ViewModels
 {
     /// <summary>
     /// View model for the settings sections; the installer picks a part, then loads, saves or
-    /// resets it, and save/load stay disabled except between the LoadStarted and LoadFinished
+    /// resets it, and save/load stay disabled between the LoadStarted and LoadFinished
     /// application events.
     /// </summary>
     public class SettingsViewModel : CitizenViewModel, ISettingsViewModel
     {
         #region Members
 
-        /// <summary>
-        /// Never assigned in the shown constructor, so OnReset, OnLoad and OnSave dereference it
-        /// without a null check.
-        /// </summary>
         private readonly IBoardInfoViewModal boardInfoViewModal;
 
         private readonly NetworkSettingsViewModel networkSettingsViewModel;
@@ -55,9 +52,12 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// <summary>
         /// Initializes a new instance of the <see cref="SettingsViewModel"/> class.
         /// </summary>
-        public SettingsViewModel()
+        public SettingsViewModel() : base(CitizenId.TabSettings)
         {
-            weekProgramEditorViewModel = new WeekProgramEditorViewModel();
+            // The editor and the board info are the shared instances, so the program edited here
+            // is the one the board info saves.
+            weekProgramEditorViewModel = InstanceManager.Container.Resolve<WeekProgramEditorViewModel>();
+            boardInfoViewModal = InstanceManager.Container.Resolve<IBoardInfoViewModal>();
             networkSettingsViewModel = new NetworkSettingsViewModel();
             currentSettingPart = null;
 
@@ -70,6 +70,23 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             bypassViewModel = new BypassSettingsViewModel();
             autoSetpointViewModel = new AutoSetpointSettingsViewModel();
             defrostViewModel = new DefrostSettingsViewModel();
+            settingParts = new ObservableCollection<SettingPartViewModel>
+                {
+                    new SettingPartViewModel(CitizenId.SettingWeekProg11, ResetSettingsAvailable.Allowed),
+                    new SettingPartViewModel(CitizenId.SettingFilter, ResetSettingsAvailable.Allowed),
+                    new SettingPartViewModel(CitizenId.SettingDateTime, ResetSettingsAvailable.Prohibited),
+                    afterheatViewModel,
+                    networkSettingsViewModel,
+                    new SettingPartViewModel(CitizenId.SettingUnitType, ResetSettingsAvailable.Prohibited),
+                    new SettingPartViewModel(CitizenId.SettingUnitSettings, ResetSettingsAvailable.Prohibited),
+                    houseViewModel,
+                    bypassViewModel,
+                    autoSetpointViewModel,
+                    new SettingPartViewModel(CitizenId.SettingExternalOverride, ResetSettingsAvailable.Prohibited),
+                    new SettingPartViewModel(CitizenId.SettingFanSteps, ResetSettingsAvailable.Prohibited),
+                    defrostViewModel,
+                    new SettingPartViewModel(CitizenId.SettingPreheat, ResetSettingsAvailable.Prohibited)
+                };
 
             // These two informed objects are exposed through InformedObjects; the handlers only
             // run once whatever consumes that collection routes the matching application events to
@@ -83,15 +100,8 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                     {   loadStartedEvent,
                         loadFinishedEvent
                     };
-            // Save and load start disabled until a LoadStarted event arrives.
+            // Save and load start disabled until the first load finishes.
             isCanChange = false;
-
-            // Registers this view model as an observer of every parameter the week program editor
-            // reads, so those values reach it when the store publishes them.
-            foreach (ParameterRawData rawData in weekProgramEditorViewModel.GetRtdbData())
-            {
-                HousePresentData.Instance.Subscriber.Observe(rawData.Name, this);
-            }
         }
 
         #region Commands
@@ -146,22 +156,22 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         }
 
         /// <summary>
-        /// Enables save and load, and asks WPF to re-query CanExecute so bound buttons update at
-        /// once instead of on the next input event.
+        /// Disables save and load while loading, and asks WPF to re-query CanExecute so bound
+        /// buttons update at once instead of on the next input event.
         /// </summary>
         private void OnLoadStarted(object sender, InformedEventArgs args)
         {
-            isCanChange = true;
+            isCanChange = false;
             // Check CanUpdated in WeekProgramUcView
             CommandManager.InvalidateRequerySuggested();
         }
 
         /// <summary>
-        /// Disables save and load again and forces the same CanExecute re-query.
+        /// Enables save and load again and forces the same CanExecute re-query.
         /// </summary>
         private void OnLoadFinished(object sender, InformedEventArgs args)
         {
-            isCanChange = false;
+            isCanChange = true;
             // Check CanUpdated in WeekProgramUcView
             CommandManager.InvalidateRequerySuggested();
         }

@@ -1,0 +1,72 @@
+using System;
+
+namespace Valbetra.Uvc.Configurator.ViewModels
+{
+    /// <summary>
+    /// One fan of the manual calibration: its speed within the range of its flow table, the
+    /// picture of its connection and the part of the panel the current step works on.
+    /// </summary>
+    public class AirFlowViewModel : ScopeViewModel
+    {
+        private string title;
+        private string imagePath;
+        private bool speedEnabled;
+
+        public string Title
+        {
+            get { return title; }
+            set
+            {
+                title = value;
+                RaisePropertyChanged("Title");
+            }
+        }
+
+        public string ImagePath
+        {
+            get { return imagePath; }
+            set
+            {
+                imagePath = value;
+                RaisePropertyChanged("ImagePath");
+            }
+        }
+
+        public bool SpeedEnabled
+        {
+            get { return speedEnabled; }
+            set
+            {
+                speedEnabled = value;
+                RaisePropertyChanged("SpeedEnabled");
+            }
+        }
+
+        public double Speed
+        {
+            get { return Value; }
+            set { Value = value; }
+        }
+
+        public event Action<double> SpeedChanged
+        {
+            add { ValueChanged += value; }
+            remove { ValueChanged -= value; }
+        }
+
+        public event Action<AirFlowSelection> Selected;
+
+        public void SetConvertTable(FlowPressureTable table)
+        {
+            Min = table.Min.Flow;
+            Max = table.Max.Flow;
+        }
+
+        public void Select(AirFlowSelection selection)
+        {
+            Action<AirFlowSelection> handler = Selected;
+            if (handler != null)
+                handler(selection);
+        }
+    }
+}

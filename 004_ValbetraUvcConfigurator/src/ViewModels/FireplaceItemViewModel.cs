@@ -1,0 +1,6 @@
+namespace Valbetra.Uvc.Configurator.ViewModels
+{
+    public class FireplaceItemViewModel : EnumItemViewModel<FireplaceInHouse>
+    {
+    }
+}
