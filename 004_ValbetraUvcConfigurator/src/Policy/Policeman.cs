@@ -30,6 +30,8 @@ namespace Valbetra.Uvc.Configurator.Policy
                 new Rule(CitizenId.TabPlot, Roles.User),
                 new Rule(CitizenId.TabCalibration, Roles.Admin),
                 new Rule(CitizenId.TabCalibration, Roles.Installer),
+                new Rule(CitizenId.TabDemand, Roles.Admin),
+                new Rule(CitizenId.TabDemand, Roles.Installer),
                 new Rule(CitizenId.TabSoftware, Roles.Admin),
                 new Rule(CitizenId.TabSoftware, Roles.Installer),
                 new Rule(CitizenId.TabSoftware, Roles.User),

@@ -70,6 +70,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             bypassViewModel = new BypassSettingsViewModel();
             autoSetpointViewModel = new AutoSetpointSettingsViewModel();
             defrostViewModel = new DefrostSettingsViewModel();
+            houseViewModel.HousingKindChanged += boardInfoViewModal.UpdateProgramm11BySocial;
             settingParts = new ObservableCollection<SettingPartViewModel>
                 {
                     new SettingPartViewModel(CitizenId.SettingWeekProg11, ResetSettingsAvailable.Allowed),
