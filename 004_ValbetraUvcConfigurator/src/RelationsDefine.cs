@@ -47,7 +47,7 @@ namespace Valbetra.Uvc.Configurator
             // 注册视图
             container.RegisterType<Valbetra.Uvc.Configurator.View.ISplashView, SplashWindow>();
             container.RegisterType<Valbetra.Uvc.Configurator.View.IPasswordView, PasswordWindow>();
-            container.RegisterType<IConfiguratorView, ConfiguratorWindow>();
+            container.RegisterType<IConfiguratorView, ConfiguratorWindow>(new ContainerControlledLifetimeManager());
             // 注册视图模型及关联
             container.RegisterType<ISplashViewModel, SplashViewModel>(new ContainerControlledLifetimeManager());
             container.RegisterType<IConfiguratorViewModel, ConfiguratorViewModel>(new ContainerControlledLifetimeManager());
