@@ -89,6 +89,20 @@ namespace Tests.Configurator
         }
 
         [Fact]
+        public void TheCalibrationTabListsTheInitialRunThenTheWeeklyOnes()
+        {
+            Registrations.Ensure();
+            var vm = new CalibrationViewModel();
+
+            vm.UpdateLogData(new CalibrationStorageMock());
+
+            var states = vm.Entries.Select(e => e.State).ToArray();
+            Assert.Equal(4, states.Length);
+            Assert.Equal(Resources.ServoflowCalibration_CalibrationStateInitial, states[0]);
+            Assert.All(states.Skip(1), s => Assert.Equal(Resources.ServoflowCalibration_CalibrationStateWeekly, s));
+        }
+
+        [Fact]
         public void ShortOrErasedLogsGiveNoLog()
         {
             Assert.Null(new AlarmsParser().ParseData(Words(new ushort[] {1})));
