@@ -30,6 +30,9 @@ namespace Tests.Configurator
                 c.RegisterInstance(new RealTimeDataBase(storage), new ContainerControlledLifetimeManager());
                 c.RegisterInstance(new WeekProgramEditorViewModel(), new ContainerControlledLifetimeManager());
                 c.RegisterType<IBoardInfoViewModal, BoardInfoViewModal>(new ContainerControlledLifetimeManager());
+                c.RegisterType<IDiagramViewModel, DiagramViewModel>(new ContainerControlledLifetimeManager());
+                c.RegisterType<IMainTabViewModel, MainTabViewModel>(new ContainerControlledLifetimeManager());
+                c.RegisterType<ISettingsViewModel, SettingsViewModel>(new ContainerControlledLifetimeManager());
                 done = true;
             }
         }

@@ -1,0 +1,24 @@
+using Unity;
+using Valbetra.Uvc.Configurator.ViewModels;
+using Valbetra.Uvc.Core;
+using Xunit;
+
+namespace Tests.Configurator
+{
+    public class CompositionTests
+    {
+        [Fact]
+        public void TheMainTabAndTheSettingsShareOneBoardInfoAndItsWeekProgramEditor()
+        {
+            Registrations.Ensure();
+            var c = InstanceManager.Container;
+
+            var mainTab = c.Resolve<IMainTabViewModel>();
+            var settings = c.Resolve<ISettingsViewModel>();
+
+            Assert.Same(mainTab.BoardInfoViewModal, settings.BoardInfoViewModal);
+            Assert.Same(c.Resolve<WeekProgramEditorViewModel>(), settings.BoardInfoViewModal.WeekProgramEditorViewModel);
+            Assert.Same(c.Resolve<IDiagramViewModel>(), mainTab.DiagramViewModel);
+        }
+    }
+}
