@@ -349,6 +349,12 @@ namespace Valbetra.Uvc.Configurator
                         ParameterNames.CalibrationRequest, ParameterNames.CalibrationData, ParameterNames.ExternalSealOpen,
                         ParameterNames.CoolModeActiveInput, ParameterNames.IdentificationBlinkDigits
                     };
+            // The values the main screen shows are polled too, so the diagram and the bars stay live.
+            foreach (IRtdbDependent dependent in new IRtdbDependent[] {this.confVm.MainTabViewModel.DiagramViewModel,
+                         this.confVm.MainTabViewModel.BoardInfoViewModal, this.confVm.GeneralInformationViewModel, this.confVm.AlarmsBarViewModel})
+            {
+                regs.AddRange(dependent.GetDependending());
+            }
             // The setting is a semicolon-separated list of enum names, for example
             // "RhMean;Co2Average". Empty parts, such as the one after a trailing ';', are skipped.
             // A name that does not parse is logged as a warning and skipped, so one bad entry does
