@@ -61,6 +61,25 @@ namespace Tests.Configurator
             Assert.Equal(tmin.RawValue, board.GetUInt32(Register(ParameterNames.BypassTmin)));
         }
 
+        /// <summary>
+        /// FindDevice shows a message box on a port enumeration failure, so Mono can't compile it;
+        /// its probe of one port, which a silent port fails and FindDevice then skips, runs here.
+        /// </summary>
+        [Fact]
+        public void TheStartupProbeReadsABoardAndASilentPortFails()
+        {
+            Registrations.Ensure();
+            var runner = new DeviceRunner();
+            var probe = typeof(DeviceRunner).GetMethod("GetUintFromBoard", BindingFlags.NonPublic | BindingFlags.Instance);
+            var board = new BoardStandIn();
+            board.SetUInt32(Register(ParameterNames.DeviceSerialNumberLow), 0x00012345);
+
+            Assert.Equal(0x00012345u, probe.Invoke(runner, new object[] {new ModbusSerialTransport(board), ParameterNames.DeviceSerialNumberLow}));
+            var silent = new ModbusSerialTransport(new BoardStandIn(address: 7));
+            var failure = Assert.Throws<TargetInvocationException>(() => probe.Invoke(runner, new object[] {silent, ParameterNames.FirmwareVersion}));
+            Assert.IsType<TimeoutException>(failure.InnerException);
+        }
+
         [Fact]
         public void DemoValuesReachTheDataManagerThroughTheDemoStorage()
         {
