@@ -54,10 +54,10 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// </summary>
         public SettingsViewModel() : base(CitizenId.TabSettings)
         {
-            // The editor and the board info are the shared instances, so the program edited here
-            // is the one the board info saves.
-            weekProgramEditorViewModel = InstanceManager.Container.Resolve<WeekProgramEditorViewModel>();
+            // The board info is the shared instance, and its editor is the one edited here, so the
+            // program edited is the one the board info saves.
             boardInfoViewModal = InstanceManager.Container.Resolve<IBoardInfoViewModal>();
+            weekProgramEditorViewModel = boardInfoViewModal.WeekProgramEditorViewModel;
             networkSettingsViewModel = new NetworkSettingsViewModel();
             currentSettingPart = null;
 
