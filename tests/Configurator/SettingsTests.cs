@@ -55,17 +55,58 @@ namespace Tests.Configurator
             Assert.Equal(RtdbDataConverter.ToRaw(18).RawValue, Raw(afterheat.GetRtdbData())[ParameterNames.AfterHeaterT2Setpoint]);
         }
 
+        private SettingsViewModel SettingsOnTheBoard()
+        {
+            var settings = new SettingsViewModel();
+            settings.BoardInfoViewModal.SetDepending(dataManager);
+            settings.House.SetDepending(dataManager);
+            return settings;
+        }
+
         [Fact]
         public void TheFanStepsFollowTheBoardTypeAndAreSaved()
         {
-            var house = new HouseSettingsViewModel();
-            house.SetDepending(dataManager);
+            var settings = SettingsOnTheBoard();
+            var house = settings.House;
             Board(ParameterNames.FAN_STEP1_SETTING_ZALBELIX, RtdbDataConverter.ToRaw(0x01221E46u));
             Board(ParameterNames.SystemID, RtdbDataConverter.ToRaw((uint) BoardSystems.VALBETRA310 << 24));
 
             Assert.Equal(5, house.Fans.Count());
             Assert.All(house.Fans, f => Assert.EndsWith("ZALBELIX", f.ParamName.ToString()));
             Assert.Equal(0x01221E46u, Raw(house.GetRtdbData())[ParameterNames.FAN_STEP1_SETTING_ZALBELIX]);
+
+            Board(ParameterNames.SystemID, RtdbDataConverter.ToRaw((uint) BoardSystems.AP310 << 24));
+            Assert.Equal(BoardSystems.AP310, settings.BoardInfoViewModal.CurrentBoard);
+            Assert.All(house.Fans, f => Assert.EndsWith("WELMETIX", f.ParamName.ToString()));
+        }
+
+        [Fact]
+        public void APollPassKeepsTheUnitTypeFilterAndFanStepEdits()
+        {
+            var settings = SettingsOnTheBoard();
+            var boardInfo = settings.BoardInfoViewModal;
+            Board(ParameterNames.SystemID, RtdbDataConverter.ToRaw((uint) BoardSystems.VALBETRA310 << 24));
+            Board(ParameterNames.FilterCleaning, RtdbDataConverter.ToRaw(90u));
+            Board(ParameterNames.FAN_STEP1_SETTING_ZALBELIX, RtdbDataConverter.ToRaw(0x01221E46u));
+
+            boardInfo.CurrentBoard = BoardSystems.VALBETRA460;
+            boardInfo.FilterPeriod = 120;
+            var step1 = settings.House.Fans.Single(f => f.ParamName == ParameterNames.FAN_STEP1_SETTING_ZALBELIX);
+            step1.SpeedRatio = 50;
+            var rebuilt = 0;
+            ((System.Collections.Specialized.INotifyCollectionChanged) settings.House.Fans).CollectionChanged += (s, e) => rebuilt++;
+
+            var polled = boardInfo.GetDependending().Concat(new DiagramViewModel().GetDependending())
+                .Concat(new GeneralInformationViewModel().GetDependending()).Concat(new AlarmsBarViewModel().GetDependending());
+            foreach (var row in rtdb.GetBuffer().Where(r => polled.Contains(r.Name)).ToList())
+                Board(row.Name, row.Raw);
+
+            Assert.Equal(0, rebuilt);
+            var saved = Raw(boardInfo.GetRtdbData());
+            Assert.Equal((uint) BoardSystems.VALBETRA460, saved[ParameterNames.SystemType]);
+            Assert.Equal(120u, saved[ParameterNames.FilterCleaning]);
+            Assert.Equal(step1.GetParamData().RawValue, Raw(settings.House.GetRtdbData())[ParameterNames.FAN_STEP1_SETTING_ZALBELIX]);
+            Assert.NotEqual(0x01221E46u, step1.GetParamData().RawValue);
         }
 
         [Fact]

@@ -100,10 +100,14 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                 isWeekProgramState = dataManager.CurrentBLState.Value == BoardBusinessLogicStates.WeekProgram;
                 RaisePropertyChanged("IsWeekProgramState");
             };
+            BoardSystems? reportedBoard = null;
             dataManager.SystemID.Changed += () =>
             {
                 foreach (var c in boardComponents)
                     c.IsSelected = dataManager.SystemID.CheckComponent(c.Id);
+                // Each poll reads the type again: only a new type from the board drops the user's pick.
+                if (reportedBoard == dataManager.SystemID.BoardSystems) return;
+                reportedBoard = dataManager.SystemID.BoardSystems;
                 ResetSystemType();
             };
             dataManager.ActiveComponets.Changed += () =>
@@ -138,8 +142,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             return new[]
             {
                 ParameterNames.CurrentBLState, ParameterNames.SystemID, ParameterNames.ActiveComponents,
-                ParameterNames.Hac1Components, ParameterNames.DateandTime, ParameterNames.FilterRemainingTime,
-                ParameterNames.FilterCleaning
+                ParameterNames.Hac1Components, ParameterNames.DateandTime, ParameterNames.FilterRemainingTime
             };
         }
 

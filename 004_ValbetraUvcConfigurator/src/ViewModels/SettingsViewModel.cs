@@ -71,6 +71,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             autoSetpointViewModel = new AutoSetpointSettingsViewModel();
             defrostViewModel = new DefrostSettingsViewModel();
             houseViewModel.HousingKindChanged += boardInfoViewModal.UpdateProgramm11BySocial;
+            boardInfoViewModal.BoardTypeChanged += houseViewModel.BoardSystemHandle;
             settingParts = new ObservableCollection<SettingPartViewModel>
                 {
                     new SettingPartViewModel(CitizenId.SettingWeekProg11, ResetSettingsAvailable.Allowed),
