@@ -3,14 +3,17 @@ using System;
 namespace Valbetra.Uvc.Configurator.ViewModels
 {
     /// <summary>
-    /// One fan of the manual calibration: its speed within the range of its flow table, the
-    /// picture of its connection and the part of the panel the current step works on.
+    /// One fan of the manual calibration: its speed within the board's speed range, the flow
+    /// range of its table, the picture of its connection and the part of the panel the current
+    /// step works on.
     /// </summary>
     public class AirFlowViewModel : ScopeViewModel
     {
         private string title;
         private string imagePath;
         private bool speedEnabled;
+        private double speedMin;
+        private double speedMax;
 
         public string Title
         {
@@ -42,10 +45,37 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             }
         }
 
+        /// <summary>
+        /// The slider's range: the board's speed range, apart from the flow range of the table.
+        /// </summary>
+        public double SpeedMin
+        {
+            get { return speedMin; }
+            set
+            {
+                speedMin = value;
+                RaisePropertyChanged("SpeedMin");
+            }
+        }
+
+        public double SpeedMax
+        {
+            get { return speedMax; }
+            set
+            {
+                speedMax = value;
+                RaisePropertyChanged("SpeedMax");
+            }
+        }
+
         public double Speed
         {
             get { return Value; }
-            set { Value = value; }
+            set
+            {
+                Value = value;
+                RaisePropertyChanged("Speed");
+            }
         }
 
         public event Action<double> SpeedChanged

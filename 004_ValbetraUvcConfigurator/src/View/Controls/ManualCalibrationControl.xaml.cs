@@ -24,13 +24,34 @@ namespace Valbetra.Uvc.Configurator.View.Controls
         private void ManualCalibrationControlDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             var old = e.OldValue as IManualCalibrationViewModel;
-            if (old != null) old.Stepped -= ShowStep;
+            if (old != null)
+            {
+                old.Stepped -= ShowStep;
+                old.InitHadler -= Init;
+            }
             var vm = e.NewValue as IManualCalibrationViewModel;
             if (vm == null) return;
             exAirFlow.ViewModel = vm.ExAirFlowVm;
             supAirFlow.ViewModel = vm.SupAirFlowVm;
             vm.Stepped += ShowStep;
+            vm.InitHadler += Init;
             ShowStep();
+        }
+
+        /// <summary>
+        /// Hands the board's speed range and speeds to the two fans, so the sliders start there and
+        /// a move of one sends the other fan's current speed.
+        /// </summary>
+        private void Init(double speedMax, double speedMin, double exSpeed, double supSpeed)
+        {
+            var vm = (IManualCalibrationViewModel) DataContext;
+            foreach (var fan in new[] { vm.ExAirFlowVm, vm.SupAirFlowVm })
+            {
+                fan.SpeedMin = speedMin;
+                fan.SpeedMax = speedMax;
+            }
+            vm.ExAirFlowVm.Speed = exSpeed;
+            vm.SupAirFlowVm.Speed = supSpeed;
         }
 
         /// <summary>
