@@ -349,11 +349,12 @@ namespace Valbetra.Uvc.Configurator
                         ParameterNames.CalibrationRequest, ParameterNames.CalibrationData, ParameterNames.ExternalSealOpen,
                         ParameterNames.CoolModeActiveInput, ParameterNames.IdentificationBlinkDigits
                     };
-            // The values the main screen shows are polled too, so the diagram and the bars stay live.
+            // The values the main screen shows are polled too, so the diagram and the bars stay live;
+            // a value already in the list is read once a pass.
             foreach (IRtdbDependent dependent in new IRtdbDependent[] {this.confVm.MainTabViewModel.DiagramViewModel,
                          this.confVm.MainTabViewModel.BoardInfoViewModal, this.confVm.GeneralInformationViewModel, this.confVm.AlarmsBarViewModel})
             {
-                regs.AddRange(dependent.GetDependending());
+                regs.AddRange(dependent.GetDependending().Except(regs).ToList());
             }
             // The setting is a semicolon-separated list of enum names, for example
             // "RhMean;Co2Average". Empty parts, such as the one after a trailing ';', are skipped.
