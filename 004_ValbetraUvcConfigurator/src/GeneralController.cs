@@ -163,6 +163,10 @@ namespace Valbetra.Uvc.Configurator
                     // Gives the board 2.5 s after the flag write before the week step goes on.
                     Thread.Sleep(2500);
                 };
+            this.confVm.CalibrationViewModel.Exit += () =>
+                {
+                    boardCmn.ParamsWrite(new[]{new ParameterRawData(ParameterNames.HmiOverrideModeRequest, RtdbDataConverter.ToRaw((uint)BoardBusinessLogicStates.Servoflow))});
+                };
             this.confVm.AlarmLogViewModel.AcknowledgeSelected += dt=>this.boardCmn.ParamsWrite(new[]
                 {
                     new ParameterRawData(ParameterNames.WriteLogAcknowledge, 
