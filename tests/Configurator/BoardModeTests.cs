@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Threading;
 using System.Xml.Linq;
+using Melbeto.Communication.Core;
 using Melbeto.Communication.Modbus.Transports;
 using Stubs.Board;
 using Valbetra.Uvc.Configurator.Models;
@@ -65,6 +66,61 @@ namespace Tests.Configurator
         /// FindDevice shows a message box on a port enumeration failure, so Mono can't compile it;
         /// its probe of one port, which a silent port fails and FindDevice then skips, runs here.
         /// </summary>
+        [Fact]
+        public void AWeekProgramExchangeThatFailsLeavesTheWorkerRunning()
+        {
+            var board = new BoardStandIn();
+            var line = new FailingTransport(new ModbusSerialTransport(board), 2);
+            var communicator = new BoardCommunicator(line, 1, Dispatcher.CurrentDispatcher);
+            communicator.WriteWeekProgram(Valbetra.Uvc.Configurator.Models.DayProgramCollection.CreateEmpty());
+            communicator.DoWork();
+            var clock = Stopwatch.StartNew();
+            while (line.Failures > 0 && clock.ElapsedMilliseconds < 5000)
+                Thread.Sleep(20);
+
+            var tmin = RtdbDataConverter.ToRaw(14.5f);
+            communicator.ParamsWrite(new[] {new ParameterRawData(ParameterNames.BypassTmin, tmin)});
+            clock.Restart();
+            while (board.GetUInt32(Register(ParameterNames.BypassTmin)) != tmin.RawValue && clock.ElapsedMilliseconds < 5000)
+                Thread.Sleep(20);
+            communicator.EndWork();
+
+            Assert.Equal(tmin.RawValue, board.GetUInt32(Register(ParameterNames.BypassTmin)));
+        }
+
+        /// <summary>Its first sends fail as on an unplugged line; the rest reach the board.</summary>
+        private sealed class FailingTransport : ITransport
+        {
+            private readonly ITransport board;
+            public volatile int Failures;
+
+            public FailingTransport(ITransport board, int failures)
+            {
+                this.board = board;
+                Failures = failures;
+            }
+
+            public byte[] Send(byte[] data)
+            {
+                if (Failures > 0)
+                {
+                    Failures--;
+                    throw new TimeoutException("The line is down.");
+                }
+                return board.Send(data);
+            }
+
+            public bool Connect() { return board.Connect(); }
+            public bool IsConnected { get { return board.IsConnected; } }
+            public int ReceiveTimeout { get; set; }
+            public int SendTimeout { get; set; }
+            public void ForceReset() { }
+            public void Flush() { }
+            public byte[] Receive() { return board.Receive(); }
+            public void Disconnect() { board.Disconnect(); }
+            public void Dispose() { board.Dispose(); }
+        }
+
         [Fact]
         public void TheStartupProbeReadsABoardAndASilentPortFails()
         {

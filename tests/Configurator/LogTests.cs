@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Melbeto.Communication.Modbus.DataTypes;
 using Melbeto.Communication.Modbus.Transports;
 using Stubs.Board;
@@ -65,6 +67,46 @@ namespace Tests.Configurator
             Assert.True(alarms[0].Acknowledge);
             Assert.Equal(Time.AddMinutes(5), alarms[1].TimeStamp);
             Assert.False(alarms[1].Acknowledge);
+        }
+
+        [Fact]
+        public void AWrappedAlarmLogKeepsEachEntryInItsSlot()
+        {
+            var entries = Enumerable.Range(0, 100).Select(i => Tuple.Create(Time.AddMinutes(i), (byte) 0x02)).ToArray();
+            var bytes = AlarmLog(entries);
+            bytes.RemoveRange(0, 8);
+            bytes.InsertRange(0, BitConverter.GetBytes(3).Concat(BitConverter.GetBytes(100)));
+
+            var alarms = new AlarmsParser().ParseData(Words(ToRegisters(bytes))).Entries.ToArray();
+
+            Assert.Equal(entries.Select(e => e.Item1), alarms.Select(a => a.TimeStamp));
+        }
+
+        [Fact]
+        public void ALogReadFromABoardThatNeverAnswersFails()
+        {
+            var reader = new AlarmsReader();
+            reader.SetDevice(new ModbusSerialTransport(new BoardStandIn(address: 7)));
+
+            var read = Task.Run(() => reader.ReadDataFromDevice(new ProgressMaster()));
+
+            Assert.True(read.Wait(5000));
+            Assert.False(read.Result);
+            Assert.Null(reader.GetOutBuffer());
+        }
+
+        [Fact]
+        public void ALogReadStoppedBeforeItStartsSkipsTheReadAndStillReports()
+        {
+            Registrations.Ensure();
+            var manager = new LogsManager(new Valbetra.Uvc.Configurator.Models.DeviceRunner());
+            var reported = new ManualResetEventSlim();
+            manager.AlarmLogReaded += (s, e) => reported.Set();
+
+            Assert.Equal(LogReadRequestResult.Accepted, manager.StartReadAlarms());
+            manager.Stop();
+
+            Assert.True(reported.Wait(2000));
         }
 
         [Fact]

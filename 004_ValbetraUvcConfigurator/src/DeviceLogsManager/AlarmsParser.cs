@@ -44,9 +44,9 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
                 int bufferPosition = 0;
                 // The first two words give the current entry index. The next two give the maximum
                 // entry count.
-                int currEntryStart = (UInt16) inputBuffer[bufferPosition] + 65535*(UInt16) inputBuffer[bufferPosition + 1];
+                int currEntryStart = (UInt16) inputBuffer[bufferPosition] + 65536*(UInt16) inputBuffer[bufferPosition + 1];
                 bufferPosition += 2;
-                int maxEntryStart = (UInt16) inputBuffer[bufferPosition] + 65535*(UInt16) inputBuffer[bufferPosition + 1];
+                int maxEntryStart = (UInt16) inputBuffer[bufferPosition] + 65536*(UInt16) inputBuffer[bufferPosition + 1];
                 // Entries start at byte 8, after the four header words.
                 bufferPosition = 8;
                 // A zero maximum means an empty log. The result then holds a null header and null
@@ -60,13 +60,17 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
                         var count = (buffer.Length - 8)/5;
                         resultLog = new AlarmLogEntry[count];
 
-                        for (int i = currEntryStart + 1; i < count; i++)
+                        // The log has wrapped: entries from the current index to the end are read
+                        // here, each into its own slot; the loop below reads those before it.
+                        bufferPosition = 8 + currEntryStart*5;
+                        for (int i = currEntryStart; i < count; i++)
                         {
                             int timeStamp = BitConverter.ToInt32(buffer, bufferPosition);
                             bufferPosition += 4;
                             byte v = buffer[bufferPosition++];
                             resultLog[i] = ParseEntry(timeStamp, v);
                         }
+                        bufferPosition = 8;
                     }
                     else
                     {

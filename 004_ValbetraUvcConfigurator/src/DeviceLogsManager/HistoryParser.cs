@@ -186,7 +186,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
                         int k = 2 + (i * (size + 2));
                         // Each record needs words k through k + 26. A record cut short at the end
                         // of the buffer is dropped.
-                        if (k + 26 > inputBuffer.Length)
+                        if (k + 26 >= inputBuffer.Length)
                         {
                             break;
                         }

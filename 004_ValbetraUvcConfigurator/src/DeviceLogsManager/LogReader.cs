@@ -148,6 +148,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
                                             catch (Exception ex)
                                             {
                                                 logger.WarnException("Response x14 not correct!", ex);
+                                                result = false;
                                             }
 
                                         }
@@ -167,9 +168,12 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
                         catch (Exception ex)
                         {
                             logger.WarnException("Crash during read! errorCount : " + errorCount + ex.Message, ex);
-                            // An exception sends the same chunk again. It does not go through the
-                            // parse-retry counter.
-                            continue;
+                            // An exception sends the same chunk again, counted with the parse
+                            // retries; past them the file fails as below.
+                            if (++errorCount <= 5)
+                                continue;
+                            result = false;
+                            fileFailed = true;
                         }
                         break;
                     } while (true);
@@ -215,13 +219,13 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
         /// </summary>
         public void BufferToFile(string nameFile)
         {
-            BinaryWriter bw = new BinaryWriter(File.Open(nameFile, FileMode.Create));
-
-            foreach (Word element in outbuffer)
+            using (BinaryWriter bw = new BinaryWriter(File.Open(nameFile, FileMode.Create)))
             {
-                bw.Write((ushort)element);
+                foreach (Word element in outbuffer)
+                {
+                    bw.Write((ushort)element);
+                }
             }
-            bw.Close();
         }
         public void BufferFromFile(string nameFile)
         {

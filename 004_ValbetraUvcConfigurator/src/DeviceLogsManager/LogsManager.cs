@@ -98,8 +98,9 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
         {
 
             #region Read from device.
-            // Disposing first stops any further tick of the long-period timer.
-            this.timer.Dispose();
+            // Disposing first stops any further tick of the long-period timer. Stop may already
+            // have cleared the field, so it is read once.
+            this.timer?.Dispose();
             if (this.isReading)
             {
                 // A new progress source per read; unsubscribing afterwards keeps it from holding
@@ -124,7 +125,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
         private void ReadHistoryFromDevice(object data)
         {
             #region Read from device.
-            this.timer.Dispose();
+            this.timer?.Dispose();
             if (this.isReading)
             {
                 var progressMaster = new ProgressMaster();
@@ -145,7 +146,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
         private void ReadCalibrationFromDevice(object data)
         {
             #region Read from device.
-            this.timer.Dispose();
+            this.timer?.Dispose();
             if (this.isReading)
             {
                 var progressMaster = new ProgressMaster();

@@ -302,10 +302,10 @@ namespace Valbetra.Uvc.Configurator.Utils
 
                 RaiseWeekProgramReaded(newProg);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 RaiseWeekProgramReaded(null);
-                throw;
+                logger.Error("Week program not read", ex);
             }
             finally
             {
@@ -338,9 +338,17 @@ namespace Valbetra.Uvc.Configurator.Utils
             prgs.AddRange(DayProgramUtility.Convert(newProg[DayOfWeek.Saturday], DayOfWeek.Saturday));
             prgs.AddRange(DayProgramUtility.Convert(newProg[DayOfWeek.Sunday], DayOfWeek.Sunday));
 
-            foreach (var prog in prgs)
+            try
             {
-                WriteParameterToRtdb(prog);
+                foreach (var prog in prgs)
+                {
+                    WriteParameterToRtdb(prog);
+                }
+            }
+            catch (Exception ex)
+            {
+                // The read-back queued with the write shows what the board now holds.
+                logger.Error("Week program not write to RTDB", ex);
             }
         }
 
@@ -464,7 +472,7 @@ namespace Valbetra.Uvc.Configurator.Utils
             else
             {
                 // The exception is rethrown as is. WorkWrite logs it per parameter and continues,
-                // while WorkWeekProgWrite lets it escape.
+                // while WorkWeekProgWrite logs it and stops the program write.
                 throw result.Exception;
             }
         }
