@@ -138,6 +138,53 @@ namespace Tests.Configurator
             var monday = DayProgramUtility.Convert(editor.GetWeek11Program()[System.DayOfWeek.Monday], System.DayOfWeek.Monday).ToArray();
             Assert.Equal(ParameterNames.DayProgram_Monday_1, monday[1].Name);
             Assert.Equal(0x41111111u, monday[1].Data.RawValue);
+
+            editor.SetSpeedCommand.Execute(WeekProgramHourState.Demand2);
+            Assert.True(monday8.IsDemand);
+            Assert.False(monday8.IsIncorrect);
+        }
+
+        /// <summary>
+        /// The load-finished event and a part's selection also requery WPF's commands, which Mono
+        /// lacks, so the fields they set are set directly.
+        /// </summary>
+        [Fact]
+        public void SaveNeedsASelectedPart()
+        {
+            var settings = new SettingsViewModel();
+            System.Action<string, object> set = (field, value) => typeof(SettingsViewModel)
+                .GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(settings, value);
+            set("isCanChange", true);
+            Assert.False(settings.SaveSettingsCommand.CanExecute(null));
+
+            set("currentSettingPart", settings.Defrost);
+            Assert.True(settings.SaveSettingsCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void TheDefrostTemperatureLimitsAreReadAndSavedAsFloats()
+        {
+            var defrost = new DefrostSettingsViewModel();
+            defrost.SetDepending(dataManager);
+
+            Board(ParameterNames.ExhaustHighTempLimit, RtdbDataConverter.ToRaw(9f));
+
+            Assert.Equal(9, defrost.ExhaustTempUpLimit.Value);
+            Assert.Equal(RtdbDataConverter.ToRaw(9d).RawValue, Raw(defrost.GetRtdbData())[ParameterNames.ExhaustHighTempLimit]);
+        }
+
+        [Fact]
+        public void TheCalibrationFlowFollowsTheFanControlAndCalibrationFlows()
+        {
+            var fans = new CalibrationFansStatusViewModel();
+            fans.SetDepending(dataManager);
+
+            Board(ParameterNames.InitialCalDone, RtdbDataConverter.ToRaw(1u));
+            Board(ParameterNames.CalibrationFlow, RtdbDataConverter.ToRaw(200u));
+            Board(ParameterNames.WeeklyCalibrationFlowEx, RtdbDataConverter.ToRaw(100u));
+            Board(ParameterNames.ExtractFANCtrl, RtdbDataConverter.ToRaw(50u));
+
+            Assert.Equal("100", fans.ExhaustFlow);
         }
 
         [Fact]

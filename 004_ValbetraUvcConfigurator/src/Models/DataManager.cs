@@ -72,7 +72,7 @@ namespace Valbetra.Uvc.Configurator.Models
             AfterHeaterT5Setpoint = new IntRtdbDataHandler(I(P.AfterHeaterT5Setpoint));
             OutdoorTempLimit = new FloatRtdbDataHandler(F(P.DefrostNightTempLimit));
             DefrostTempLowLimit = new FloatRtdbDataHandler(F(P.ExhaustLowTempLimit));
-            DefrostTempUpLimit = new UIntRtdbDataHandler(U(P.ExhaustHighTempLimit));
+            DefrostTempUpLimit = new FloatRtdbDataHandler(F(P.ExhaustHighTempLimit));
             DefrostEffLimit = new FloatRtdbDataHandler(F(P.DefrostEffLimit));
             DefrostMinTimeBefore = new UIntRtdbDataHandler(U(P.DefrostMinTimeBefore));
             DefrostMinTime = new UIntRtdbDataHandler(U(P.DefrostMinTime));
@@ -229,7 +229,7 @@ namespace Valbetra.Uvc.Configurator.Models
 
         public FloatRtdbDataHandler DefrostTempLowLimit { get; private set; }
 
-        public UIntRtdbDataHandler DefrostTempUpLimit { get; private set; }
+        public FloatRtdbDataHandler DefrostTempUpLimit { get; private set; }
 
         public FloatRtdbDataHandler DefrostEffLimit { get; private set; }
 

@@ -17,7 +17,8 @@ namespace Valbetra.Uvc.Rtdb
         {
             ParameterNames.Termo1, ParameterNames.Termo2, ParameterNames.Termo3, ParameterNames.Termo4,
             ParameterNames.Termo5, ParameterNames.BypassTmin, ParameterNames.BypassTmax,
-            ParameterNames.DefrostNightTempLimit, ParameterNames.ExhaustLowTempLimit, ParameterNames.DefrostEffLimit,
+            ParameterNames.DefrostNightTempLimit, ParameterNames.ExhaustLowTempLimit, ParameterNames.ExhaustHighTempLimit,
+            ParameterNames.DefrostEffLimit,
             ParameterNames.PressOut1, ParameterNames.PressOut2, ParameterNames.Temp_TA, ParameterNames.Temp_TB,
             ParameterNames.Temp_TC_TO, ParameterNames.Temp_TD_TI, ParameterNames.Temp_TE_TOANogreb,
             ParameterNames.Alarm_StatusD9, ParameterNames.Alarm_StatusD10, ParameterNames.Alarm_StatusD11,

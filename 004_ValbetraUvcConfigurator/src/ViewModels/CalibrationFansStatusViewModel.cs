@@ -157,9 +157,14 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 			supFanCtrl.Changed += FanCtrlChanged;
 			extFanCtrl.Changed += FanCtrlChanged;
 
-			// Flow is recalculated only when the nominal exhaust flow changes, not when fan
-			// control or calibration values change.
+			// Flow is recalculated when the fan control or a calibration flow it is computed from
+			// changes.
 			nominalFlowEx.Changed += FlowChanged;
+			supFanCtrl.Changed += FlowChanged;
+			extFanCtrl.Changed += FlowChanged;
+			calFlow.Changed += FlowChanged;
+			weeklyCalFlowEx.Changed += FlowChanged;
+			weeklyCalFlowSupl.Changed += FlowChanged;
 
 			dataManager.InitialCalDone.Changed += () =>
 			{

@@ -169,7 +169,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
 					new Rtdb.Models.ParameterRawData(
 									Rtdb.ParameterNames.ExhaustHighTempLimit,
-									Rtdb.RtdbDataConverter.ToRaw((uint)exhaustTempUpLimit.Value)),
+									Rtdb.RtdbDataConverter.ToRaw((double)exhaustTempUpLimit.Value)),
 					
 					new Rtdb.Models.ParameterRawData(
 									Rtdb.ParameterNames.DefrostEffLimit,

@@ -145,6 +145,10 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                 break;
 
                 case WeekProgramHourState.Demand1:
+                case WeekProgramHourState.Demand2:
+                case WeekProgramHourState.Demand3:
+                case WeekProgramHourState.Demand4:
+                case WeekProgramHourState.Demand5:
                 this.isDemand = true;
                 break;
 

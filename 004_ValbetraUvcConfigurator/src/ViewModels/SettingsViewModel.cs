@@ -190,7 +190,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// <returns></returns>
         private bool CanSave()
         {
-            return isCanChange;
+            return isCanChange && currentSettingPart != null;
         }
 
         /// <summary>
@@ -211,7 +211,6 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         private void OnSave()
         {
             IEnumerable<ParameterRawData> prmRawData = null;
-            // Throws if no part is selected; CanSave does not check the selection.
             switch (currentSettingPart.Id)
             {
                 case CitizenId.SettingWeekProg11:
