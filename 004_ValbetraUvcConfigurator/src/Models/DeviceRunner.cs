@@ -26,16 +26,14 @@ namespace Valbetra.Uvc.Configurator.Models
     public class DeviceRunner : IDeviceRunner
     {
         /// <summary>
-        /// Static but reassigned in every constructor, so two instances each created afterwards use
-        /// different locks.
+        /// Shared by every instance, so two scans never run at the same time.
         /// </summary>
-        private static object lockObject;
+        private static readonly object lockObject = new object();
         private readonly RtdbConstStorage rtdbShema;
         private string portName;
 
         public DeviceRunner()
         {
-            lockObject = new object();
             rtdbShema = InstanceManager.Container.Resolve<RtdbConstStorage>();
         }
 

@@ -488,6 +488,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             weeklyCanEnable.Changed += () =>
             {
                 this.isWeekCanEnadle = weeklyCanEnable.Value;
+                CommandManager.InvalidateRequerySuggested();
             };
 
             // Pushes whatever nominal flow is known at attach time into the view before any change

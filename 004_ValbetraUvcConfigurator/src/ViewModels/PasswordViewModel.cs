@@ -58,13 +58,13 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             var acc = this.accMan.GetAccount(this.user, p);
             if (acc != null)
             {
+                this.ShowErrorMessage = false;
                 this.resultAccont = acc;
                 // Rase event.
                 this.OnAuthorized(resultAccont);
             }
             else
             {
-                // The error flag is never cleared here, so it stays shown after a later success.
                 this.ShowErrorMessage = true;
             }
         }

@@ -176,16 +176,23 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
             bool? result = saveFileDlg.ShowDialog(Application.Current.MainWindow);
 
-            // Unlike import, write failures here are not caught.
+            // As with import, a write failure is shown to the user.
             if (result.Value)
             {
                 var converter = new HistoryLogCsvConverter();
 
                 StringBuilder message = converter.Convert(this.storage);
 
-                using (TextWriter writer = new StreamWriter(saveFileDlg.FileName))
+                try
                 {
-                    writer.Write(message);
+                    using (TextWriter writer = new StreamWriter(saveFileDlg.FileName))
+                    {
+                        writer.Write(message);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(Resources.Plot_ErrorSaveFileMessage + ex.Message, Resources.ErrorMessageDialogTitel);
                 }
             }
         }

@@ -59,9 +59,9 @@ namespace Valbetra.Uvc.Configurator.View.Controls
         public AirFlowViewModel ViewModel
         {
             get { return DataContext as AirFlowViewModel; }
-            // Each assignment adds another handler and never removes the old one; a null value
-            // throws after DataContext is set.
-            set { DataContext = value; value.Selected += afvm_Selected;}
+            // The previous view model's handler is removed; a null value throws after DataContext
+            // is set.
+            set { if (ViewModel != null) ViewModel.Selected -= afvm_Selected; DataContext = value; value.Selected += afvm_Selected;}
         }
     }
 }

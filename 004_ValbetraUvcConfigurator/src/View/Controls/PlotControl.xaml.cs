@@ -20,6 +20,12 @@ namespace Valbetra.Uvc.Configurator.View.Controls {
 			// into ViewModel.Chart.Series, so the enum order must match the array order.
 			foreach (C1.WPF.C1Chart.DataSeries dataItem in  charData.Children){
 				var kind = (SeriesKind)dataItem.Tag;
+				// A replaced or cleared view model lets go of the series before the new one takes
+				// them over, so a click toggles a series once.
+				var old = e.OldValue as IPlotViewModel;
+				if (old != null) old.Chart.Series[(int)kind].SelectChanged -= SvmSelectChanged;
+				dataItem.MouseUp -= ChildMouseUp;
+				if (ViewModel == null) continue;
 				var vm = ViewModel.Chart.Series[(int)kind];
 				vm.View = dataItem;
 
@@ -151,8 +157,8 @@ namespace Valbetra.Uvc.Configurator.View.Controls {
 		}
 
 		/// <summary>
-		/// Null until the DataContext is an IPlotViewModel; the handlers above assume it has been
-		/// set.
+		/// Null while the DataContext is not an IPlotViewModel; the series handlers above are
+		/// attached only while it is set.
 		/// </summary>
 		IPlotViewModel ViewModel { get { return DataContext as IPlotViewModel; } }
 
