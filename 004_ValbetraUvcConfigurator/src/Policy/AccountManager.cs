@@ -9,8 +9,9 @@ namespace Valbetra.Uvc.Configurator.Policy
     /// </summary>
     public class AccountManager : IAccountManager
     {
-        private const string AdminPass = "<admin-password>";
-        private const string InstallerPass = "<installer-password>";
+        // Application settings, so an installation sets its own in the program's .config file.
+        private readonly string AdminPass = Settings.Default.AdminPassword;
+        private readonly string InstallerPass = Settings.Default.InstallerPassword;
         private readonly Account[] accounts;
         private readonly string AdminName = Resources.Authentication_LoginName_Admin;
         private readonly string InstallerName = Resources.Authentication_LoginName_Installer;

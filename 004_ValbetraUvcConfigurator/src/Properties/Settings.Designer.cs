@@ -156,5 +156,23 @@ namespace Valbetra.Uvc.Configurator.Properties {
                 this["ShowAllAlarmsInLog"] = value;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("<admin-password>")]
+        public string AdminPassword {
+            get {
+                return ((string)(this["AdminPassword"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("<installer-password>")]
+        public string InstallerPassword {
+            get {
+                return ((string)(this["InstallerPassword"]));
+            }
+        }
     }
 }
