@@ -1,4 +1,6 @@
 using System;
+using System.Threading;
+using Melbeto.Communication.Core;
 using Melbeto.Communication.Modbus.DataTypes;
 using Melbeto.Communication.Modbus.Messages;
 using Melbeto.Communication.Modbus.Transports;
@@ -40,6 +42,42 @@ namespace Tests.Modbus
         {
             byte[] request = new X03RtuRequestMessage(7, new Word(0), new Word(1)).ToBytes();
             Assert.Throws<TimeoutException>(() => transport.Send(request));
+        }
+
+        [Fact]
+        public void AReceiveThatCannotTakeTheLockReturnsNoReply()
+        {
+            var observer = new HoldingObserver();
+            var held = new ModbusSerialTransport(board, observer);
+            var exchange = new Thread(() => held.Send(new X03RtuRequestMessage(1, new Word(0), new Word(1)).ToBytes()));
+            exchange.Start();
+            observer.Sending.WaitOne();
+
+            byte[] received = new byte[0];
+            var reader = new Thread(() => received = held.Receive());
+            reader.Start();
+            reader.Join();
+            observer.Release.Set();
+            exchange.Join();
+
+            Assert.Null(received);
+        }
+
+        /// <summary>Holds the transport's lock inside Send until released.</summary>
+        private sealed class HoldingObserver : ITrafficObserver
+        {
+            public readonly AutoResetEvent Sending = new AutoResetEvent(false);
+            public readonly ManualResetEvent Release = new ManualResetEvent(false);
+
+            public void OnSent(byte[] data)
+            {
+                Sending.Set();
+                Release.WaitOne();
+            }
+
+            public void OnKicked(byte[] data) { }
+
+            public void OnReceived(byte[] data) { }
         }
     }
 }

@@ -256,12 +256,13 @@ namespace Melbeto.Communication.Modbus.Transports
             finally
             {
                 // Runs even if a read throws, but in that case the exception propagates and this
-                // value is not returned.
-                output = inputBuffer.ToArray();
+                // value is not returned. Without the lock the buffer belongs to another exchange,
+                // so null is returned, as Send does.
+                output = entered ? inputBuffer.ToArray() : null;
                 if (entered)
                     Monitor.Exit(sincObj);
             }
-            if (observer != null) observer.OnReceived(output);
+            if (observer != null && output != null) observer.OnReceived(output);
             return output;
 
         }
