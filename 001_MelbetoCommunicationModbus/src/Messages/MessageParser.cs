@@ -351,6 +351,9 @@ namespace Melbeto.Communication.Modbus.Messages
             {
                 int lastIndex;
                 X14RtuSubResponse s = GetSubResponse(response, i, out lastIndex);
+                if (s == null)
+                    return new MessageParseResult(new MessageIsWrongException("Rtu x14 response message is not correct, sub-response at " +
+                                                                              i + " overruns the package"));
                 i = lastIndex + 1;
                 subResps.Add(s);
             }
