@@ -296,6 +296,7 @@ namespace Melbeto.Communication.Modbus.Transports
 
         public void Dispose()
         {
+            port.DataReceived -= PortDataReceived;
             Disconnect();
         }
 
