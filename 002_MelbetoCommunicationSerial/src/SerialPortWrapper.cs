@@ -315,7 +315,7 @@ namespace Melbeto.Communication.Serial
 
             try
             {
-                serialPort.Write(data, 0, text.Length);
+                serialPort.Write(data, 0, data.Length);
             }
             catch
             {
