@@ -28,12 +28,12 @@ namespace Tests.EltaNia
         }
 
         [Fact]
-        public void AReplyWithAWrongCrcFailsAndAFailedReadGivesFFFF()
+        public void AReplyWithAWrongCrcFailsAndAFailedReadGivesNull()
         {
             byte[] corrupt = (byte[]) Reply.Clone();
             corrupt[4] = 0x45;
             Assert.False(CrcMatches(corrupt));
-            Assert.Equal(new byte[] {0xFF, 0xFF}, new Board("NO_SUCH_PORT", 115200, false).ReadHoldRegister(24, 1));
+            Assert.Null(new Board("NO_SUCH_PORT", 115200, false).ReadHoldRegister(24, 1));
         }
     }
 }

@@ -67,7 +67,7 @@ namespace EltaNia.Modbus
                 System.Threading.Thread.Sleep(200);
                 byte[] response = new byte[_serialPort.BytesToRead];
                 if (_serialPort.BytesToRead > 0)
-                    _serialPort.Read(response, 0, _serialPort.BytesToRead);
+                    _serialPort.Read(response, 0, response.Length);
                 LogMessageToFile("ReadHoldRegister Read OK");
                 crc = ModbusCRC.Get(response, 0, response.Length - 2);
                 ushort crcResp = System.BitConverter.ToUInt16(response, response.Length - 2);
@@ -80,7 +80,7 @@ namespace EltaNia.Modbus
             catch (Exception ex)
             {
                 // Errors are only logged. Every failure, including no reply at all, surfaces as
-                // the two bytes 0xFF 0xFF.
+                // null.
                 LogMessageToFile("ReadHoldRegister " + ex.Message);
             }
             finally
@@ -90,7 +90,7 @@ namespace EltaNia.Modbus
             }
             if (recMsg!=null)
                 return recMsg;
-            return new byte[] { 0xFF, 0xFF };
+            return null;
         }
 
         /// <summary>
@@ -124,9 +124,9 @@ namespace EltaNia.Modbus
                 _serialPort.Write(sendmsg, 0, sendmsg.Length);
                 System.Threading.Thread.Sleep(50);
                 // Waits 50 ms, then polls up to 20 more times at 50 ms each, about one second in
-                // all.
+                // all, until the whole reply (address, function, count, data and CRC) is in.
                 int iStop = 20;
-                while (_serialPort.BytesToRead == 0)
+                while (_serialPort.BytesToRead < 5 + 2 * numRegisters)
                 {
                     iStop--;
                     System.Threading.Thread.Sleep(50);
@@ -135,7 +135,7 @@ namespace EltaNia.Modbus
                 }
                 byte[] response = new byte[_serialPort.BytesToRead];
                 if (_serialPort.BytesToRead > 0)
-                    _serialPort.Read(response, 0, _serialPort.BytesToRead);
+                    _serialPort.Read(response, 0, response.Length);
                 // Nine bytes is the shortest reply to a two-register read: address, function,
                 // count, four data bytes and CRC.
                 if (response.Length < 9)
