@@ -787,10 +787,11 @@ MessageBoxImage.Information, MessageBoxResult.Cancel, MessageBoxOptions.ServiceN
                         LogMessageToFile("Drive name " + di.Name);
                         // A drive with DONE or any parsed version ends detection in drive mode
                         // (FlashMode true), so the flashing worker skips waiting for the serial
-                        // port.
+                        // port. DONE without a version asks the user for it.
                         if (mvm.Result || mvm.fVersion!=-1)
                         {
                             e.Result = true;
+                            if (mvm.fVersion == -1) ManuaFW = true;
 
                             this.Dispatcher.BeginInvoke(new Action(() =>
                                 {
