@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using EltaNia.Modbus;
 using EltaNia.Modbus.Modbus;
 using Xunit;
@@ -34,6 +35,32 @@ namespace Tests.EltaNia
             corrupt[4] = 0x45;
             Assert.False(CrcMatches(corrupt));
             Assert.Null(new Board("NO_SUCH_PORT", 115200, false).ReadHoldRegister(24, 1));
+        }
+
+        [Fact]
+        public void ReceiveGivesNullWhileAnotherThreadHoldsTheTransport()
+        {
+            Type type = typeof(Board).Assembly.GetType("EltaNia.Modbus.Modbus.ModbusSerialPortTransport");
+            object transport = type.GetMethod("GetInstance").Invoke(null, null);
+            var held = new ManualResetEvent(false);
+            var release = new ManualResetEvent(false);
+            var holder = new Thread(() => { lock (transport) { held.Set(); release.WaitOne(); } });
+            holder.Start();
+            held.WaitOne();
+            object result = transport;
+            Exception error = null;
+            // Receive interrupts the thread it runs on when it gives up, so it gets its own thread.
+            var receiver = new Thread(() =>
+            {
+                try { result = type.GetMethod("Receive").Invoke(transport, new object[] {"COM1"}); }
+                catch (Exception ex) { error = ex.InnerException; }
+            });
+            receiver.Start();
+            receiver.Join();
+            release.Set();
+            holder.Join();
+            Assert.Null(error);
+            Assert.Null(result);
         }
     }
 }

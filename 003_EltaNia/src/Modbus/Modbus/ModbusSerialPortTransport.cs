@@ -215,14 +215,14 @@ namespace EltaNia.Modbus.Modbus
         public byte[] Receive(string address)
         {
             byte[] responseData = null;
+            if (!Monitor.TryEnter(_instance, 5000))
+            {
+                Thread.CurrentThread.Interrupt();
+                return null;
+            }
+
             try
             {
-                if (!Monitor.TryEnter(_instance, 5000))
-                {
-                    Thread.CurrentThread.Interrupt();
-                    return null;
-                }
-
                 address = address.ToUpper();
                 CheckConnection(address);
 
