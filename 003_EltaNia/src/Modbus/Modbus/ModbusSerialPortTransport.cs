@@ -258,8 +258,9 @@ namespace EltaNia.Modbus.Modbus
                                 int i = length;
 
                                 // Bytes are read one at a time until the last byte stored is the
-                                // marker, and never past the 512-byte buffer.
-                                while (i < _receiveBuffer.Length && _receiveBuffer[i - 1] != 0x7E)
+                                // marker at or past the expected frame end (see below), and never
+                                // past the 512-byte buffer.
+                                while (i < _receiveBuffer.Length && (_receiveBuffer[i - 1] != 0x7E || i < (byte)(_receiveBuffer[4] + 8)))
                                 {
                                     length += _ports[address].ReadArray(_receiveBuffer, i, 1);
                                     i++;
