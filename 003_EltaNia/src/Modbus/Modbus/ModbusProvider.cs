@@ -53,12 +53,12 @@ namespace EltaNia.Modbus.Modbus
         }
 
         /// <summary>
-        /// Sends one register through the 0x10 packer; a missing or mismatched reply is swallowed,
-        /// so a write never reports failure.
+        /// Sends one register to slave 1 through the 0x10 packer; a missing or mismatched reply
+        /// throws "Modbus error".
         /// </summary>
         private void WriteRTDBParameter(ushort _regAddress, byte[] _rtdbParam)
         {
-            ModbusFunctionPMR0x10 packFunction = new ModbusFunctionPMR0x10();
+            ModbusFunctionPMR0x10 packFunction = new ModbusFunctionPMR0x10() { SlaveAddress = 1 };
 
             byte[] buffForSend = packFunction.PackQueryCRC(_regAddress, 1, _rtdbParam);
 
@@ -81,8 +81,8 @@ namespace EltaNia.Modbus.Modbus
 
             try
             {
-                // An empty or short reply makes the length negative or the conversion throw; the
-                // empty catch hides both.
+                // An empty or short reply makes the length negative or the conversion throw; both
+                // surface as a Modbus error.
                 crc = ModbusCRC.Get(response, 0, response.Length - 2);
                 ushort crcsended = BitConverter.ToUInt16(response, response.Length - 2);
                 if (crc != crcsended)
@@ -92,7 +92,7 @@ namespace EltaNia.Modbus.Modbus
             }
             catch
             {
-
+                throw new Exception("Modbus error");
             }
             finally
             {
@@ -163,6 +163,7 @@ namespace EltaNia.Modbus.Modbus
                         System.Threading.Thread.Sleep(40);
                     }
                 }  
+                _serialPort.Close();
             }
             else
                 throw new Exception(string.Format("Error. File {0} is not exist", pathToFile));
@@ -191,7 +192,7 @@ namespace EltaNia.Modbus.Modbus
                             WriteFileRecord(153, (ushort)(i / BLOCK_RECORD_SIZE), (ushort)Num, bufferToSend);
                         }
                         catch
-                        {}
+                        { throw; }
                     }
                 _serialPort.Close();
                 // After all records, register 0x132 is set to 1 once the port is closed.
@@ -356,7 +357,7 @@ namespace EltaNia.Modbus.Modbus
 
         private void WriteFileRecord(ushort FileNumber, ushort RecordNumber, ushort RecordLength, byte[] writeData)
         {
-            // Addressed to slave 1 explicitly, while the other requests use the packer's default.
+            // Addressed to slave 1 explicitly, like the register write.
             ModbusFunctionWFR0x15 packModbusFunction = new ModbusFunctionWFR0x15() { SlaveAddress = 1 };
             byte[] buffForSend = packModbusFunction.PackQueryCRC(FileNumber, RecordNumber, RecordLength, writeData);
             ushort crc;
@@ -402,8 +403,9 @@ namespace EltaNia.Modbus.Modbus
             }
             catch
             {
-                // Any missing, short or bad-CRC reply surfaces as this exception, which stops
-                // WriteFile.
+                // Any missing, short or bad-CRC reply closes the port and surfaces as this
+                // exception, which stops WriteFile.
+                _serialPort.Close();
                 throw new Exception("Modbus error");
             }
         }
