@@ -1,4 +1,5 @@
 using System;
+using System.IO.Ports;
 using System.Threading;
 using EltaNia.Modbus;
 using EltaNia.Modbus.Modbus;
@@ -35,6 +36,14 @@ namespace Tests.EltaNia
             corrupt[4] = 0x45;
             Assert.False(CrcMatches(corrupt));
             Assert.Null(new Board("NO_SUCH_PORT", 115200, false).ReadHoldRegister(24, 1));
+        }
+
+        [Fact]
+        public void AFailedProviderReadThrowsInsteadOfGivingFFFF()
+        {
+            var provider = new ModbusProvider();
+            provider.Connect("NO_SUCH_PORT", 115200, 8, StopBits.One, Parity.None, 100);
+            Assert.ThrowsAny<Exception>(() => provider.ReadSingleHoldingRegister(24));
         }
 
         [Fact]

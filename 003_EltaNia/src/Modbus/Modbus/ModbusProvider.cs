@@ -117,15 +117,14 @@ namespace EltaNia.Modbus.Modbus
                 Array.Resize(ref varStored, _regAddress + numRegisters);
 
             byte[] buffRead = ReadRTDBParameter(_regAddress, numRegisters);
-            // Values are stored without byte reversal, unlike ReadSingleHoldingRegister, so cached
-            // words keep the wire's byte order swapped.
+            // Values are stored high byte first, as ReadSingleHoldingRegister reads them.
             for(int i =_regAddress;i<_regAddress+numRegisters;i++)
-                varStored.SetValue(BitConverter.ToUInt16(buffRead, (i - _regAddress)*2), i);
+                varStored.SetValue((ushort)(buffRead[(i - _regAddress)*2] << 8 | buffRead[(i - _regAddress)*2 + 1]), i);
         }
 
         public ushort ReadSingleHoldingRegister(ushort _regAddress)
         {
-            // On failure the read returns FF FF, so 0xFFFF is also what a failed read looks like.
+            // A failed read throws, so 0xFFFF is always a value the device sent.
             byte[] buffRead = ReadRTDBParameter(_regAddress,1);
             Array.Reverse(buffRead);
             return BitConverter.ToUInt16(buffRead, 0);
@@ -258,7 +257,7 @@ namespace EltaNia.Modbus.Modbus
             if (buffForReturn != null)
                 return buffForReturn;
             else
-                return new byte[] {0xFF, 0xFF};
+                throw new Exception("Modbus error");
         }
 
         private byte[] ReadRTDBParameter(ushort _regAddress, ushort numRegisters)
@@ -305,7 +304,7 @@ namespace EltaNia.Modbus.Modbus
             if (buffForReturn != null)
                 return buffForReturn;
             else
-                return new byte[] { 0xFF, 0xFF };
+                throw new Exception("Modbus error");
         }
 
         private byte[] ReadFileRecord(ushort FileNumber, ushort RecordNumber, ushort RecordLength)
@@ -352,7 +351,7 @@ namespace EltaNia.Modbus.Modbus
             if (buffForReturn != null)
                 return buffForReturn;
             else
-                return new byte[] { 0xFF, 0xFF };
+                throw new Exception("Modbus error");
         }
 
         private void WriteFileRecord(ushort FileNumber, ushort RecordNumber, ushort RecordLength, byte[] writeData)
