@@ -47,6 +47,15 @@ namespace Tests.EltaNia
         }
 
         [Fact]
+        public void CrcQueriesGoToTheSlaveAddressTheirReplyIsCheckedAgainst()
+        {
+            var holding = new ModbusFunctionRHR0x03 { SlaveAddress = 5 };
+            Assert.Equal(5, holding.PackQueryCRC(24, 1)[0]);
+            Assert.Equal(new byte[] {0x02, 0x44}, holding.UnPackResponse(new byte[] {0x05, 0x03, 0x02, 0x02, 0x44, 0, 0}));
+            Assert.Equal(5, new ModbusFunctionRIR0x04 { SlaveAddress = 5 }.PackQueryCRC(24, 1)[0]);
+        }
+
+        [Fact]
         public void ReceiveGivesNullWhileAnotherThreadHoldsTheTransport()
         {
             Type type = typeof(Board).Assembly.GetType("EltaNia.Modbus.Modbus.ModbusSerialPortTransport");

@@ -356,7 +356,7 @@ namespace EltaNia.Modbus.Modbus
 
         private void WriteFileRecord(ushort FileNumber, ushort RecordNumber, ushort RecordLength, byte[] writeData)
         {
-            // Addressed to slave 1 explicitly, like the register write.
+            // Addressed to slave 1 explicitly, which is also the packers' default.
             ModbusFunctionWFR0x15 packModbusFunction = new ModbusFunctionWFR0x15() { SlaveAddress = 1 };
             byte[] buffForSend = packModbusFunction.PackQueryCRC(FileNumber, RecordNumber, RecordLength, writeData);
             ushort crc;

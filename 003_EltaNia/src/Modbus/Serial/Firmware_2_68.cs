@@ -552,9 +552,9 @@ namespace EltaNia.Modbus.Modbus
 
         public ModBusFunctionBase()
         {
-            // Address 0 is the protocol's broadcast address, and slaves do not reply to a
-            // broadcast. Set SlaveAddress before any request that expects an answer.
-            slaveAddress = 0x00;
+            // Address 1 is the board's. Address 0 is the protocol's broadcast address, to which
+            // slaves do not reply.
+            slaveAddress = 0x01;
         }
     }
     /// <summary>
@@ -614,8 +614,7 @@ namespace EltaNia.Modbus.Modbus
             // Six frame bytes plus two zero bytes left for a CRC that this method does not
             // compute.
             QueryBuffer = new byte[(6) + 2];
-            // The address is always 0x01 here, whatever SlaveAddress holds.
-            QueryBuffer[0] = 0x01;
+            QueryBuffer[0] = slaveAddress;
             QueryBuffer[1] = numFunction;
             QueryBuffer[2] = (byte)(startRegister >> 8);
             QueryBuffer[3] |= (byte)(startRegister & 0xFF);
@@ -773,9 +772,9 @@ namespace EltaNia.Modbus.Modbus
         {
             startRegister = _startRegister;
             noPoints = _noPoints;
-            // Eight bytes with a fixed address of 0x01 and two zero bytes reserved for a CRC.
+            // Eight bytes, the last two zero and reserved for a CRC.
             QueryBuffer= new byte[(6) + 2];
-            QueryBuffer[0] = 0x01;
+            QueryBuffer[0] = slaveAddress;
             QueryBuffer[1] = numFunction;
             QueryBuffer[2] = (byte)(startRegister >> 8);
             QueryBuffer[3] |= (byte)(startRegister & 0xFF);
