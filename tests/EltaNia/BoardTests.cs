@@ -47,6 +47,15 @@ namespace Tests.EltaNia
         }
 
         [Fact]
+        public void QueriesHaveTheirFixedLengthsAndLengthByte()
+        {
+            Assert.Equal(new byte[] {0x01, 0x03, 0x00, 0x18, 0x00, 0x0A}, new ModbusFunctionRHR0x03().PackQuery(24, 10));
+            Assert.Equal(6, new ModbusFunctionRIR0x04().PackQuery(24, 10).Length);
+            byte[] record = new ModbusFunctionWFR0x15().PackQuery(1, 0, 4, new byte[4]);
+            Assert.Equal(record.Length - 3, record[2]);
+        }
+
+        [Fact]
         public void CrcQueriesGoToTheSlaveAddressTheirReplyIsCheckedAgainst()
         {
             var holding = new ModbusFunctionRHR0x03 { SlaveAddress = 5 };

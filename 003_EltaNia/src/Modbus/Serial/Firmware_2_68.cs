@@ -589,9 +589,8 @@ namespace EltaNia.Modbus.Modbus
         {
             startRegister = _startRegister;
             noPoints = _noPoints;
-            // The size depends on the point count. For example, 10 points give 24 bytes, of which
-            // only the first 6 are filled and the rest stay zero.
-            QueryBuffer = new byte[(noPoints * 2) + 4];
+            // Six bytes whatever the point count.
+            QueryBuffer = new byte[6];
             QueryBuffer[0] = slaveAddress;
             QueryBuffer[1] = numFunction;
             QueryBuffer[2] = (byte)(startRegister >> 8);
@@ -755,7 +754,7 @@ namespace EltaNia.Modbus.Modbus
             startRegister = _startRegister;
             noPoints = _noPoints;
             // The same layout and size rule as the 0x03 query.
-            QueryBuffer = new byte[(noPoints * 2) + 4];
+            QueryBuffer = new byte[6];
             QueryBuffer[0] = slaveAddress;
             QueryBuffer[1] = numFunction;
             QueryBuffer[2] = (byte)(startRegister >> 8);
@@ -914,8 +913,8 @@ namespace EltaNia.Modbus.Modbus
             QueryBuffer[0] = slaveAddress;
             QueryBuffer[1] = numFunction;
             // The length byte covers everything after itself. The cast keeps only the low 8 bits
-            // if data is longer than 246 bytes.
-            QueryBuffer[2] = (byte)(9 + data.Length); 
+            // if data is longer than 248 bytes.
+            QueryBuffer[2] = (byte)(7 + data.Length); 
             // Byte 3 is the reference type field placed before the file number.
             QueryBuffer[3] = (byte)6;
 
