@@ -56,6 +56,8 @@ namespace EltaNia.Modbus.Serial
             _serial.Handshake = (Handshake)Enum.Parse(typeof(Handshake), DefaultHandshake);
             _serial.ReadTimeout = DefaultReadTimeout;
             _serial.WriteTimeout = DefaultWriteTimeout;
+            // SendCommand appends GetTerminator itself, so the wrapper appends nothing.
+            _serial.CommandTerminator = null;
         }
 
         public virtual void Close()
@@ -82,7 +84,7 @@ namespace EltaNia.Modbus.Serial
         }
 
         /// <summary>
-        /// Returning null from an override sends commands with no trailing bytes from this class.
+        /// Returning null from an override sends commands with no trailing bytes.
         /// </summary>
         protected virtual byte[] GetTerminator() {
             return cmdTerminator;
