@@ -3,6 +3,7 @@ using System.IO.Ports;
 using System.Threading;
 using EltaNia.Modbus;
 using EltaNia.Modbus.Modbus;
+using EltaNia.Modbus.Serial;
 using Xunit;
 
 namespace Tests.EltaNia
@@ -62,6 +63,20 @@ namespace Tests.EltaNia
             Assert.Equal(5, holding.PackQueryCRC(24, 1)[0]);
             Assert.Equal(new byte[] {0x02, 0x44}, holding.UnPackResponse(new byte[] {0x05, 0x03, 0x02, 0x02, 0x44, 0, 0}));
             Assert.Equal(5, new ModbusFunctionRIR0x04 { SlaveAddress = 5 }.PackQueryCRC(24, 1)[0]);
+        }
+
+        [Fact]
+        public void ANewPortEntryTakesTheCurrentDefaults()
+        {
+            using (var configurator = new SerialConfigurator())
+            {
+                configurator.SetDefaultRetries(7);
+                configurator.SetDefaultSpeed(false);
+                configurator.SetSpeedByPortName("COM5", false);
+                configurator.SetRetriesByPortName("COM6", 2);
+                Assert.Equal(7, ConfigManager.GetRentries("COM5"));
+                Assert.Equal(SerialPowerNetSpeed.Fast, ConfigManager.GetSpeed("COM6"));
+            }
         }
 
         [Fact]

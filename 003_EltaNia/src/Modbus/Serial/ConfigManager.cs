@@ -97,9 +97,8 @@ namespace EltaNia.Modbus.Serial
                 }
                 else
                 {
-                    // A new entry takes retries 3 from DefaultRetriesConst, even if the default
-                    // retries were changed.
-                    Settings.Add(portName, new SettingsContainer(newSpeed));
+                    // A new entry takes the current default retries.
+                    Settings.Add(portName, new SettingsContainer(newSpeed, defaultRetries));
                 }
             }
         }
@@ -119,9 +118,8 @@ namespace EltaNia.Modbus.Serial
                 }
                 else
                 {
-                    // A new entry takes the slow speed from DefaultSpeedConst, even if the default
-                    // speed was changed.
-                    Settings.Add(portName, new SettingsContainer(retries));
+                    // A new entry takes the current default speed.
+                    Settings.Add(portName, new SettingsContainer(defaultSpeed, retries));
                 }
             }
         }
