@@ -329,6 +329,10 @@ namespace EltaNia
                             MessageBox.Show(resLang.message[ilang, 17], resLang.message[ilang, 3], MessageBoxButton.OK,
                                 MessageBoxImage.Information, MessageBoxResult.Cancel,
                                 MessageBoxOptions.ServiceNotification);
+                            this.Dispatcher.BeginInvoke(new Action(() =>
+                            {
+                                restartapp.close();
+                            }));
                             return;
                         }
 
