@@ -45,8 +45,8 @@ namespace EltaNia.Views
 
         /// <summary>
         /// Refuses typed input unless the text stays a version from 1 to 12 with at most one
-        /// separator and no leading separator or zero. The candidate is the current text with the
-        /// input appended: 1 then 3 gives 13, which is refused.
+        /// separator and no leading separator or zero. The candidate is the text the input would
+        /// leave, in place of any selection: 1 then 3 gives 13, which is refused.
         /// </summary>
         private void textBoxValue_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
@@ -80,7 +80,7 @@ namespace EltaNia.Views
                 // Only text that parses gets the range check. Text that does not parse relies on
                 // the rules above.
                 float fout = 0;
-                if (float.TryParse((inputBox.Text + e.Text).Replace(",", "."), style, culture, out fout))
+                if (float.TryParse(inputBox.Text.Remove(inputBox.SelectionStart, inputBox.SelectionLength).Insert(inputBox.SelectionStart, e.Text).Replace(",", "."), style, culture, out fout))
                 {
                     if (fout < 1 || fout > 12)
                     {

@@ -32,9 +32,9 @@ namespace EltaNia.Modbus.Modbus
 
         protected void Initialize()
         {            
-            // Only remembered as the name to restore after WriteCharToPort or WriteStringToPort;
-            // the port object still uses its own name until Connect.
-            portName = "COM1";            
+            // The name WriteCharToPort and WriteStringToPort restore: the port object's own until
+            // Connect replaces both.
+            portName = _serialPort.PortName;            
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace EltaNia.Modbus.Modbus
             byte[] response = new byte[_serialPort.BytesToRead];
             if (_serialPort.BytesToRead > 0)
             {
-                _serialPort.Read(response, 0, _serialPort.BytesToRead);
+                _serialPort.Read(response, 0, response.Length);
             }
 
             try
@@ -231,7 +231,7 @@ namespace EltaNia.Modbus.Modbus
                 byte[] response = new byte[_serialPort.BytesToRead];
                 if (_serialPort.BytesToRead > 0)
                 {
-                    _serialPort.Read(response, 0, _serialPort.BytesToRead);
+                    _serialPort.Read(response, 0, response.Length);
                 }
 
                 crc = ModbusCRC.Get(response, 0, response.Length - 2);
@@ -280,7 +280,7 @@ namespace EltaNia.Modbus.Modbus
                 byte[] response = new byte[_serialPort.BytesToRead];
                 if (_serialPort.BytesToRead>0)
                 {
-                    _serialPort.Read(response, 0, _serialPort.BytesToRead);
+                    _serialPort.Read(response, 0, response.Length);
                 }
 
                 crc = ModbusCRC.Get(response, 0, response.Length - 2);
@@ -327,7 +327,7 @@ namespace EltaNia.Modbus.Modbus
                 byte[] response = new byte[_serialPort.BytesToRead];
                 if (_serialPort.BytesToRead > 0)
                 {
-                    _serialPort.Read(response, 0, _serialPort.BytesToRead);
+                    _serialPort.Read(response, 0, response.Length);
                 }
 
                 crc = ModbusCRC.Get(response, 0, response.Length - 2);
@@ -382,7 +382,7 @@ namespace EltaNia.Modbus.Modbus
                 if (_serialPort.BytesToRead > 0)
                 {
                     var tmpBytes = new byte[_serialPort.BytesToRead];
-                    _serialPort.Read(tmpBytes, 0, _serialPort.BytesToRead);
+                    _serialPort.Read(tmpBytes, 0, tmpBytes.Length);
                     resBytes.AddRange(tmpBytes);
                     // A write-file-record reply echoes the request, so equal length means the full
                     // reply is in.

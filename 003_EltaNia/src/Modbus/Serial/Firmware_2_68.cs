@@ -379,7 +379,7 @@ namespace EltaNia.Modbus.Serial
             Byte[] ByteArray = new Byte[_serialPort.BytesToRead];
             if (_serialPort.BytesToRead > 0)
             {
-                _serialPort.Read(ByteArray, 0, _serialPort.BytesToRead);
+                _serialPort.Read(ByteArray, 0, ByteArray.Length);
             }
             return ByteArray;
         }
@@ -435,9 +435,7 @@ namespace EltaNia.Modbus.Serial
                 _serialPort.PortName = _portName;
                 _serialPort.BaudRate = _baudRate;
                 _serialPort.Parity = _parity;
-                // Data bits always come from DefaultDataBits. A change to DataBits only causes the
-                // reopen.
-                _serialPort.DataBits = SerialDeviceBase.DefaultDataBits;
+                _serialPort.DataBits = _dataBits;
                 _serialPort.StopBits = _stopBits;
                 _serialPort.Handshake = _handshake;
                 _serialPort.ReadTimeout = _readTimeout;
