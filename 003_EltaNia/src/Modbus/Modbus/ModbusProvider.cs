@@ -419,11 +419,11 @@ namespace EltaNia.Modbus.Modbus
         {
             int response = 0;
             _serialPort.PortName = portName_;
-            _serialPort.Open();
-            _serialPort.Write(new [] {symbol_, symbol_}, 0, 2);
-            System.Threading.Thread.Sleep(50);           
             try
             {
+                _serialPort.Open();
+                _serialPort.Write(new [] {symbol_, symbol_}, 0, 2);
+                System.Threading.Thread.Sleep(50);           
                 if (_serialPort.BytesToRead > 0)
                 {
                     response = _serialPort.ReadByte();
@@ -450,12 +450,18 @@ namespace EltaNia.Modbus.Modbus
         public void WriteStringToPort(string portName_, string stringLine)
         {            
             _serialPort.PortName = portName_;
-            _serialPort.Open();
-            // ASCII encoding turns non-ASCII characters into '?'.
-            byte[] buffTosend = System.Text.Encoding.ASCII.GetBytes(stringLine);
-            _serialPort.Write(buffTosend, 0, buffTosend.Length);
-            _serialPort.Close();
-            _serialPort.PortName = portName;       
+            try
+            {
+                _serialPort.Open();
+                // ASCII encoding turns non-ASCII characters into '?'.
+                byte[] buffTosend = System.Text.Encoding.ASCII.GetBytes(stringLine);
+                _serialPort.Write(buffTosend, 0, buffTosend.Length);
+            }
+            finally
+            {
+                _serialPort.Close();
+                _serialPort.PortName = portName;       
+            }
         }
 
         /// <summary>
