@@ -8,8 +8,9 @@ using Xunit;
 
 namespace Tests.EltaNia
 {
-    // Board talks only to a real SerialPort, which Mono can't open on a pseudo-terminal: these
-    // tests check the frame and CRC pieces ReadHoldRegister is built from, and its failure result.
+    // Board, ModbusProvider and the transport talk only to a real SerialPort, which Mono can't open
+    // on a pseudo-terminal: these tests check the frame and CRC pieces the requests are built from,
+    // ConfigManager, the failure results on a missing port, and the transport's lock.
     public class BoardTests
     {
         // The board's answer to the version read: register 24 = 02 44, version 2.68.
