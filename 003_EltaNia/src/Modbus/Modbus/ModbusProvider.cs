@@ -58,7 +58,7 @@ namespace EltaNia.Modbus.Modbus
         /// </summary>
         private void WriteRTDBParameter(ushort _regAddress, byte[] _rtdbParam)
         {
-            ModbusFunctionPMR0x10 packFunction = new ModbusFunctionPMR0x10() { SlaveAddress = 1 };
+            ModbusFunctionPMR0x10 packFunction = new ModbusFunctionPMR0x10();
 
             byte[] buffForSend = packFunction.PackQueryCRC(_regAddress, 1, _rtdbParam);
 

@@ -18,11 +18,11 @@ namespace Valbetra.Uvc.Configurator.View.Controls {
 		void PlotControlDataContextChanged(object sender, DependencyPropertyChangedEventArgs e) {
 			// Each chart series carries its SeriesKind in Tag, and that value is used as the index
 			// into ViewModel.Chart.Series, so the enum order must match the array order.
+			// A replaced or cleared view model lets go of the series before the new one takes them
+			// over, so a click toggles a series once.
+			var old = e.OldValue as IPlotViewModel;
 			foreach (C1.WPF.C1Chart.DataSeries dataItem in  charData.Children){
 				var kind = (SeriesKind)dataItem.Tag;
-				// A replaced or cleared view model lets go of the series before the new one takes
-				// them over, so a click toggles a series once.
-				var old = e.OldValue as IPlotViewModel;
 				if (old != null) old.Chart.Series[(int)kind].SelectChanged -= SvmSelectChanged;
 				dataItem.MouseUp -= ChildMouseUp;
 				if (ViewModel == null) continue;
