@@ -72,13 +72,13 @@ namespace Stubs.Board
                     MessageParseResult r3 = MessageParser.TryParseToX03RtuRequest(data);
                     if (!r3.IsParseSuccess) return null;
                     var q3 = (X03RtuRequestMessage) r3.Message;
-                    return new X03RtuResponseMessage(Address, ReadRange(q3.StartingAddress, q3.OuantityOfRegisters));
+                    return new X03RtuResponseMessage(Address, ReadRange(q3.StartingAddress, q3.QuantityOfRegisters));
 
                 case Functions.X04ReadInputRegisters:
                     MessageParseResult r4 = MessageParser.TryParseToX04RtuRequest(data);
                     if (!r4.IsParseSuccess) return null;
                     var q4 = (X04RtuRequestMessage) r4.Message;
-                    return new X04RtuResponseMessage(Address, ReadRange(q4.StartingAddress, q4.OuantityOfRegisters));
+                    return new X04RtuResponseMessage(Address, ReadRange(q4.StartingAddress, q4.QuantityOfRegisters));
 
                 case Functions.X10WriteMultipleRegisters:
                     MessageParseResult r10 = MessageParser.TryParseToX10RtuRequest(data);
@@ -86,7 +86,7 @@ namespace Stubs.Board
                     var q10 = (X10RtuRequestMessage) r10.Message;
                     for (int i = 0; i < q10.RegistersData.Length; i++)
                         Registers[q10.StartingAddress.Value + i] = q10.RegistersData[i].Value;
-                    return new X10RtuResponseMessage(Address, q10.StartingAddress, q10.OuantityOfRegisters);
+                    return new X10RtuResponseMessage(Address, q10.StartingAddress, q10.QuantityOfRegisters);
 
                 case Functions.X14ReadFileRecord:
                     return AnswerFileRecords(data);

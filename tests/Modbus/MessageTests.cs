@@ -42,7 +42,7 @@ namespace Tests.Modbus
 
             X10RtuResponseMessage r10 = MessageParser.ParseToX10RtuResponse(new X10RtuResponseMessage(1, W(8), W(2)).ToBytes());
             Assert.Equal(W(8), r10.StartingAddress);
-            Assert.Equal(W(2), r10.OuantityOfRegisters);
+            Assert.Equal(W(2), r10.QuantityOfRegisters);
         }
 
         [Fact]

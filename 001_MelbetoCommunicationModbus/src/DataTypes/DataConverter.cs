@@ -19,9 +19,9 @@ namespace Melbeto.Communication.Modbus.DataTypes
             return result;
         }
 
-        public static Word ToWord(byte hight, byte low)
+        public static Word ToWord(byte high, byte low)
         {
-            return new Word(hight << 8 | low);
+            return new Word(high << 8 | low);
         }
 
         public static PairData<byte, byte> ToBytes(Word word)
@@ -37,7 +37,7 @@ namespace Melbeto.Communication.Modbus.DataTypes
             foreach (Word w in words)
             {
                 PairData<byte, byte> pair = ToBytes(w);
-                target.Add(pair.Hight);
+                target.Add(pair.High);
                 target.Add(pair.Low);
             }
         }

@@ -5,13 +5,13 @@ namespace Melbeto.Communication.Modbus.DataTypes
     /// </summary>
     public sealed class PairData<T1, T2>
     {
-        public PairData(T1 hight, T2 low)
+        public PairData(T1 high, T2 low)
         {
-            Hight = hight;
+            High = high;
             Low = low;
         }
 
-        public T1 Hight { get; private set; }
+        public T1 High { get; private set; }
 
         public T2 Low { get; private set; }
     }

@@ -31,7 +31,7 @@ namespace Melbeto.Communication.Modbus.Messages
 
             // The CRC is taken over address, function, start address and quantity, with high bytes
             // first.
-            int[] forCrc = {slaveAdrs, (byte) Function, adr.Hight, adr.Low, quant.Hight, quant.Low};
+            int[] forCrc = {slaveAdrs, (byte) Function, adr.High, adr.Low, quant.High, quant.Low};
             crc = new Word(Protocol.CalcCrc(forCrc));
 
             package = Protocol.CreatePackage(forCrc, (int)crc);
@@ -79,7 +79,7 @@ namespace Melbeto.Communication.Modbus.Messages
             get { return startAddres; }
         }
 
-        public Word OuantityOfRegisters
+        public Word QuantityOfRegisters
         {
             get { return quantity; }
         }

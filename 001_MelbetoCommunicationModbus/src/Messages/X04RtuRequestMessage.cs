@@ -31,7 +31,7 @@ namespace Melbeto.Communication.Modbus.Messages
 
             // The CRC covers exactly these six header bytes, in wire order, with high bytes before
             // low bytes.
-            int[] forCrc = { slaveAdrs, (byte)Function, adr.Hight, adr.Low, quant.Hight, quant.Low };
+            int[] forCrc = { slaveAdrs, (byte)Function, adr.High, adr.Low, quant.High, quant.Low };
             this.crc = new Word(Protocol.CalcCrc(forCrc));
 
             // Appends the CRC after the data to form the 8-byte frame.
@@ -80,7 +80,7 @@ namespace Melbeto.Communication.Modbus.Messages
             get { return startAddres; }
         }
 
-        public Word OuantityOfRegisters
+        public Word QuantityOfRegisters
         {
             get { return quantity; }
         }

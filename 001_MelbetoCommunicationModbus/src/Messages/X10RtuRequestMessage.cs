@@ -32,7 +32,7 @@ namespace Melbeto.Communication.Modbus.Messages
             get { return startAddres; }
         }
 
-        public Word OuantityOfRegisters
+        public Word QuantityOfRegisters
         {
             get { return quantity; }
         }

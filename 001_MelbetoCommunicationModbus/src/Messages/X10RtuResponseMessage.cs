@@ -32,7 +32,7 @@ namespace Melbeto.Communication.Modbus.Messages
 
             // Six header bytes feed the CRC, and the frame comes to 8 bytes once the CRC is
             // appended.
-            int[] forCrc = { add, (byte)Function, adr.Hight, adr.Low, quant.Hight, quant.Low };
+            int[] forCrc = { add, (byte)Function, adr.High, adr.Low, quant.High, quant.Low };
             this.crc = new Word(Protocol.CalcCrc(forCrc));
 
             this.package = Protocol.CreatePackage(forCrc, (int)this.crc);
@@ -82,7 +82,7 @@ namespace Melbeto.Communication.Modbus.Messages
             get { return startAddres; }
         }
 
-        public Word OuantityOfRegisters
+        public Word QuantityOfRegisters
         {
             get { return quantity; }
         }

@@ -464,7 +464,7 @@ namespace Valbetra.Uvc.Configurator.Utils
 
                 // Function 0x10 echoes the start address and register count. A mismatch means the
                 // board did not accept this exact write, and it is treated as a failure.
-                if (rensponseMessage.StartingAddress != regAddress || rensponseMessage.OuantityOfRegisters != 2)
+                if (rensponseMessage.StartingAddress != regAddress || rensponseMessage.QuantityOfRegisters != 2)
                 {
                     throw new UvcException("Parameter value was not write to DB.");
                 }
