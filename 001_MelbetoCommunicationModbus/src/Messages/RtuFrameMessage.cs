@@ -43,10 +43,10 @@ namespace Melbeto.Communication.Modbus.Messages
         /// </summary>
         public int[] ToArray()
         {
-            var dueCopy = new int[package.Length];
-            package.CopyTo(dueCopy, 0);
+            var copy = new int[package.Length];
+            package.CopyTo(copy, 0);
 
-            return dueCopy;
+            return copy;
         }
 
         public byte Address

@@ -11,8 +11,8 @@ namespace Melbeto.Communication.Modbus.Messages
     public sealed class X03RtuRequestMessage : IRtuRequestMessage
     {
         private static readonly ModbusRtuProtocol Protocol = ProtocolConservator.Rtu;
-        private readonly byte slaveAdrs;
-        private readonly Word startAddres;
+        private readonly byte slaveAddress;
+        private readonly Word startAddress;
         private readonly Word quantity;
         private readonly Word crc;
         private readonly int[] package;
@@ -20,18 +20,18 @@ namespace Melbeto.Communication.Modbus.Messages
         //Hi Lo Hi Lo
         //No. of Points
         //LO Error Check (LRC or CRC)
-        public X03RtuRequestMessage(byte slaveAdrs, Word startAddres, Word quantity)
+        public X03RtuRequestMessage(byte slaveAddress, Word startAddress, Word quantity)
         {
-            this.slaveAdrs = slaveAdrs;
-            this.startAddres = startAddres;
+            this.slaveAddress = slaveAddress;
+            this.startAddress = startAddress;
             this.quantity = quantity;
 
-            PairData<byte, byte> adr = DataConverter.ToBytes(this.startAddres);
+            PairData<byte, byte> adr = DataConverter.ToBytes(this.startAddress);
             PairData<byte, byte> quant = DataConverter.ToBytes(this.quantity);
 
             // The CRC is taken over address, function, start address and quantity, with high bytes
             // first.
-            int[] forCrc = {slaveAdrs, (byte) Function, adr.High, adr.Low, quant.High, quant.Low};
+            int[] forCrc = {slaveAddress, (byte) Function, adr.High, adr.Low, quant.High, quant.Low};
             crc = new Word(Protocol.CalcCrc(forCrc));
 
             package = Protocol.CreatePackage(forCrc, (int)crc);
@@ -49,10 +49,10 @@ namespace Melbeto.Communication.Modbus.Messages
         /// </summary>
         public int[] ToArray()
         {
-            var dueCopy = new int[package.Length];
-            package.CopyTo(dueCopy, 0);
+            var copy = new int[package.Length];
+            package.CopyTo(copy, 0);
 
-            return dueCopy;
+            return copy;
         }
 
         #endregion
@@ -61,7 +61,7 @@ namespace Melbeto.Communication.Modbus.Messages
 
         public byte Address
         {
-            get { return slaveAdrs; }
+            get { return slaveAddress; }
         }
 
         public Word Crc
@@ -76,7 +76,7 @@ namespace Melbeto.Communication.Modbus.Messages
 
         public Word StartingAddress
         {
-            get { return startAddres; }
+            get { return startAddress; }
         }
 
         public Word QuantityOfRegisters

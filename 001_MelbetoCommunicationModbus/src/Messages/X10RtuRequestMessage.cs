@@ -9,19 +9,19 @@ namespace Melbeto.Communication.Modbus.Messages
     /// </summary>
     public sealed class X10RtuRequestMessage : RtuFrameMessage, IRtuRequestMessage
     {
-        private readonly Word startAddres;
+        private readonly Word startAddress;
         private readonly Word quantity;
         private readonly Word[] registers;
 
-        public X10RtuRequestMessage(byte address, Word startAddres, Word quantity, Word[] registers)
+        public X10RtuRequestMessage(byte address, Word startAddress, Word quantity, Word[] registers)
             : base(address, Functions.X10WriteMultipleRegisters)
         {
-            this.startAddres = startAddres;
+            this.startAddress = startAddress;
             this.quantity = quantity;
             this.registers = registers;
 
             var body = new List<int>();
-            DataConverter.AddWords(body, new[] {startAddres, quantity});
+            DataConverter.AddWords(body, new[] {startAddress, quantity});
             body.Add(registers.Length * 2);
             DataConverter.AddWords(body, registers);
             Build(body);
@@ -29,7 +29,7 @@ namespace Melbeto.Communication.Modbus.Messages
 
         public Word StartingAddress
         {
-            get { return startAddres; }
+            get { return startAddress; }
         }
 
         public Word QuantityOfRegisters

@@ -11,8 +11,8 @@ namespace Melbeto.Communication.Modbus.Messages
     public sealed class X10RtuResponseMessage : IRtuResponseMessage
     {
         private static readonly ModbusRtuProtocol Protocol = ProtocolConservator.Rtu;
-        private readonly byte add;
-        private readonly Word startAddres;
+        private readonly byte address;
+        private readonly Word startAddress;
         private readonly Word quantity;
         private readonly Word crc;
         private readonly int[] package;
@@ -21,18 +21,18 @@ namespace Melbeto.Communication.Modbus.Messages
         //Hi Lo Hi Lo
         //No. of Registers
         //LO Error Check (CRC)
-        public X10RtuResponseMessage(byte add, Word startAddres, Word quantity)
+        public X10RtuResponseMessage(byte address, Word startAddress, Word quantity)
         {
-            this.add = add;
-            this.startAddres = startAddres;
+            this.address = address;
+            this.startAddress = startAddress;
             this.quantity = quantity;
 
-            PairData<byte, byte> adr = DataConverter.ToBytes(this.startAddres);
+            PairData<byte, byte> adr = DataConverter.ToBytes(this.startAddress);
             PairData<byte, byte> quant = DataConverter.ToBytes(this.quantity);
 
             // Six header bytes feed the CRC, and the frame comes to 8 bytes once the CRC is
             // appended.
-            int[] forCrc = { add, (byte)Function, adr.High, adr.Low, quant.High, quant.Low };
+            int[] forCrc = { address, (byte)Function, adr.High, adr.Low, quant.High, quant.Low };
             this.crc = new Word(Protocol.CalcCrc(forCrc));
 
             this.package = Protocol.CreatePackage(forCrc, (int)this.crc);
@@ -52,10 +52,10 @@ namespace Melbeto.Communication.Modbus.Messages
         /// </summary>
         public int[] ToArray()
         {
-            var dueCopy = new int[package.Length];
-            package.CopyTo(dueCopy, 0);
+            var copy = new int[package.Length];
+            package.CopyTo(copy, 0);
 
-            return dueCopy;
+            return copy;
         }
 
         #endregion
@@ -64,7 +64,7 @@ namespace Melbeto.Communication.Modbus.Messages
 
         public byte Address
         {
-            get { return add; }
+            get { return address; }
         }
 
         public Word Crc
@@ -79,7 +79,7 @@ namespace Melbeto.Communication.Modbus.Messages
 
         public Word StartingAddress
         {
-            get { return startAddres; }
+            get { return startAddress; }
         }
 
         public Word QuantityOfRegisters
