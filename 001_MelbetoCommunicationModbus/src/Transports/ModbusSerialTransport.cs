@@ -9,7 +9,7 @@ using Melbeto.Communication.Core;
 namespace Melbeto.Communication.Modbus.Transports
 {
     /// <summary>
-    /// All port access goes through sincObj. Monitor is reentrant, so Send can call Flush and
+    /// All port access goes through syncObj. Monitor is reentrant, so Send can call Flush and
     /// Receive while it already holds the lock.
     /// </summary>
     public class ModbusSerialTransport : ISerialTransport
@@ -24,7 +24,7 @@ namespace Melbeto.Communication.Modbus.Transports
         private int _receiveTimeout = 2000;
         private readonly List<byte> inputBuffer = new List<byte>();
         private readonly ISerialPortWrapper port;
-        private readonly object sincObj;
+        private readonly object syncObj;
         private readonly ITrafficObserver observer;
         public ModbusSerialTransport(ISerialPortWrapper serialPort, ITrafficObserver observer)
         {
@@ -36,7 +36,7 @@ namespace Melbeto.Communication.Modbus.Transports
             // Received data is not buffered here; reads pull bytes from the port on demand in
             // Receive.
             port.DataReceived += PortDataReceived;
-            sincObj = new object();
+            syncObj = new object();
 
             
         }
@@ -105,7 +105,7 @@ namespace Melbeto.Communication.Modbus.Transports
         /// </summary>
         public byte[] Send(byte[] data)
         {
-            if (Monitor.TryEnter(sincObj, 5000))
+            if (Monitor.TryEnter(syncObj, 5000))
             {
                 try
                 {
@@ -121,7 +121,7 @@ namespace Melbeto.Communication.Modbus.Transports
                 }
                 finally
                 {
-                    Monitor.Exit(sincObj);
+                    Monitor.Exit(syncObj);
                 }
             }
             // Interrupt makes the next blocking wait on this thread throw
@@ -134,7 +134,7 @@ namespace Melbeto.Communication.Modbus.Transports
         /// </summary>
         public void Flush()
         {
-            if (Monitor.TryEnter(sincObj, 5000))
+            if (Monitor.TryEnter(syncObj, 5000))
             {
                 try
                 {
@@ -145,7 +145,7 @@ namespace Melbeto.Communication.Modbus.Transports
                 }
                 finally
                 {
-                    Monitor.Exit(sincObj);
+                    Monitor.Exit(syncObj);
                 }
             }
             else
@@ -164,7 +164,7 @@ namespace Melbeto.Communication.Modbus.Transports
             bool entered = false;
             try
             {
-                if (Monitor.TryEnter(sincObj, 5000))
+                if (Monitor.TryEnter(syncObj, 5000))
                 {
                     entered = true;
                     inputBuffer.Clear();
@@ -246,7 +246,6 @@ namespace Melbeto.Communication.Modbus.Transports
                             inputBuffer.AddRange(port.ReadArray());
                             break;
                     }
-                    ;
                 }
                 else
                 {
@@ -260,7 +259,7 @@ namespace Melbeto.Communication.Modbus.Transports
                 // so null is returned, as Send does.
                 output = entered ? inputBuffer.ToArray() : null;
                 if (entered)
-                    Monitor.Exit(sincObj);
+                    Monitor.Exit(syncObj);
             }
             if (observer != null && output != null) observer.OnReceived(output);
             return output;
@@ -272,17 +271,13 @@ namespace Melbeto.Communication.Modbus.Transports
             if(port == null)
                 return;
 
-            if(!port.IsOpen)
-            {
-            }
-            else
+            if(port.IsOpen)
             {
                 try
                 {   
                     // Exceptions on close are swallowed, so Disconnect and Dispose do not throw on
                     // port errors.
-                    port
-                    .Close();
+                    port.Close();
                 }
                 catch
                 {
