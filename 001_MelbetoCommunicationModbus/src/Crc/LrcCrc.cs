@@ -14,8 +14,7 @@ namespace Melbeto.Communication.Modbus.Crc
             int sum = 0;
             for (int i = 0; i < data.Length; i++)
             {
-                int b = data[i];
-                sum += b;
+                sum += data[i];
             }
 
             return (byte) ((-sum)&0xFF);
@@ -26,8 +25,7 @@ namespace Melbeto.Communication.Modbus.Crc
             int sum = 0;
             for (int i = 0; i < data.Length; i++)
             {
-                int b = data[i];
-                sum += b;
+                sum += data[i];
             }
 
             return (byte)((-sum) & 0xFF);

@@ -274,8 +274,6 @@ namespace Melbeto.Communication.Modbus.Messages
             Word adr = DataConverter.ToWord(request[2], request[3]);
             Word quantity = DataConverter.ToWord(request[4], request[5]);
 
-            byte byteCount = request[6];
-
             var b = new int[request.Length - 9];
             for (int i = 0; i < b.Length; i++)
             {
@@ -369,16 +367,12 @@ namespace Melbeto.Communication.Modbus.Messages
         {
             endIndex = 0;
             if (startIndex >= response.Length) return null;
-            var packageLength = (int)response[startIndex];
-            endIndex = startIndex + packageLength;
+            endIndex = startIndex + response[startIndex];
             if(endIndex >= response.Length) return null;
             var ws = new List<Word>();
-            int i = startIndex + 2;
-            for (int j = i; j < endIndex; j += 2)
+            for (int j = startIndex + 2; j < endIndex; j += 2)
             {
-                var b0 = response[j];
-                var b1 = response[j + 1];
-                ws.Add(DataConverter.ToWord(b0, b1));
+                ws.Add(DataConverter.ToWord(response[j], response[j + 1]));
             }
             return new X14RtuSubResponse(ws.ToArray());
 
