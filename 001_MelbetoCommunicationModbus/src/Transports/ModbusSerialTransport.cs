@@ -43,7 +43,7 @@ namespace Melbeto.Communication.Modbus.Transports
 
         public event PackageReceivedEventHandler PackageReceived;
 
-        protected void OnPackageReceived(PackageRecievedEventArgs args)
+        protected void OnPackageReceived(PackageReceivedEventArgs args)
         {
             PackageReceivedEventHandler handler = PackageReceived;
             if (handler != null)

@@ -1,4 +1,4 @@
 namespace Melbeto.Communication.Core
 {
-    public delegate void PackageReceivedEventHandler(object sender, PackageRecievedEventArgs args);
+    public delegate void PackageReceivedEventHandler(object sender, PackageReceivedEventArgs args);
 }

@@ -5,9 +5,9 @@ namespace Melbeto.Communication.Core
     /// <summary>
     /// Carries a received frame.
     /// </summary>
-    public class PackageRecievedEventArgs : EventArgs
+    public class PackageReceivedEventArgs : EventArgs
     {
-        public PackageRecievedEventArgs(byte[] package)
+        public PackageReceivedEventArgs(byte[] package)
         {
             Package = package;
         }
