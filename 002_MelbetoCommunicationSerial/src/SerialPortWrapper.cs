@@ -9,7 +9,7 @@ namespace Melbeto.Communication.Serial
     /// <summary>
     /// Type-safe encapsulation of a serial port.
     /// Reopens port when setter parameters have been changed.
-    /// It handles state StateChenged events and sets serial port state properly.
+    /// It handles state StateChanged events and sets serial port state properly.
     /// </summary>
     public sealed class SerialPortWrapper : ISerialPortWrapper
     {
@@ -87,7 +87,6 @@ namespace Melbeto.Communication.Serial
                 {
                     serialPort.Close();
                 }
-                serialPort = null;
                 serialPort = new SerialPort();
                 isReopenPort = true;
             }
@@ -366,8 +365,7 @@ namespace Melbeto.Communication.Serial
             {
                 // Blocks until the port's NewLine sequence arrives or ReadTimeout expires. A
                 // timeout raises Error and rethrows.
-                string text = serialPort.ReadLine();
-                return text;
+                return serialPort.ReadLine();
             }
             catch (Exception)
             {
@@ -474,8 +472,7 @@ namespace Melbeto.Communication.Serial
             try
             {
                 // Returns the number of bytes actually read, which can be less than count.
-                int recCount = serialPort.Read(buffer, offset, count);
-                return recCount;
+                return serialPort.Read(buffer, offset, count);
             }
             catch (Exception)
             {
@@ -544,7 +541,7 @@ namespace Melbeto.Communication.Serial
 
         #endregion
 
-        #region IHardwarePheriphery methods and event
+        #region IHardwarePeriphery methods and event
 
         /// <summary>
         ///	Every time start or no open state has changed, event is raised.
@@ -641,6 +638,6 @@ namespace Melbeto.Communication.Serial
             }
         }
 
-        #endregion  State Control
+        #endregion IHardwarePeriphery methods and event
     }
 }
