@@ -113,7 +113,7 @@ namespace Melbeto.Communication.Modbus.Messages
                     new MessageIsWrongException("Rtu x03 response message is not correct."));
 
             byte source = response[0];
-            if (response[1] != 0x03)
+            if ((Functions) response[1] != Functions.X03ReadHoldingRegisters)
                 return new MessageParseResult(
                     new MessageIsWrongException("Rtu x03 response message is not correct, Function is " +
                                                 response[1]));
@@ -157,7 +157,7 @@ namespace Melbeto.Communication.Modbus.Messages
                     new MessageIsWrongException("Rtu x03 request message is not correct."));
 
             byte source = request[0];
-            if (request[1] != 0x03)
+            if ((Functions) request[1] != Functions.X03ReadHoldingRegisters)
                 return new MessageParseResult(
                     new MessageIsWrongException("Rtu x03 request message is not correct, Function is " +
                                                 request[1]));
@@ -189,7 +189,7 @@ namespace Melbeto.Communication.Modbus.Messages
                     new MessageIsWrongException("Rtu x04 response message is not correct."));
 
             byte source = response[0];
-            if (response[1] != 0x04)
+            if ((Functions) response[1] != Functions.X04ReadInputRegisters)
                 return new MessageParseResult(
                     new MessageIsWrongException("Rtu x04 response message is not correct, Function is " +
                                                 response[1]));
@@ -231,7 +231,7 @@ namespace Melbeto.Communication.Modbus.Messages
                     new MessageIsWrongException("Rtu x04 request message is not correct."));
 
             byte source = request[0];
-            if (request[1] != 0x04)
+            if ((Functions) request[1] != Functions.X04ReadInputRegisters)
                 return new MessageParseResult(
                     new MessageIsWrongException("Rtu x04 request message is not correct, Function is " +
                                                 request[1]));
@@ -261,7 +261,7 @@ namespace Melbeto.Communication.Modbus.Messages
                     new MessageIsWrongException("Rtu x10 request message is not correct."));
 
             byte source = request[0];
-            if (request[1] != 0x10)
+            if ((Functions) request[1] != Functions.X10WriteMultipleRegisters)
                 return new MessageParseResult(
                     new MessageIsWrongException("Rtu x10 request message is not correct, Function is " +
                                                 request[1]));
@@ -311,7 +311,7 @@ namespace Melbeto.Communication.Modbus.Messages
                 return new MessageParseResult(new MessageIsWrongException("Rtu x10 response message is not correct."));
 
             byte source = response[0];
-            if (response[1] != 0x10)
+            if ((Functions) response[1] != Functions.X10WriteMultipleRegisters)
                 return new MessageParseResult(new MessageIsWrongException("Rtu x10 response message is not correct, Function is " +
                                                                           response[1]));
             // Only the first 8 bytes are used: echoed address, quantity and CRC. Extra trailing
@@ -335,7 +335,7 @@ namespace Melbeto.Communication.Modbus.Messages
                 return new MessageParseResult(new MessageIsWrongException("Rtu x14 response message is not correct."));
 
             byte source = response[0];
-            if (response[1] != 0x14)
+            if ((Functions) response[1] != Functions.X14ReadFileRecord)
                 return new MessageParseResult(new MessageIsWrongException("Rtu x14 response message is not correct, Function is " +
                                                                           response[1]));
             if (response.Length < 5)
