@@ -75,7 +75,7 @@ namespace Tests.EltaNia
                 configurator.SetDefaultSpeed(false);
                 configurator.SetSpeedByPortName("COM5", false);
                 configurator.SetRetriesByPortName("COM6", 2);
-                Assert.Equal(7, ConfigManager.GetRentries("COM5"));
+                Assert.Equal(7, ConfigManager.GetRetries("COM5"));
                 Assert.Equal(SerialPowerNetSpeed.Fast, ConfigManager.GetSpeed("COM6"));
             }
         }

@@ -6,12 +6,12 @@ namespace EltaNia.Modbus.Serial
     #region Public static class
 
     /// <summary>
-    /// Process-wide serial settings shared by every port. Every access takes SynqObj, so readers
+    /// Process-wide serial settings shared by every port. Every access takes SyncObj, so readers
     /// never see a half-applied reset.
     /// </summary>
     public static class ConfigManager
     {
-        private static readonly object SynqObj = new object();
+        private static readonly object SyncObj = new object();
         private static readonly Dictionary<string, SettingsContainer> Settings = 
             new Dictionary<string, SettingsContainer>();
 
@@ -27,7 +27,7 @@ namespace EltaNia.Modbus.Serial
         /// <returns>Speed.</returns>
         public static SerialPowerNetSpeed GetSpeed(string portName)
         {
-            lock (SynqObj)
+            lock (SyncObj)
             {
                 // Keys compare exactly and case-sensitively, so COM3 and com3 are separate
                 // entries.
@@ -42,9 +42,9 @@ namespace EltaNia.Modbus.Serial
         /// </summary>
         /// <param name="portName">Serial port name.</param>
         /// <returns>Reading retries count.</returns>
-        public static byte GetRentries(string portName)
+        public static byte GetRetries(string portName)
         {
-            lock (SynqObj)
+            lock (SyncObj)
             {
                 return Settings.ContainsKey(portName) ?
                     Settings[portName].Retries : 
@@ -57,7 +57,7 @@ namespace EltaNia.Modbus.Serial
         /// </summary>
         public static void ResetToDefault()
         {
-            lock (SynqObj)
+            lock (SyncObj)
             {
                 defaultSpeed = SerialPowerNetSpeed.TenMiliSecondReceiveSleep;
                 defaultRetries = 3;
@@ -68,7 +68,7 @@ namespace EltaNia.Modbus.Serial
 
         internal static void SetDefaultSpeed(SerialPowerNetSpeed newSpeed)
         {
-            lock (SynqObj)
+            lock (SyncObj)
             {
                 defaultSpeed = newSpeed;
             }
@@ -76,7 +76,7 @@ namespace EltaNia.Modbus.Serial
 
         internal static void SetDefaultRetries(byte value)
         {
-            lock (SynqObj)
+            lock (SyncObj)
             {
                 defaultRetries = value;
             }
@@ -89,7 +89,7 @@ namespace EltaNia.Modbus.Serial
         /// <param name="newSpeed">New speed.</param>
         public static void SetSpeedByPortName(string portName, SerialPowerNetSpeed newSpeed)
         {
-            lock (SynqObj)
+            lock (SyncObj)
             {
                 if (Settings.ContainsKey(portName))
                 {
@@ -110,7 +110,7 @@ namespace EltaNia.Modbus.Serial
         /// <param name="retries">New retries count setting.</param>
         public static void SetRetriesByPortName(string portName, byte retries)
         {
-            lock (SynqObj)
+            lock (SyncObj)
             {
                 if (Settings.ContainsKey(portName))
                 {
