@@ -15,7 +15,7 @@ namespace EltaNia.Modbus.Serial
         private static readonly Dictionary<string, SettingsContainer> Settings = 
             new Dictionary<string, SettingsContainer>();
 
-        private static SerialPowerNetSpeed defaultSpeed = SerialPowerNetSpeed.TenMiliSecondReceiveSleep;
+        private static SerialPowerNetSpeed defaultSpeed = SerialPowerNetSpeed.TenMilliSecondReceiveSleep;
         private static byte defaultRetries = 3;
 
         #region Public
@@ -59,7 +59,7 @@ namespace EltaNia.Modbus.Serial
         {
             lock (SyncObj)
             {
-                defaultSpeed = SerialPowerNetSpeed.TenMiliSecondReceiveSleep;
+                defaultSpeed = SerialPowerNetSpeed.TenMilliSecondReceiveSleep;
                 defaultRetries = 3;
                 // Drops every per-port override as well as restoring both defaults.
                 Settings.Clear();
@@ -134,7 +134,7 @@ namespace EltaNia.Modbus.Serial
         internal static SerialPowerNetSpeed ToSpeed(this bool slowSpeed)
         {
             return slowSpeed ?
-                SerialPowerNetSpeed.TenMiliSecondReceiveSleep :
+                SerialPowerNetSpeed.TenMilliSecondReceiveSleep :
                 SerialPowerNetSpeed.Fast;
         }
 

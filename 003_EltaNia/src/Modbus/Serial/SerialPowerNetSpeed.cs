@@ -5,5 +5,5 @@ namespace EltaNia.Modbus.Serial
     /// <summary>
     /// Names the timing choices for a serial link.
     /// </summary>
-    public enum SerialPowerNetSpeed { Fast,TenMiliSecondReceiveSleep }
+    public enum SerialPowerNetSpeed { Fast,TenMilliSecondReceiveSleep }
 }

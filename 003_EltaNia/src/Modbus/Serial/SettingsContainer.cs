@@ -47,7 +47,7 @@ namespace EltaNia.Modbus.Serial
         /// ConfigManager repeats these defaults in its own fields and in ResetToDefault; all must
         /// change together.
         /// </summary>
-        public const SerialPowerNetSpeed DefaultSpeedConst = SerialPowerNetSpeed.TenMiliSecondReceiveSleep;
+        public const SerialPowerNetSpeed DefaultSpeedConst = SerialPowerNetSpeed.TenMilliSecondReceiveSleep;
         public const byte DefaultRetriesConst = 3;
 
         #endregion Const
