@@ -15,8 +15,8 @@ namespace EltaNia.Modbus.Serial
         private static readonly Dictionary<string, SettingsContainer> Settings = 
             new Dictionary<string, SettingsContainer>();
 
-        private static SerialPowerNetSpeed defaultSpeed = SerialPowerNetSpeed.TenMilliSecondReceiveSleep;
-        private static byte defaultRetries = 3;
+        private static SerialPowerNetSpeed defaultSpeed = SettingsContainer.DefaultSpeedConst;
+        private static byte defaultRetries = SettingsContainer.DefaultRetriesConst;
 
         #region Public
 
@@ -59,8 +59,8 @@ namespace EltaNia.Modbus.Serial
         {
             lock (SyncObj)
             {
-                defaultSpeed = SerialPowerNetSpeed.TenMilliSecondReceiveSleep;
-                defaultRetries = 3;
+                defaultSpeed = SettingsContainer.DefaultSpeedConst;
+                defaultRetries = SettingsContainer.DefaultRetriesConst;
                 // Drops every per-port override as well as restoring both defaults.
                 Settings.Clear();
             }

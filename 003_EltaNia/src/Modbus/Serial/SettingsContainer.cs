@@ -44,8 +44,7 @@ namespace EltaNia.Modbus.Serial
         #region Const
 
         /// <summary>
-        /// ConfigManager repeats these defaults in its own fields and in ResetToDefault; all must
-        /// change together.
+        /// ConfigManager starts from these defaults and returns to them in ResetToDefault.
         /// </summary>
         public const SerialPowerNetSpeed DefaultSpeedConst = SerialPowerNetSpeed.TenMilliSecondReceiveSleep;
         public const byte DefaultRetriesConst = 3;
