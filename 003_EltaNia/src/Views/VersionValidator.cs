@@ -4,7 +4,7 @@ using System.Windows.Controls;
 
 namespace EltaNia.Views
 {
-    public class NameValidator : ValidationRule
+    public class VersionValidator : ValidationRule
     {
         public override ValidationResult Validate(object value, CultureInfo cultureInfo)
         {
