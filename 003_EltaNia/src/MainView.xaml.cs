@@ -38,7 +38,7 @@ namespace EltaNia
         private bool needLog = false;
         BackgroundWorker mainworker;
         BackgroundWorker mainworkerserial;
-        private bool ManuaFW = false;
+        private bool ManualFW = false;
         string SelectedPort = "";
         private bool FlashMode = false;
 
@@ -719,7 +719,7 @@ namespace EltaNia
             {
                 // A drive without a readable version makes the user enter it by hand. Cancelling
                 // the dialog gives -1 and ends in failure.
-                if (ManuaFW)
+                if (ManualFW)
                 {
                     FlashMode = true;
                     Views.MaskedTextBox mtb = new Views.MaskedTextBox(ilang);
@@ -795,7 +795,7 @@ MessageBoxImage.Information, MessageBoxResult.Cancel, MessageBoxOptions.ServiceN
                         if (mvm.Result || mvm.fVersion!=-1)
                         {
                             e.Result = true;
-                            if (mvm.fVersion == -1) ManuaFW = true;
+                            if (mvm.fVersion == -1) ManualFW = true;
 
                             this.Dispatcher.BeginInvoke(new Action(() =>
                                 {
@@ -828,7 +828,7 @@ MessageBoxImage.Information, MessageBoxResult.Cancel, MessageBoxOptions.ServiceN
                             {
                                 continue;
                             }
-                            ManuaFW = true;
+                            ManualFW = true;
                             e.Result = true;
                             return;
                         }
