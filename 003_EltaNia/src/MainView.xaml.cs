@@ -46,8 +46,8 @@ namespace EltaNia
         public MainView()
         {
             // A first argument containing "LOG" in any case turns on the file log.
-            int a = Environment.GetCommandLineArgs().Count();
-            if (a > 1 && Environment.GetCommandLineArgs()[1].ToUpper().Contains("LOG")) needLog = true;
+            int argCount = Environment.GetCommandLineArgs().Count();
+            if (argCount > 1 && Environment.GetCommandLineArgs()[1].ToUpper().Contains("LOG")) needLog = true;
             // ilang must be set before the title and MainViewModel read it.
             InitializeCultures();
             InitializeComponent();
@@ -105,12 +105,12 @@ namespace EltaNia
             bool res = false;
             try
             {
-                string [] a=System.IO.File.ReadAllLines(mvm.Path + filename);
-                if (a != null)
+                string [] lines=System.IO.File.ReadAllLines(mvm.Path + filename);
+                if (lines != null)
                 {
                     // Only the first line of the boot log counts, matched case-insensitively. An
-                    // empty file throws on a[0] and yields false.
-                    if (a[0].ToUpper().Contains("DONE")) res = true;
+                    // empty file throws on lines[0] and yields false.
+                    if (lines[0].ToUpper().Contains("DONE")) res = true;
                 }
             }
             catch (Exception)
@@ -129,10 +129,10 @@ namespace EltaNia
             int version=-1;
              try
             {
-                string[] a = System.IO.File.ReadAllLines(mvm.Path + filename);
-                if (a != null)
+                string[] lines = System.IO.File.ReadAllLines(mvm.Path + filename);
+                if (lines != null)
                 {
-                    foreach (string s in a)
+                    foreach (string s in lines)
                     {
                         if (s.Contains(Prefix))
                         {
@@ -164,10 +164,10 @@ namespace EltaNia
             CultureInfo culture = CultureInfo.CreateSpecificCulture("en-US");
             try
             {
-                string[] a = System.IO.File.ReadAllLines(mvm.Path + filename);
-                if (a != null)
+                string[] lines = System.IO.File.ReadAllLines(mvm.Path + filename);
+                if (lines != null)
                 {
-                    foreach (string s in a)
+                    foreach (string s in lines)
                     {
                         if (s.Contains(Prefix))
                         {
@@ -404,12 +404,12 @@ namespace EltaNia
 
                                 if (mvm.Result)
                                 {
-                                    string ff = string.Format(resLang.message[ilang, 8], mvm.CURRENT_VERSION_WITH_PATCH_STR);
+                                    string message = string.Format(resLang.message[ilang, 8], mvm.CURRENT_VERSION_WITH_PATCH_STR);
                                     mvm.InfoColor = System.Windows.Media.Brushes.Green;
-                                    mvm.Info = ff;
+                                    mvm.Info = message;
 
 
-                                    MessageBox.Show(ff, resLang.message[ilang, 3], MessageBoxButton.OK,
+                                    MessageBox.Show(message, resLang.message[ilang, 3], MessageBoxButton.OK,
                                      MessageBoxImage.Information, MessageBoxResult.Cancel, MessageBoxOptions.ServiceNotification);
                                     mvm.IsEnd = true;
                                     mvm.CurrentSteps = 0;
@@ -431,11 +431,11 @@ namespace EltaNia
                 if (!mvm.Result)
                 {
                     mvm.InfoColor = System.Windows.Media.Brushes.Red;
-                    string ff = string.Format(resLang.message[ilang, 9], mvm.CURRENT_VERSION_WITH_PATCH_STR);
-                    mvm.Info = ff;
+                    string message = string.Format(resLang.message[ilang, 9], mvm.CURRENT_VERSION_WITH_PATCH_STR);
+                    mvm.Info = message;
                     mvm.InfoColor = System.Windows.Media.Brushes.Red;
 
-                    MessageBox.Show(ff, resLang.message[ilang, 3], MessageBoxButton.OK,
+                    MessageBox.Show(message, resLang.message[ilang, 3], MessageBoxButton.OK,
           MessageBoxImage.Information, MessageBoxResult.Cancel, MessageBoxOptions.ServiceNotification);
                 }
 
@@ -556,24 +556,24 @@ namespace EltaNia
         /// </summary>
         private bool CopyBinary(int step)//step 0 - migration, step 1 - patch, step 2 - production
         {
-            string ss = "";
+            string resourceName = "";
             switch (step)
             {
                 case 1:
                     {
-                        ss = "EltaNia.Resources.bin.patch.mcu.bin";
+                        resourceName = "EltaNia.Resources.bin.patch.mcu.bin";
                         mvm.Info = resLang.message[ilang, 12];
                         break;
                     }
                 case 2:
                     {
-                        ss = "EltaNia.Resources.bin.actual.mcu.bin";
+                        resourceName = "EltaNia.Resources.bin.actual.mcu.bin";
                         mvm.Info = string.Format(resLang.message[ilang, 10], mvm.CURRENT_VERSION_WITH_PATCH_STR);
                         break;
                     }
                 default:
                     {
-                        ss = "EltaNia.Resources.bin.migration.mcu.bin";
+                        resourceName = "EltaNia.Resources.bin.migration.mcu.bin";
                         mvm.Info = resLang.message[ilang, 11];
                         break;
                     }
@@ -599,16 +599,16 @@ namespace EltaNia
                         // The name must match an embedded resource exactly. Otherwise the stream
                         // is null, the exception lands in the catch below and the step returns
                         // false.
-                        using (Stream stream = assembly.GetManifestResourceStream(ss))
+                        using (Stream stream = assembly.GetManifestResourceStream(resourceName))
                         {
-                            byte[] by = new byte[stream.Length];
+                            byte[] image = new byte[stream.Length];
 
-                            stream.Read(by, 0, by.Length);
+                            stream.Read(image, 0, image.Length);
 
                             var path = Path.GetTempPath();
                             // The image goes through a temp file and is then copied over any
                             // existing mcu.bin on the drive.
-                            File.WriteAllBytes(path + "mcu.bin", by);
+                            File.WriteAllBytes(path + "mcu.bin", image);
                             File.Copy(path + "mcu.bin", mvm.Path + "mcu.bin", true);
                             // TIMEON (5 s) gives the board time after the copy before watching for
                             // the drive to disappear.
@@ -723,8 +723,8 @@ namespace EltaNia
                 {
                     FlashMode = true;
                     Views.MaskedTextBox mtb = new Views.MaskedTextBox(ilang);
-                    bool? ac1 = mtb.ShowDialog();
-                    if (ac1 == true)
+                    bool? accepted = mtb.ShowDialog();
+                    if (accepted == true)
                     {
                         mvm.fVersion = mtb.fVersion;
                     }
@@ -736,10 +736,10 @@ namespace EltaNia
                 if (mvm.fVersion == -1)
                 {
                     mvm.InfoColor = System.Windows.Media.Brushes.Red;
-                    string ff = string.Format(resLang.message[ilang, 9], mvm.CURRENT_VERSION_WITH_PATCH_STR);
+                    string message = string.Format(resLang.message[ilang, 9], mvm.CURRENT_VERSION_WITH_PATCH_STR);
                     mvm.InfoColor = System.Windows.Media.Brushes.Red;
-                    mvm.Info = ff;
-                    MessageBox.Show(ff, resLang.message[ilang, 3], MessageBoxButton.OK,
+                    mvm.Info = message;
+                    MessageBox.Show(message, resLang.message[ilang, 3], MessageBoxButton.OK,
 MessageBoxImage.Information, MessageBoxResult.Cancel, MessageBoxOptions.ServiceNotification);
                     return;
                 }
@@ -761,10 +761,10 @@ MessageBoxImage.Information, MessageBoxResult.Cancel, MessageBoxOptions.ServiceN
             else
             {
                 mvm.InfoColor = System.Windows.Media.Brushes.Red;
-                string ff = string.Format(resLang.message[ilang, 9], mvm.CURRENT_VERSION_WITH_PATCH_STR);
-                mvm.Info = ff;
+                string message = string.Format(resLang.message[ilang, 9], mvm.CURRENT_VERSION_WITH_PATCH_STR);
+                mvm.Info = message;
                 mvm.InfoColor = System.Windows.Media.Brushes.Red;
-                MessageBox.Show(ff, resLang.message[ilang, 3], MessageBoxButton.OK,
+                MessageBox.Show(message, resLang.message[ilang, 3], MessageBoxButton.OK,
 MessageBoxImage.Information, MessageBoxResult.Cancel, MessageBoxOptions.ServiceNotification);
             }
         }
@@ -854,26 +854,26 @@ MessageBoxImage.Information, MessageBoxResult.Cancel, MessageBoxOptions.ServiceN
                                     board = new EltaNia.Modbus.Board(s, 115200, needLog);
                                     if (board != null)
                                     {
-                                        byte[] h = board.ReadHoldRegister(24, 1);
-                                        if (h != null)
+                                        byte[] versionBytes = board.ReadHoldRegister(24, 1);
+                                        if (versionBytes != null)
                                         {
-                                            if (h.Length == 2)
+                                            if (versionBytes.Length == 2)
                                             {
                                                 // A first byte of 0xFF is not taken as a version,
                                                 // and the next port is tried.
-                                                if (h[0] != 0xFF)
+                                                if (versionBytes[0] != 0xFF)
                                                 {
-                                                    if (h[1] < 100)
+                                                    if (versionBytes[1] < 100)
                                                     {
                                                         // Two bytes read as major and minor version. A minor
                                                         // below 100 is hundredths, so 2 and 15 give 2.15.
                                                         // From 100 up it is thousandths, so 2 and 105 give
                                                         // 2.105 and 2 and 150 give 2.15.
-                                                        mvm.fVersion = h[0] + ((float)h[1]) / 100;
+                                                        mvm.fVersion = versionBytes[0] + ((float)versionBytes[1]) / 100;
                                                     }
                                                     else
                                                     {
-                                                        mvm.fVersion = h[0] + ((float)h[1]) / 1000;
+                                                        mvm.fVersion = versionBytes[0] + ((float)versionBytes[1]) / 1000;
                                                     }
                                                     e.Result = true;
 
