@@ -51,16 +51,16 @@ namespace EltaNia.Views
         private void textBoxValue_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             TextBox inputBox = sender as TextBox;
-            bool intIsCorrect = TextBoxTextAllowed(e.Text);
-            if (intIsCorrect)
+            bool isCorrect = TextBoxTextAllowed(e.Text);
+            if (isCorrect)
             {
                 if (e.Text == " ")
-                    intIsCorrect = false;
+                    isCorrect = false;
 
                 if (e.Text.Contains('.') || e.Text.Contains(','))
                 {
                     if (inputBox.Text.Contains('.') || inputBox.Text.Contains(','))
-                        intIsCorrect = false;
+                        isCorrect = false;
                 }
 
                 // Once the text starts with a separator or a zero, every further character is
@@ -68,12 +68,12 @@ namespace EltaNia.Views
                 if (inputBox.Text.Length > 0)
                 {
                     if (inputBox.Text[0] == '.' || inputBox.Text[0] == ',' || inputBox.Text[0] == '0')
-                        intIsCorrect = false;
+                        isCorrect = false;
                 }
                 if (inputBox.Text.Length == 0)
                 {
                     if (e.Text == "." || e.Text == "," || e.Text == "0")
-                        intIsCorrect = false;
+                        isCorrect = false;
                 }
 
 
@@ -84,14 +84,14 @@ namespace EltaNia.Views
                 {
                     if (fout < 1 || fout > 12)
                     {
-                        intIsCorrect = false;
+                        isCorrect = false;
                     }
                 }
 
             }
-            textError.Visibility = intIsCorrect ? Visibility.Hidden : Visibility.Visible;
-            bnOK.IsEnabled = intIsCorrect;
-            e.Handled = !intIsCorrect;
+            textError.Visibility = isCorrect ? Visibility.Hidden : Visibility.Visible;
+            bnOK.IsEnabled = isCorrect;
+            e.Handled = !isCorrect;
         }
 
         /// <summary>
@@ -147,9 +147,9 @@ namespace EltaNia.Views
             }
         }
 
-        private bool TextBoxTextAllowed(String Text2)
+        private bool TextBoxTextAllowed(String text)
         {
-            return Array.TrueForAll<Char>(Text2.ToCharArray(), (c => Char.IsDigit(c) || Char.IsControl(c) || c == ',' || c == '.'));
+            return Array.TrueForAll<Char>(text.ToCharArray(), (c => Char.IsDigit(c) || Char.IsControl(c) || c == ',' || c == '.'));
         }
 
         /// <summary>
