@@ -84,8 +84,8 @@ namespace EltaNia.Modbus.Modbus
                 // An empty or short reply makes the length negative or the conversion throw; both
                 // surface as a Modbus error.
                 crc = ModbusCRC.Get(response, 0, response.Length - 2);
-                ushort crcsended = BitConverter.ToUInt16(response, response.Length - 2);
-                if (crc != crcsended)
+                ushort crcReceived = BitConverter.ToUInt16(response, response.Length - 2);
+                if (crc != crcReceived)
                 {
                     throw new Exception("Expected CRC is wrong");
                 }
@@ -235,8 +235,8 @@ namespace EltaNia.Modbus.Modbus
                 }
 
                 crc = ModbusCRC.Get(response, 0, response.Length - 2);
-                ushort crcsended = BitConverter.ToUInt16(response, response.Length - 2);
-                if (crc != crcsended)
+                ushort crcReceived = BitConverter.ToUInt16(response, response.Length - 2);
+                if (crc != crcReceived)
                 {
                     throw new Exception("Expected CRC is wrong");
                 }
@@ -284,8 +284,8 @@ namespace EltaNia.Modbus.Modbus
                 }
 
                 crc = ModbusCRC.Get(response, 0, response.Length - 2);
-                ushort crcsended = BitConverter.ToUInt16(response, response.Length - 2);
-                if (crc!=crcsended)
+                ushort crcReceived = BitConverter.ToUInt16(response, response.Length - 2);
+                if (crc!=crcReceived)
                 {
                     throw new Exception("Expected CRC is wrong");
                 }
@@ -331,8 +331,8 @@ namespace EltaNia.Modbus.Modbus
                 }
 
                 crc = ModbusCRC.Get(response, 0, response.Length - 2);
-                ushort crcsended = BitConverter.ToUInt16(response, response.Length - 2);
-                if (crc != crcsended)
+                ushort crcReceived = BitConverter.ToUInt16(response, response.Length - 2);
+                if (crc != crcReceived)
                 {
                     throw new Exception("Expected CRC is wrong");
                 }
@@ -392,10 +392,10 @@ namespace EltaNia.Modbus.Modbus
             }
             try
             {
-                byte[] rBtes = resBytes.ToArray();
-                crc = ModbusCRC.Get(rBtes, 0, rBtes.Length - 2);
-                ushort crcsended = BitConverter.ToUInt16(rBtes, rBtes.Length - 2);
-                if (crc != crcsended)
+                byte[] replyBytes = resBytes.ToArray();
+                crc = ModbusCRC.Get(replyBytes, 0, replyBytes.Length - 2);
+                ushort crcReceived = BitConverter.ToUInt16(replyBytes, replyBytes.Length - 2);
+                if (crc != crcReceived)
                 {
                     throw new Exception("Expected CRC is wrong");
                 }

@@ -389,9 +389,9 @@ namespace EltaNia.Modbus.Serial
             ReOpenPortIfNeeded();
 
             Byte[] data = new byte[count];
-            int readed = _serialPort.Read(data, 0, count);
-            Byte[] result = new byte[readed];
-            Array.Copy(data, result, readed); 
+            int bytesRead = _serialPort.Read(data, 0, count);
+            Byte[] result = new byte[bytesRead];
+            Array.Copy(data, result, bytesRead); 
             return result;
         }
 
