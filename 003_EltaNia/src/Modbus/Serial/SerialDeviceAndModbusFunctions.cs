@@ -916,7 +916,7 @@ namespace EltaNia.Modbus.Modbus
             // if data is longer than 248 bytes.
             QueryBuffer[2] = (byte)(7 + data.Length); 
             // Byte 3 is the reference type field placed before the file number.
-            QueryBuffer[3] = (byte)6;
+            QueryBuffer[3] = 6;
 
             QueryBuffer[4] = (byte)(FileNumber >> 8);
             QueryBuffer[5] |= (byte)(FileNumber & 0xFF);
@@ -924,7 +924,7 @@ namespace EltaNia.Modbus.Modbus
             QueryBuffer[7] |= (byte)(RecordNumber & 0xFF);
             QueryBuffer[8] = (byte)(RecordLength >> 8);
             QueryBuffer[9] |= (byte)(RecordLength & 0xFF);
-            Array.Copy(data, 0, QueryBuffer, 10, (int)(data.Length));
+            Array.Copy(data, 0, QueryBuffer, 10, data.Length);
             return QueryBuffer;
         }
 
@@ -939,7 +939,7 @@ namespace EltaNia.Modbus.Modbus
             // Here the length byte is 7 + data.Length. For 4 data bytes, the frame is 16 bytes
             // long and byte 2 is 11.
             QueryBuffer[2] = (byte)(9 + data.Length-2);
-            QueryBuffer[3] = (byte)6;
+            QueryBuffer[3] = 6;
 
             QueryBuffer[4] = (byte)(FileNumber >> 8);
             QueryBuffer[5] |= (byte)(FileNumber & 0xFF);
@@ -951,7 +951,7 @@ namespace EltaNia.Modbus.Modbus
             QueryBuffer[8] = (byte)(RecordLength >> 8);
             QueryBuffer[9] |= (byte)(RecordLength & 0xFF);
             
-            Array.Copy(data, 0, QueryBuffer, 10, (int)(data.Length));
+            Array.Copy(data, 0, QueryBuffer, 10, data.Length);
             return QueryBuffer;
         }
 
