@@ -103,8 +103,7 @@ namespace EltaNia.Modbus
             byte[] measure;
             measure = ReadRTDBParameter(_regAddress, 2);
             Array.Reverse(measure);
-            ushort Result = BitConverter.ToUInt16(measure, 0);
-            return Result;
+            return BitConverter.ToUInt16(measure, 0);
         }
 
         private byte[] ReadRTDBParameter(ushort _regAddress,
