@@ -10,7 +10,7 @@ namespace EltaNia.Modbus.Serial
         /// </summary>
         public virtual string GetDevID()
         {
-            string res = SendCommand("*IDN?", true);
+            string res = SendCommand(CommonDevCommands.devID, true);
 
             try
             {
@@ -31,7 +31,7 @@ namespace EltaNia.Modbus.Serial
 
         public void Reset()
         {
-            SendCommand("*RST", false);
+            SendCommand(CommonDevCommands.devReset, false);
         }
 
         #endregion Commands Shortcuts
