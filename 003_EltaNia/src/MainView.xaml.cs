@@ -696,8 +696,6 @@ namespace EltaNia
         {
             if (!String.IsNullOrEmpty(Settings.Default.UICulture))
             {
-                CultureInfo curInfo = CultureInfo.InstalledUICulture;
-
                 Thread.CurrentThread.CurrentUICulture = new CultureInfo(Settings.Default.UICulture);
                 // Any culture containing "de" selects index 0 (German). Any other non-empty
                 // setting selects 1. With no setting ilang keeps its default 0.

@@ -232,8 +232,6 @@ namespace EltaNia.Modbus.Modbus
                 int ticksLeft = ReceiveTimeout;
                 int interval = 10;
 
-                int ticks1 = Environment.TickCount;
-
                 while (ticksLeft > 0)
                 {
                     int ticks2 = Environment.TickCount;
