@@ -4,14 +4,14 @@ namespace Valbetra.Uvc.Configurator.Models
 {
 
     /// <summary>
-    /// Combines two raw inputs into one SwicthAorBState. Any nonzero row value counts as on.
+    /// Combines two raw inputs into one SwitchAorBState. Any nonzero row value counts as on.
     /// </summary>
     public class SwitchAorBRtdbDataHandler : RtdbDataHandler
     {
         private readonly UIntRtdbRow left;
         private readonly UIntRtdbRow right;
 
-        private SwicthAorBState val;
+        private SwitchAorBState val;
 
         private bool isLeft;
 
@@ -24,7 +24,7 @@ namespace Valbetra.Uvc.Configurator.Models
             right = halRight;
         }
 
-        public SwicthAorBState Value
+        public SwitchAorBState Value
         {
             get { return val; }
         }
@@ -51,9 +51,9 @@ namespace Valbetra.Uvc.Configurator.Models
             Left = left.Data != 0;
             Right = right.Data != 0;
 
-            SwicthAorBState tmp = SwicthAorBState.None;
-            if (Left) tmp |= SwicthAorBState.PositionB;
-            if (Right) tmp |= SwicthAorBState.PositionA;
+            SwitchAorBState tmp = SwitchAorBState.None;
+            if (Left) tmp |= SwitchAorBState.PositionB;
+            if (Right) tmp |= SwitchAorBState.PositionA;
             val = tmp;
 
             // The base call comes last so listeners reading Value or GetValue already see the new

@@ -70,7 +70,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// None and UNKNOWN are the starting values. A first reading equal to them does not run
         /// AplyRule, which leaves the constructor's null images and Default tables in place.
         /// </summary>
-        private SwicthAorBState                                         switchState                   = SwicthAorBState.None;
+        private SwitchAorBState                                         switchState                   = SwitchAorBState.None;
         private BoardSystems                                            currentBoardSystem            = BoardSystems.UNKNOWN;
 
         private string                                                  infoMessage;
@@ -519,7 +519,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
             switch (this.switchState)
             {
-                case SwicthAorBState.PositionA:
+                case SwitchAorBState.PositionA:
                     this.exAirFlowVm.ImagePath  = leftPath;
                     this.supAirFlowVm.ImagePath = rightPath;
 
@@ -527,7 +527,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                     this.exAirFlowVm.SetConvertTable(fan1);
                     break;
 
-                case SwicthAorBState.PositionB:
+                case SwitchAorBState.PositionB:
                     this.exAirFlowVm.ImagePath = revertLeftPath;
                     this.supAirFlowVm.ImagePath = revertRightPath;
 

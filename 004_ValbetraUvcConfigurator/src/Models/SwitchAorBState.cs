@@ -3,14 +3,14 @@ using System;
 namespace Valbetra.Uvc.Configurator.Models
 {
     [Flags]
-    public enum SwicthAorBState
+    public enum SwitchAorBState
     {
         /// <summary>
-        /// Bouth equals PositionA | PositionB (0x03).
+        /// Both equals PositionA | PositionB (0x03).
         /// </summary>
         None = 0x00,
         PositionA = 0x01,
         PositionB = 0x02,
-        Bouth = 0x03
+        Both = 0x03
     }
 }
