@@ -30,8 +30,8 @@ namespace Valbetra.Uvc.Configurator.Models
             FilterValue = new FilterRtdbDataHandler(U(P.RamIdxServoflowPollutionLevel));
             FilterRemainingTime = new UIntRtdbDataHandler(U(P.FilterRemainingTime));
             FanSpeed = new UIntRtdbDataHandler(U(P.FanSpeed));
-            ActiveComponets = new ActiveComponetsRtdbDataHandler(U(P.ActiveComponents));
-            Hac1Components = new ActiveComponetsRtdbDataHandler(U(P.Hac1Components));
+            ActiveComponents = new ActiveComponentsRtdbDataHandler(U(P.ActiveComponents));
+            Hac1Components = new ActiveComponentsRtdbDataHandler(U(P.Hac1Components));
             MonitoringAlarms = new MonitoringAlarmRtdbDataHandler(U(P.MonitoringAlarms));
             WeeklyServoIsBad = new UIntRtdbDataHandler(U(P.WeeklyServoIsBad));
             Co2Voc = new Co2VocRtdbDataHandler(U(P.Co2Average), U(P.VocAverageData));
@@ -145,9 +145,9 @@ namespace Valbetra.Uvc.Configurator.Models
 
         public UIntRtdbDataHandler FanSpeed { get; private set; }
 
-        public ActiveComponetsRtdbDataHandler ActiveComponets { get; private set; }
+        public ActiveComponentsRtdbDataHandler ActiveComponents { get; private set; }
 
-        public ActiveComponetsRtdbDataHandler Hac1Components { get; private set; }
+        public ActiveComponentsRtdbDataHandler Hac1Components { get; private set; }
 
         public MonitoringAlarmRtdbDataHandler MonitoringAlarms { get; private set; }
 

@@ -110,10 +110,10 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                 reportedBoard = dataManager.SystemID.BoardSystems;
                 ResetSystemType();
             };
-            dataManager.ActiveComponets.Changed += () =>
+            dataManager.ActiveComponents.Changed += () =>
             {
                 foreach (var c in components)
-                    c.IsSelected = dataManager.ActiveComponets.CheckComponent(c.Id);
+                    c.IsSelected = dataManager.ActiveComponents.CheckComponent(c.Id);
             };
             dataManager.Hac1Components.Changed += () =>
             {

@@ -531,7 +531,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 			this.AttachToHandlers(dataManager.T1, dataManager.T2, dataManager.T3, dataManager.T4, dataManager.T5, 
 				dataManager.IsHeatRecovery, dataManager.CO2Value, dataManager.RHValue, dataManager.RamIdxUnitMode,
 				dataManager.FilterValue, dataManager.FilterRemainingTime, dataManager.FanSpeed,
-				dataManager.Components, dataManager.ActiveComponets, dataManager.Hac1Components, 
+				dataManager.Components, dataManager.ActiveComponents, dataManager.Hac1Components, 
 				dataManager.SystemID, dataManager.CurrentBLState, 
 				dataManager.MonitoringAlarms, dataManager.WeeklyServoIsBad, dataManager.Co2Voc);
 		}
@@ -571,7 +571,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 		private void AttachToHandlers(FloatRtdbDataHandler t1, FloatRtdbDataHandler t2, FloatRtdbDataHandler t3, FloatRtdbDataHandler t4, FloatRtdbDataHandler t5,
 			BoolRtdbDataHandler isHeatRecoveryRtdbDataHandler, UIntRtdbDataHandler co2, UIntRtdbDataHandler rh, 
 			UIntRtdbDataHandler unitMode, FilterRtdbDataHandler filter, UIntRtdbDataHandler filterRemTime, UIntRtdbDataHandler fanSpeed, 
-			SystemComponentsRtdbDataHandler cmpnts, ActiveComponetsRtdbDataHandler activeComponents, ActiveComponetsRtdbDataHandler hacComponents, 
+			SystemComponentsRtdbDataHandler cmpnts, ActiveComponentsRtdbDataHandler activeComponents, ActiveComponentsRtdbDataHandler hacComponents, 
 			SystemIdRtdbDataHandler sysId, BusinessLogicStateRtdbDataHandler blState,
 			MonitoringAlarmRtdbDataHandler monitAlarms, UIntRtdbDataHandler weeklyServoIsBad, Co2VocRtdbDataHandler co2Voc)
 		{

@@ -2,11 +2,11 @@ using Valbetra.Uvc.Rtdb;
 
 namespace Valbetra.Uvc.Configurator.Models
 {
-    public class ActiveComponetsRtdbDataHandler : RtdbDataHandler
+    public class ActiveComponentsRtdbDataHandler : RtdbDataHandler
     {
         private uint val;
 
-        public ActiveComponetsRtdbDataHandler(UIntRtdbRow row) : base(row)
+        public ActiveComponentsRtdbDataHandler(UIntRtdbRow row) : base(row)
         {
         }
 
