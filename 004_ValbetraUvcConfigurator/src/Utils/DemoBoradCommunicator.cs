@@ -123,7 +123,7 @@ namespace Valbetra.Uvc.Configurator.Utils
 			streamReader.Close();
 
 			XmlRtdbHandler xmlHandler = new XmlRtdbHandler();
-			RtbdXmlImportResult result = xmlHandler.Import(doc);
+			RtdbXmlImportResult result = xmlHandler.Import(doc);
 
             // Overwrites the zero start values with the preset file's values. A parameter in the
             // file that is missing from the constant storage throws KeyNotFoundException.

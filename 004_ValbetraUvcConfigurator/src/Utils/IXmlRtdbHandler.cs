@@ -11,6 +11,6 @@ namespace Valbetra.Uvc.Configurator.Utils
     {
         XDocument Export(long rtdbId, IEnumerable<IRtdbRow> table);
 
-        RtbdXmlImportResult Import(XDocument xdoc);
+        RtdbXmlImportResult Import(XDocument xdoc);
     }
 }

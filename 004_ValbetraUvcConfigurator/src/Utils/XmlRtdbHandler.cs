@@ -24,13 +24,13 @@ namespace Valbetra.Uvc.Configurator.Utils
                     new XAttribute("Value", Convert.ToString(r.Data, CultureInfo.InvariantCulture))))));
         }
 
-        public RtbdXmlImportResult Import(XDocument xdoc)
+        public RtdbXmlImportResult Import(XDocument xdoc)
         {
             XElement root = xdoc.Root;
             var data = root.Elements("Parameter").Select(e => new ParameterRawData(
                 (ParameterNames) Enum.Parse(typeof(ParameterNames), (string) e.Attribute("Name")),
                 ToRaw((ParameterTypes) Enum.Parse(typeof(ParameterTypes), (string) e.Attribute("Type")), (string) e.Attribute("Value"))));
-            return new RtbdXmlImportResult((long) root.Attribute("Id"), data.ToArray());
+            return new RtdbXmlImportResult((long) root.Attribute("Id"), data.ToArray());
         }
 
         private static RawData ToRaw(ParameterTypes type, string value)
@@ -49,7 +49,7 @@ namespace Valbetra.Uvc.Configurator.Utils
         /// <summary>
         /// Keeps the values of the parameters the storage marks as writable.
         /// </summary>
-        public ParameterRawData[] OnlyWritable(RtbdXmlImportResult data, RtdbConstStorage config)
+        public ParameterRawData[] OnlyWritable(RtdbXmlImportResult data, RtdbConstStorage config)
         {
             return data.Data.Where(p => config.GetEntry(p.Name).Access == ParameterAccess.ReadWrite).ToArray();
         }

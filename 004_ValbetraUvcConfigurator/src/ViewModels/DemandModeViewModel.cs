@@ -60,7 +60,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             sr.Close();
 
             XmlRtdbHandler xmlRtdbHandler= new XmlRtdbHandler();
-            RtbdXmlImportResult result = xmlRtdbHandler.Import(doc);
+            RtdbXmlImportResult result = xmlRtdbHandler.Import(doc);
 
             // Only parameters that the constant storage marks as writable are passed on to
             // WriteParameters.

@@ -6,9 +6,9 @@ namespace Valbetra.Uvc.Rtdb
     /// <summary>
     /// The parameter values read from an exported file, with the generation id they were made for.
     /// </summary>
-    public class RtbdXmlImportResult
+    public class RtdbXmlImportResult
     {
-        public RtbdXmlImportResult(long rtdbId, IEnumerable<ParameterRawData> data)
+        public RtdbXmlImportResult(long rtdbId, IEnumerable<ParameterRawData> data)
         {
             RtdbId = rtdbId;
             Data = data;
