@@ -439,7 +439,7 @@ namespace Valbetra.Uvc.Configurator
         /// </summary>
         private void InitDemoMode()
         {
-            this.boardCmn = new DemoBoradCommunicator();
+            this.boardCmn = new DemoBoardCommunicator();
             this.boardCmn.ParamsDataReaded += this.BoardCmnParamsDataReaded;
             this.confVm.GeneralInformationViewModel.BoardName = Resources.General_DemoName;
             this.confVm.GeneralInformationViewModel.BoardSerialNumber = string.Empty;

@@ -25,7 +25,7 @@ namespace Valbetra.Uvc.Configurator.Utils
 	/// Stands in for a real board link. Preset values come from a bundled XML file, and all reads
 	/// and writes are answered from memory on a one-second timer.
 	/// </summary>
-	public class DemoBoradCommunicator : IBoardCommunicator
+	public class DemoBoardCommunicator : IBoardCommunicator
 	{
         private readonly Timer timer;
         private SubscribParameters sp;
@@ -36,7 +36,7 @@ namespace Valbetra.Uvc.Configurator.Utils
         private readonly DemoStorage storage;
         private readonly DayProgramCollection weekProgram;
 
-        public DemoBoradCommunicator()
+        public DemoBoardCommunicator()
         {
             // A Windows Forms timer raises Tick on the UI thread's message loop. Because of that,
             // the pending lists below are used without locks. Since Enabled is true, ticks start
