@@ -258,7 +258,7 @@ namespace Valbetra.Uvc.Configurator
             this.dataManager.FirmwareVer.Changed += () =>
                 {
                     this.confVm.SoftwareUpgradeViewModel.FirmwareVersion =
-                        RtdbDataConverter.GetFirmvareVersion(this.dataManager.FirmwareVer.Value);
+                        RtdbDataConverter.GetFirmwareVersion(this.dataManager.FirmwareVer.Value);
                 };
             this.boardCmn.LoadProgress += this.readerLogsManager_LoadProgress;
             this.boardCmn.AlarmLogReaded += this.ReaderLogsManagerAlarmLogReaded;

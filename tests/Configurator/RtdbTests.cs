@@ -43,7 +43,7 @@ namespace Tests.Configurator
 
             var name = new uint[] {0x44656D6F, 0x20756E69, 0x74000000, 0};
             Assert.Equal("Demo unit", RtdbDataConverter.GetString(name));
-            Assert.Equal("2.68", RtdbDataConverter.GetFirmvareVersion(0x00020044));
+            Assert.Equal("2.68", RtdbDataConverter.GetFirmwareVersion(0x00020044));
         }
 
         [Fact]

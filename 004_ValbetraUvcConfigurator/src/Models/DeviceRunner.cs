@@ -98,7 +98,7 @@ namespace Valbetra.Uvc.Configurator.Models
                                 Serial = strSerial,
                                 BoardName = boardname,
                                 RtdbGenerateVersion = rtgv,
-                                FirmwareVersion = RtdbDataConverter.GetFirmvareVersion(fv)
+                                FirmwareVersion = RtdbDataConverter.GetFirmwareVersion(fv)
                             });
                             // Disposed on success as well as on failure, so the port is free for
                             // the next probe or later use.

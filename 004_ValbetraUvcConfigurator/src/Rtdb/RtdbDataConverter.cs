@@ -59,7 +59,7 @@ namespace Valbetra.Uvc.Rtdb
         /// <summary>
         /// The upper word is the major version, the lower one the minor: 0x00020044 is "2.68".
         /// </summary>
-        public static string GetFirmvareVersion(uint version)
+        public static string GetFirmwareVersion(uint version)
         {
             return string.Format("{0}.{1:00}", version >> 16, version & 0xFFFF);
         }
