@@ -384,7 +384,7 @@ namespace Valbetra.Uvc.Configurator
                 }
             }
 
-            this.boardCmn.ParamsRead(new SubscribParameters(regs));
+            this.boardCmn.ParamsRead(new SubscribedParameters(regs));
         }
 
         private void OnSealReaded(HistoryLogEntry obj)

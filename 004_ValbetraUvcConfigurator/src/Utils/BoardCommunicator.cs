@@ -33,7 +33,7 @@ namespace Valbetra.Uvc.Configurator.Utils
         
         private readonly object synqObj;
 
-        private SubscribParameters subscribParameterSet;
+        private SubscribedParameters subscribedParameterSet;
 
         private readonly HistoryParser historyParser = new HistoryParser();  
 
@@ -90,7 +90,7 @@ namespace Valbetra.Uvc.Configurator.Utils
                          };
 
             // Starts with an empty subscription, so nothing is polled until ParamsRead is called.
-            subscribParameterSet = new SubscribParameters(new ParameterNames[0]);
+            subscribedParameterSet = new SubscribedParameters(new ParameterNames[0]);
 
             isCancel = false;
 
@@ -527,9 +527,9 @@ namespace Valbetra.Uvc.Configurator.Utils
 
         private void WorkRead()
         {
-            SubscribParameters targetSet;
+            SubscribedParameters targetSet;
             lock (synqObj)
-                targetSet = subscribParameterSet;
+                targetSet = subscribedParameterSet;
 
             // A null or empty set turns polling off.
             if (targetSet != null && targetSet.Length > 0)
@@ -659,12 +659,12 @@ namespace Valbetra.Uvc.Configurator.Utils
 
         #region This class only
 
-        public void ParamsRead(SubscribParameters prmSet)
+        public void ParamsRead(SubscribedParameters prmSet)
         {
             // The set is replaced as a whole and not merged. The worker takes a snapshot under the
             // lock once per pass.
             lock(synqObj)
-                subscribParameterSet = prmSet;
+                subscribedParameterSet = prmSet;
         }
 
         public void ParamsOnceRead(IEnumerable<ParameterNames> prms)

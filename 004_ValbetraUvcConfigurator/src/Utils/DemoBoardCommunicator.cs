@@ -28,7 +28,7 @@ namespace Valbetra.Uvc.Configurator.Utils
 	public class DemoBoardCommunicator : IBoardCommunicator
 	{
         private readonly Timer timer;
-        private SubscribParameters sp;
+        private SubscribedParameters sp;
         private readonly List<ParameterNames> oneSp;
         private readonly List<ParameterRawData> wd;
         private readonly DemoLogLoader dll;
@@ -60,7 +60,7 @@ namespace Valbetra.Uvc.Configurator.Utils
 
         #region IBoardCommunicator Members
 
-        public void ParamsRead(SubscribParameters prmSet)
+        public void ParamsRead(SubscribedParameters prmSet)
         {
             // Replaces any earlier subscription. Every parameter in the set is read and reported
             // on each tick until a new set is given.

@@ -22,7 +22,7 @@ namespace Valbetra.Uvc.Configurator.Utils
         /// <remarks>
         /// Если множество равно нулю, то информация не предоставляется.
         /// </remarks>
-        void ParamsRead(SubscribParameters prmSet);
+        void ParamsRead(SubscribedParameters prmSet);
 
         /// <summary>
         /// Reads the given parameters once, unlike the standing subscription set by ParamsRead.

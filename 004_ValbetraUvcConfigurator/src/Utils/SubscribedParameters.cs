@@ -7,11 +7,11 @@ namespace Valbetra.Uvc.Configurator.Utils
     /// <summary>
     /// Fixed set of parameter names used as a subscription for periodic reads from the device.
     /// </summary>
-    public class SubscribParameters : ReadOnlyArray<ParameterNames>
+    public class SubscribedParameters : ReadOnlyArray<ParameterNames>
     {
         #region [ Constructors ]
 
-        public SubscribParameters(IEnumerable<ParameterNames> elements)
+        public SubscribedParameters(IEnumerable<ParameterNames> elements)
             : base(elements)
         {
             
