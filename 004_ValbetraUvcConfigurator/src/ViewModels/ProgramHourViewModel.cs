@@ -57,7 +57,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
 			// Every row starts with the None text, so fan-step rows and None rows show the same
 			// demand label.
-			demand = WeepProgramHourStateUtility.GetGuiName(WeekProgramHourState.None);
+			demand = WeekProgramHourStateUtility.GetGuiName(WeekProgramHourState.None);
 			isIncorrect = false;
 
 			switch(hsVal) {
@@ -86,32 +86,32 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 				case WeekProgramHourState.Demand1:
 					isDemand = true;
 					isDemand1 = true;
-					demand = WeepProgramHourStateUtility.GetGuiName(WeekProgramHourState.Demand1);
+					demand = WeekProgramHourStateUtility.GetGuiName(WeekProgramHourState.Demand1);
 					break;
 				case WeekProgramHourState.Demand2:
 					isDemand = true;
 					isDemand2 = true;
-					demand = WeepProgramHourStateUtility.GetGuiName(WeekProgramHourState.Demand2);
+					demand = WeekProgramHourStateUtility.GetGuiName(WeekProgramHourState.Demand2);
 					break;
 				case WeekProgramHourState.Demand3:
 					isDemand = true;
 					isDemand3 = true;
-					demand = WeepProgramHourStateUtility.GetGuiName(WeekProgramHourState.Demand3);
+					demand = WeekProgramHourStateUtility.GetGuiName(WeekProgramHourState.Demand3);
 					break;
 				// Demand4 and Demand5 set only IsDemand; there are no separate flags for them, and
 				// only the Demand text tells them apart.
 				case WeekProgramHourState.Demand4:
 					isDemand = true;
-					demand = WeepProgramHourStateUtility.GetGuiName(WeekProgramHourState.Demand4);
+					demand = WeekProgramHourStateUtility.GetGuiName(WeekProgramHourState.Demand4);
 					break;
 				case WeekProgramHourState.Demand5:
 					isDemand = true;
-					demand = WeepProgramHourStateUtility.GetGuiName(WeekProgramHourState.Demand5);
+					demand = WeekProgramHourStateUtility.GetGuiName(WeekProgramHourState.Demand5);
 					break;
 				default:
 					// Unknown values keep every fan and demand flag false and set only
 					// IsIncorrect.
-					demand = WeepProgramHourStateUtility.GetGuiName(WeekProgramHourState.Incorrect);
+					demand = WeekProgramHourStateUtility.GetGuiName(WeekProgramHourState.Incorrect);
 					isIncorrect = true;
 					break;
 			}

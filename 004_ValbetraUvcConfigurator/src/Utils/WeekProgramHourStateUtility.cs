@@ -3,7 +3,7 @@ using Valbetra.Uvc.Configurator.Properties;
 
 namespace Valbetra.Uvc.Configurator.Utils
 {
-	static class WeepProgramHourStateUtility
+	static class WeekProgramHourStateUtility
 	{
 		/// <summary>
 		/// Получение поминаемого в GUI вида состояния работы программы недели

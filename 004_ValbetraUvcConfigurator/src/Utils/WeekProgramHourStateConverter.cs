@@ -8,7 +8,7 @@ namespace Valbetra.Uvc.Configurator.Utils
     /// Convert always returns null whatever the input, so a binding target using it receives null.
     /// ConvertBack always throws, which makes the converter one-way.
     /// </summary>
-    public sealed class WeepProgramHourStateConverter : IValueConverter
+    public sealed class WeekProgramHourStateConverter : IValueConverter
     {
         ///<summary>
         /// Converts a value. 
