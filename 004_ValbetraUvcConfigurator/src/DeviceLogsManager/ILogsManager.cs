@@ -28,7 +28,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
 
         event CalibrationLogReadedEventHandler CalibrationLogReaded;
 
-        event LoadProgressEventHandelr LoadProgress;
+        event LoadProgressEventHandler LoadProgress;
 
         void Stop();
     }
@@ -66,5 +66,5 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
         Readed,
     }
 
-    public delegate void LoadProgressEventHandelr(int progress);
+    public delegate void LoadProgressEventHandler(int progress);
 }

@@ -26,7 +26,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
 
         public event CalibrationLogReadedEventHandler CalibrationLogReaded;
 
-        public event LoadProgressEventHandelr LoadProgress;
+        public event LoadProgressEventHandler LoadProgress;
 
 
         /// <summary>
@@ -190,7 +190,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
 
         private void RaiseLoadProgress(int progress)
         {
-            LoadProgressEventHandelr evnt = this.LoadProgress;
+            LoadProgressEventHandler evnt = this.LoadProgress;
             if (evnt != null)
                 evnt(progress);
         }

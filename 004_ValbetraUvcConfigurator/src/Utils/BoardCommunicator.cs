@@ -223,7 +223,7 @@ namespace Valbetra.Uvc.Configurator.Utils
         public event HistoryLogReadedEventHandler HistoryLogReaded;
         public event CalibrationLogReadedEventHandler CalibrationLogReaded;
         public event Action<DayProgramCollection> WeekProgramReaded;
-        public event LoadProgressEventHandelr LoadProgress;
+        public event LoadProgressEventHandler LoadProgress;
         public event Action<HistoryLogEntry> SealReaded;
         public event Action<ParameterRawData[]> ParamsDataReaded;
 

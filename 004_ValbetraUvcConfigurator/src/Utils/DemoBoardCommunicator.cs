@@ -142,7 +142,7 @@ namespace Valbetra.Uvc.Configurator.Utils
 
         public event Action<ParameterRawData[]> ParamsDataReaded;
 
-        public event LoadProgressEventHandelr LoadProgress;
+        public event LoadProgressEventHandler LoadProgress;
 
         public void StartMonitoring() { }
 

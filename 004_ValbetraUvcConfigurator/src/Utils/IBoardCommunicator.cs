@@ -60,7 +60,7 @@ namespace Valbetra.Uvc.Configurator.Utils
         /// </summary>
         event Action<ParameterRawData[]> ParamsDataReaded;
 
-        event LoadProgressEventHandelr LoadProgress;
+        event LoadProgressEventHandler LoadProgress;
 
         void StartMonitoring();
 
