@@ -358,7 +358,7 @@ namespace Valbetra.Uvc.Configurator
             foreach (IRtdbDependent dependent in new IRtdbDependent[] {this.confVm.MainTabViewModel.DiagramViewModel,
                          this.confVm.MainTabViewModel.BoardInfoViewModal, this.confVm.GeneralInformationViewModel, this.confVm.AlarmsBarViewModel})
             {
-                regs.AddRange(dependent.GetDependending().Except(regs).ToList());
+                regs.AddRange(dependent.GetDependencies().Except(regs).ToList());
             }
             // The setting is a semicolon-separated list of enum names, for example
             // "RhMean;Co2Average". Empty parts, such as the one after a trailing ';', are skipped.

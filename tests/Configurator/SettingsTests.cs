@@ -96,8 +96,8 @@ namespace Tests.Configurator
             var rebuilt = 0;
             ((System.Collections.Specialized.INotifyCollectionChanged) settings.House.Fans).CollectionChanged += (s, e) => rebuilt++;
 
-            var polled = boardInfo.GetDependending().Concat(new DiagramViewModel().GetDependending())
-                .Concat(new GeneralInformationViewModel().GetDependending()).Concat(new AlarmsBarViewModel().GetDependending());
+            var polled = boardInfo.GetDependencies().Concat(new DiagramViewModel().GetDependencies())
+                .Concat(new GeneralInformationViewModel().GetDependencies()).Concat(new AlarmsBarViewModel().GetDependencies());
             foreach (var row in rtdb.GetBuffer().Where(r => polled.Contains(r.Name)).ToList())
                 Board(row.Name, row.Raw);
 

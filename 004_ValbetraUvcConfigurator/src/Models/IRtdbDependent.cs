@@ -17,6 +17,6 @@ namespace Valbetra.Uvc.Configurator.Models
         /// <summary>
         /// Сообщает, какие параметры ему нужны.
         /// </summary>
-        IEnumerable<ParameterNames> GetDependending();
+        IEnumerable<ParameterNames> GetDependencies();
     }
 }

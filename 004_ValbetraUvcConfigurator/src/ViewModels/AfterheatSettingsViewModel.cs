@@ -103,7 +103,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// <summary>
         /// Must list the same parameters that SetDepending listens to and GetRtdbData writes.
         /// </summary>
-        public IEnumerable<ParameterNames> GetDependending()
+        public IEnumerable<ParameterNames> GetDependencies()
         {
             return new[]
                        {

@@ -104,7 +104,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                               };
         }
 
-        public IEnumerable<ParameterNames> GetDependending()
+        public IEnumerable<ParameterNames> GetDependencies()
         {
             return new[]
                        {

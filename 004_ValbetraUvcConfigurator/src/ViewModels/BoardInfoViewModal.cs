@@ -137,7 +137,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             dataManager.FilterPeriod.Changed += () => FilterPeriod = dataManager.FilterPeriod.Value;
         }
 
-        public IEnumerable<ParameterNames> GetDependending()
+        public IEnumerable<ParameterNames> GetDependencies()
         {
             return new[]
             {

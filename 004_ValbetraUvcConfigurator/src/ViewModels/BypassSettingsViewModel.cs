@@ -95,7 +95,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// Resets the stored old value for each new read so the first Tmax from the board is always
         /// applied; -100 cannot equal a board reading.
         /// </summary>
-        public IEnumerable<ParameterNames> GetDependending()
+        public IEnumerable<ParameterNames> GetDependencies()
         {
             bypassTmaxOldValueFromBoard = -100; // init value for first time.
             return new ParameterNames[]

@@ -227,7 +227,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 		/// Returns nothing because this model only reads values and contributes no parameters of
 		/// its own.
 		/// </summary>
-		public System.Collections.Generic.IEnumerable<ParameterNames> GetDependending()
+		public System.Collections.Generic.IEnumerable<ParameterNames> GetDependencies()
 		{
 			return new ParameterNames[0];
 		}

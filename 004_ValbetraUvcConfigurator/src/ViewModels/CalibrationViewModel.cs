@@ -263,7 +263,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             this.fansStatus.SetDepending(dataManager);
         }
 
-        public IEnumerable<ParameterNames> GetDependending() => null;
+        public IEnumerable<ParameterNames> GetDependencies() => null;
 
         private void DoWrite()
         {

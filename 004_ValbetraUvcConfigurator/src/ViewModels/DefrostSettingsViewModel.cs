@@ -132,7 +132,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 		/// The order and names here must match what GetRtdbData writes, so a parameter read from
 		/// the device is also written back.
 		/// </summary>
-		public IEnumerable<Rtdb.ParameterNames> GetDependending()
+		public IEnumerable<Rtdb.ParameterNames> GetDependencies()
 		{
 			return new[] 
 			{

@@ -536,7 +536,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 				dataManager.MonitoringAlarms, dataManager.WeeklyServoIsBad, dataManager.Co2Voc);
 		}
 
-		public IEnumerable<ParameterNames> GetDependending()
+		public IEnumerable<ParameterNames> GetDependencies()
 		{
 			return this.depends;
 		}

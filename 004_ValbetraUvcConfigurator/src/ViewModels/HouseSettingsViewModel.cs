@@ -241,7 +241,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
 		}
 
-		public IEnumerable<ParameterNames> GetDependending()
+		public IEnumerable<ParameterNames> GetDependencies()
 		{
 			return new[] {
 				ParameterNames.FIREPLACE_PRESENT,

@@ -333,7 +333,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             AttachHadlers(dataManager.NominalRpmSetmin, dataManager.NominalRpmSetMax, dataManager.RefValEx, dataManager.RefValSupl, dataManager.SwitchAB, dataManager.SystemID, dataManager.CurrentBLState);
         }
 
-        public IEnumerable<Valbetra.Uvc.Rtdb.ParameterNames> GetDependending()
+        public IEnumerable<Valbetra.Uvc.Rtdb.ParameterNames> GetDependencies()
         {
             return null;
         }

@@ -61,7 +61,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             dataManager.IsDhcp.Changed += () => IsDhcp = dataManager.IsDhcp.Value;
         }
 
-        public IEnumerable<ParameterNames> GetDependending()
+        public IEnumerable<ParameterNames> GetDependencies()
         {
             return new[]
             {
