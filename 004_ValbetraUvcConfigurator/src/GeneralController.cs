@@ -264,7 +264,7 @@ namespace Valbetra.Uvc.Configurator
             this.boardCmn.AlarmLogReaded += this.ReaderLogsManagerAlarmLogReaded;
             this.boardCmn.CalibrationLogReaded += this.ReaderLogsManagerCalibrationLogReaded;
             this.boardCmn.HistoryLogReaded += this.ReaderLogsManagerHistoryLogReaded;
-            this.boardCmn.SealReaded += this.OnSealReaded;
+            this.boardCmn.MonitoringEntryReaded += this.OnMonitoringEntryReaded;
             this.boardCmn.WeekProgramReaded +=this.OnBoardCmnOnWeekProgramReaded;
             this.confVm.AlarmLogViewModel.LoadRequestCommand += this.AlarmLogViewModelLoadRequestCommand;
             this.confVm.PlotViewModel.LoadRequestCommand += this.PlotViewModelLoadRequestCommand;
@@ -387,7 +387,7 @@ namespace Valbetra.Uvc.Configurator
             this.boardCmn.ParamsRead(new SubscribedParameters(regs));
         }
 
-        private void OnSealReaded(HistoryLogEntry obj)
+        private void OnMonitoringEntryReaded(HistoryLogEntry obj)
         {
             this.confVm.PlotViewModel.Chart.Add(ChartDataFactory.CreateData(obj));
         }

@@ -224,7 +224,7 @@ namespace Valbetra.Uvc.Configurator.Utils
         public event CalibrationLogReadedEventHandler CalibrationLogReaded;
         public event Action<DayProgramCollection> WeekProgramReaded;
         public event LoadProgressEventHandler LoadProgress;
-        public event Action<HistoryLogEntry> SealReaded;
+        public event Action<HistoryLogEntry> MonitoringEntryReaded;
         public event Action<ParameterRawData[]> ParamsDataReaded;
 
         #endregion
@@ -407,7 +407,7 @@ namespace Valbetra.Uvc.Configurator.Utils
                                                        monitoringDataBuffer[17],monitoringDataBuffer[18],monitoringDataBuffer[19],monitoringDataBuffer[20],monitoringDataBuffer[21], 
                                                        monitoringDataBuffer[22],monitoringDataBuffer[23],monitoringDataBuffer[24],monitoringDataBuffer[25], monitoringDataBuffer[26],
                                                        monitoringDataBuffer[27],monitoringDataBuffer[28]);
-            RaiseSealReaded(entryHistory);
+            RaiseMonitoringEntryReaded(entryHistory);
         }
 
         private void WorkWrite()
@@ -721,9 +721,9 @@ namespace Valbetra.Uvc.Configurator.Utils
         /// All events are posted with BeginInvoke to the UI dispatcher. The worker never waits for
         /// handlers, and handlers run on the UI thread.
         /// </summary>
-        private void RaiseSealReaded(HistoryLogEntry entry)
+        private void RaiseMonitoringEntryReaded(HistoryLogEntry entry)
         {
-            var handler = SealReaded;
+            var handler = MonitoringEntryReaded;
             if (handler != null)
             {
                 dispatcher.BeginInvoke((Action)(() => handler(entry)));

@@ -153,7 +153,7 @@ namespace Valbetra.Uvc.Configurator.Utils
             get { return false; }
         }
 
-        public event Action<HistoryLogEntry> SealReaded;
+        public event Action<HistoryLogEntry> MonitoringEntryReaded;
 
         private void RaiseLoadProgress(int progress)
         {

@@ -68,6 +68,6 @@ namespace Valbetra.Uvc.Configurator.Utils
 
         bool IsMonitoring { get; }
 
-        event Action<HistoryLogEntry> SealReaded;
+        event Action<HistoryLogEntry> MonitoringEntryReaded;
     }
 }
