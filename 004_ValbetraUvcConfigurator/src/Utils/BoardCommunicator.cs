@@ -28,10 +28,10 @@ namespace Valbetra.Uvc.Configurator.Utils
         private readonly ITransport transport;
         private readonly Thread thread;
        
-        private readonly WokTimeContorler wtc;
-        private readonly PlotTimeContorler ptc;
+        private readonly WorkTimeController wtc;
+        private readonly PlotTimeController ptc;
         
-        private readonly object synqObj;
+        private readonly object syncObj;
 
         private SubscribedParameters subscribedParameterSet;
 
@@ -39,7 +39,7 @@ namespace Valbetra.Uvc.Configurator.Utils
 
         private bool isCancel;
 
-        private readonly byte modbusSlaveAddres;
+        private readonly byte modbusSlaveAddress;
 
         private readonly Dispatcher dispatcher;
 
@@ -52,17 +52,17 @@ namespace Valbetra.Uvc.Configurator.Utils
 
         private readonly RawData[] monitoringDataBuffer;
 
-        private bool isLogBisy;
+        private bool isLogBusy;
 
         private LogReader logReader;
         private LogKind logKind;
 
-        private bool isWeekReadBisy;
+        private bool isWeekReadBusy;
         private DayProgramCollection writtenProgram;
 
         private bool isMonitoring;
 
-        public BoardCommunicator(ITransport transport, byte modbusSlaveAddres, Dispatcher dispatcher)
+        public BoardCommunicator(ITransport transport, byte modbusSlaveAddress, Dispatcher dispatcher)
         {
             if (transport == null)
                 throw new ArgumentNullException("transport");
@@ -70,13 +70,13 @@ namespace Valbetra.Uvc.Configurator.Utils
                 throw new ArgumentNullException("dispatcher");
 
             this.transport = transport;
-            this.modbusSlaveAddres = modbusSlaveAddres;
+            this.modbusSlaveAddress = modbusSlaveAddress;
             this.dispatcher = dispatcher;
 
-            synqObj = new object();
+            syncObj = new object();
 
-            wtc = new WokTimeContorler(1000);
-            ptc = new PlotTimeContorler(1500);
+            wtc = new WorkTimeController(1000);
+            ptc = new PlotTimeController(1500);
 
             // The thread is a background thread so it does not keep the process alive. It copies
             // the caller's cultures so numbers and dates are formatted the same as on the UI
@@ -105,7 +105,7 @@ namespace Valbetra.Uvc.Configurator.Utils
             infoObjects[0].Informed +=
                 (s, a) =>
                     {
-                        lock (synqObj)
+                        lock (syncObj)
                             isCancel = true;
                     };
 
@@ -144,7 +144,7 @@ namespace Valbetra.Uvc.Configurator.Utils
 
             monitoringDataBuffer = new RawData[monitoringParameters.Length];
 
-            isWeekReadBisy = false;
+            isWeekReadBusy = false;
             writtenProgram = null;
         }
 
@@ -152,16 +152,16 @@ namespace Valbetra.Uvc.Configurator.Utils
 
         public LogReadRequestResult LoadLog(LogKind targetLogKind)
         {
-            lock (synqObj)
+            lock (syncObj)
             {
                 // Only one log download at a time. A request made while one is running is refused,
                 // not queued.
-                if (isLogBisy)
+                if (isLogBusy)
                     return LogReadRequestResult.Rejected;
 
                 // The worker picks the reader type from this kind on its next pass.
                 logKind = targetLogKind;
-                isLogBisy = true;
+                isLogBusy = true;
                 return LogReadRequestResult.Accepted;
             }
         }
@@ -173,14 +173,14 @@ namespace Valbetra.Uvc.Configurator.Utils
             if (numberOfProgram != WeekProgramNumbers.P11)
                 throw new UvcException("Loading of week programs except #11 not implemented. Only #11 support.");
 
-            lock (synqObj)
+            lock (syncObj)
             {
                 // A repeat request while a read is pending is ignored. The pending read will serve
                 // both requests.
-                if (isWeekReadBisy)
+                if (isWeekReadBusy)
                     return;
 
-                isWeekReadBisy = true;
+                isWeekReadBusy = true;
             }
         }
 
@@ -189,7 +189,7 @@ namespace Valbetra.Uvc.Configurator.Utils
             if (prog == null)
                 throw new ArgumentNullException("prog");
 
-            lock (synqObj)
+            lock (syncObj)
             {
                 // Only one pending write is kept. A new one is silently dropped until the worker
                 // has taken the previous one.
@@ -202,7 +202,7 @@ namespace Valbetra.Uvc.Configurator.Utils
                 // Setting the read flag here makes the same pass read the program back after
                 // WorkWeekProgWrite stores it, so WeekProgramReaded reports the board's actual
                 // content.
-                isWeekReadBisy = true;
+                isWeekReadBusy = true;
             }
         }
 
@@ -215,7 +215,7 @@ namespace Valbetra.Uvc.Configurator.Utils
         {
             // The current pass, including any log download, finishes before the loop sees the flag
             // and exits.
-            lock (synqObj)
+            lock (syncObj)
                 isCancel = true;
         }
 
@@ -236,10 +236,10 @@ namespace Valbetra.Uvc.Configurator.Utils
             while (true)
             {
                 // Cancellation is checked only here, once per pass.
-                lock (synqObj)
+                lock (syncObj)
                     if (isCancel) return;
 
-                wtc.WhiteIfNeed();
+                wtc.WaitIfNeeded();
 
                 WorkWrite();
                 WorkReadOnce();
@@ -253,9 +253,9 @@ namespace Valbetra.Uvc.Configurator.Utils
 
         private void WorkWeekProgRead()
         {
-            lock (synqObj)
+            lock (syncObj)
             {
-                if (!isWeekReadBisy) return;
+                if (!isWeekReadBusy) return;
             }
 
             try
@@ -309,9 +309,9 @@ namespace Valbetra.Uvc.Configurator.Utils
             }
             finally
             {
-                lock (synqObj)
+                lock (syncObj)
                 {
-                    isWeekReadBisy = false;
+                    isWeekReadBusy = false;
                 }
             }
         }
@@ -320,7 +320,7 @@ namespace Valbetra.Uvc.Configurator.Utils
         {
             DayProgramCollection newProg;
 
-            lock (synqObj)
+            lock (syncObj)
             {
                 if (writtenProgram == null) return;
 
@@ -354,7 +354,7 @@ namespace Valbetra.Uvc.Configurator.Utils
 
         private void WorkMonitoring()
         {
-            lock (synqObj)
+            lock (syncObj)
             {
                 if (!isMonitoring) return;
             }
@@ -369,7 +369,7 @@ namespace Valbetra.Uvc.Configurator.Utils
                 {
                     // Each parameter spans two 16-bit holding registers, so its start register is
                     // its enum value times two: value 7 reads registers 14 and 15.
-                    var request = new X03RtuRequestMessage(modbusSlaveAddres, new Word((int)Name * 2), new Word(2));
+                    var request = new X03RtuRequestMessage(modbusSlaveAddress, new Word((int)Name * 2), new Word(2));
                     var requestBytes = request.ToBytes();
 
                     var responseBytes = transport.Send(requestBytes);
@@ -412,29 +412,29 @@ namespace Valbetra.Uvc.Configurator.Utils
 
         private void WorkWrite()
         {
-            ParameterRawData[] parCollecton;
+            ParameterRawData[] parCollection;
 
-            lock (synqObj)
+            lock (syncObj)
             {
                 if (writeParams.Count == 0)
                     return;
                 
-                parCollecton = writeParams.ToArray();
+                parCollection = writeParams.ToArray();
                 writeParams.Clear();
 
                 // Every written name is queued for a one-time read. WorkReadOnce runs right after
                 // WorkWrite in the same pass, so the UI gets the value the board now holds, even
                 // when the write failed.
-                foreach (var par in parCollecton)
+                foreach (var par in parCollection)
                     onceParams.Add(par.Name);
             }
 
-            for (var i = 0; i < parCollecton.Length; i++)
+            for (var i = 0; i < parCollection.Length; i++)
             {
                 try
                 {
                     // One failed write does not stop the remaining writes in the batch.
-                    WriteParameterToRtdb(parCollecton[i]);
+                    WriteParameterToRtdb(parCollection[i]);
                 }
                 catch (Exception ex)
                 {
@@ -452,7 +452,7 @@ namespace Valbetra.Uvc.Configurator.Utils
 
             // The 32-bit value is written as two registers, low word first, matching the order
             // used for reads.
-            var request = new X10RtuRequestMessage(modbusSlaveAddres, new Word(regAddress), new Word(2), registers);
+            var request = new X10RtuRequestMessage(modbusSlaveAddress, new Word(regAddress), new Word(2), registers);
             var requestBytes = request.ToBytes();
 
             var response = transport.Send(requestBytes);
@@ -460,11 +460,11 @@ namespace Valbetra.Uvc.Configurator.Utils
 
             if (!result.IsException)
             {
-                var rensponseMessage = (X10RtuResponseMessage) result.Message;
+                var responseMessage = (X10RtuResponseMessage) result.Message;
 
                 // Function 0x10 echoes the start address and register count. A mismatch means the
                 // board did not accept this exact write, and it is treated as a failure.
-                if (rensponseMessage.StartingAddress != regAddress || rensponseMessage.QuantityOfRegisters != 2)
+                if (responseMessage.StartingAddress != regAddress || responseMessage.QuantityOfRegisters != 2)
                 {
                     throw new UvcException("Parameter value was not write to DB.");
                 }
@@ -480,7 +480,7 @@ namespace Valbetra.Uvc.Configurator.Utils
         private void WorkReadOnce()
         {
             ParameterNames[] parameters;
-            lock (synqObj)
+            lock (syncObj)
             {
                 if (onceParams.Count == 0)
                     return;
@@ -496,7 +496,7 @@ namespace Valbetra.Uvc.Configurator.Utils
                 var Name = parameters[i];
                 try
                 {
-                    var request = new X03RtuRequestMessage(modbusSlaveAddres, new Word((int)Name * 2), new Word(2));
+                    var request = new X03RtuRequestMessage(modbusSlaveAddress, new Word((int)Name * 2), new Word(2));
                     var requestBytes = request.ToBytes();
 
                     var responseBytes = transport.Send(requestBytes);
@@ -528,7 +528,7 @@ namespace Valbetra.Uvc.Configurator.Utils
         private void WorkRead()
         {
             SubscribedParameters targetSet;
-            lock (synqObj)
+            lock (syncObj)
                 targetSet = subscribedParameterSet;
 
             // A null or empty set turns polling off.
@@ -557,7 +557,7 @@ namespace Valbetra.Uvc.Configurator.Utils
 
         private ParameterRawData ReadParameterFromRtdb(ParameterNames pn)
         {
-            var request = new X03RtuRequestMessage(modbusSlaveAddres, new Word((int)pn * 2), new Word(2));
+            var request = new X03RtuRequestMessage(modbusSlaveAddress, new Word((int)pn * 2), new Word(2));
             var requestBytes = request.ToBytes();
 
             var responseBytes = transport.Send(requestBytes);
@@ -573,7 +573,7 @@ namespace Valbetra.Uvc.Configurator.Utils
 
         private void WorkLogRead()
         {
-            if (isLogBisy)
+            if (isLogBusy)
             {
                 if (logReader == null)
                 {
@@ -645,12 +645,12 @@ namespace Valbetra.Uvc.Configurator.Utils
                 }
                 finally
                 {
-                    lock (synqObj)
+                    lock (syncObj)
                     {
                         // The reader is cleared in every outcome so the next request builds a
                         // fresh reader for its own kind.
                         logReader = null;
-                        isLogBisy = false;
+                        isLogBusy = false;
                     }
                 }
             }
@@ -663,7 +663,7 @@ namespace Valbetra.Uvc.Configurator.Utils
         {
             // The set is replaced as a whole and not merged. The worker takes a snapshot under the
             // lock once per pass.
-            lock(synqObj)
+            lock(syncObj)
                 subscribedParameterSet = prmSet;
         }
 
@@ -671,26 +671,26 @@ namespace Valbetra.Uvc.Configurator.Utils
         {
             // Queued names are read once on the next pass and then forgotten. Duplicates are read
             // twice.
-            lock(synqObj)
+            lock(syncObj)
                 onceParams.AddRange(prms);
         }
 
         public void ParamsWrite(IEnumerable<ParameterRawData> writeData)
         {
             // Writes are queued and sent on the next pass in the order they were added.
-            lock(synqObj)
+            lock(syncObj)
                 writeParams.AddRange(writeData);
         }
 
         public void StartMonitoring()
         {
-            lock (synqObj)
+            lock (syncObj)
                 isMonitoring = true;
         }
 
         public void StopMonitoring()
         {
-            lock (synqObj)
+            lock (syncObj)
             {
                 // The plot timer is reset under the same lock so the first sample after a restart
                 // is taken immediately.
@@ -703,7 +703,7 @@ namespace Valbetra.Uvc.Configurator.Utils
         {
             get
             {
-                lock (synqObj)
+                lock (syncObj)
                     return isMonitoring;
             }
         }
@@ -762,13 +762,13 @@ namespace Valbetra.Uvc.Configurator.Utils
 
         #region BoardCommunicator structures
 
-        internal class WokTimeContorler
+        internal class WorkTimeController
         {
             private readonly Stopwatch sw;
             private readonly int timerange;
 
 
-            public WokTimeContorler(int timerange)
+            public WorkTimeController(int timerange)
             {
                 this.timerange = timerange;
                 sw = new Stopwatch();
@@ -779,7 +779,7 @@ namespace Valbetra.Uvc.Configurator.Utils
             /// sleeps 700 ms, and one that took 1200 ms does not sleep. The first call never sleeps
             /// because the stopwatch is not running yet.
             /// </summary>
-            public void WhiteIfNeed()
+            public void WaitIfNeeded()
             {
                 if (sw.IsRunning)
                 {
@@ -795,12 +795,12 @@ namespace Valbetra.Uvc.Configurator.Utils
             }
         }
 
-        private sealed class PlotTimeContorler
+        private sealed class PlotTimeController
         {
             private readonly Stopwatch sw;
             private readonly int timerange;
             
-            public PlotTimeContorler(int timerange)
+            public PlotTimeController(int timerange)
             {
                 this.timerange = timerange;
                 sw = new Stopwatch();
