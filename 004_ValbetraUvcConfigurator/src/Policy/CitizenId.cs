@@ -55,63 +55,63 @@ namespace Valbetra.Uvc.Configurator.Policy
 
         SettingPreheat,
 
-        TrandRamIdxT0,
+        TrendRamIdxT0,
 
-        TrandRamIdxT1,
+        TrendRamIdxT1,
 
-        TrandRamIdxT2,
+        TrendRamIdxT2,
 
-        TrandRamIdxT3,
+        TrendRamIdxT3,
 
-        TrandRamIdxT4,
+        TrendRamIdxT4,
 
-        TrandHALTI1,
+        TrendHALTI1,
 
-        TrandHALTI2,
+        TrendHALTI2,
 
-        TrandHALTI3,
+        TrendHALTI3,
 
-        TrandHALTI4,
+        TrendHALTI4,
 
-        TrandHALPressIN1,
+        TrendHALPressIN1,
 
-        TrandHALPressIN2,
+        TrendHALPressIN2,
 
-        TrandHALTaho1,
+        TrendHALTaho1,
 
-        TrandHALTaho2,
+        TrendHALTaho2,
 
-        TrandTemperature1Err,
+        TrendTemperature1Err,
 
-        TrandTemperature2Err,
+        TrendTemperature2Err,
 
-        TrandTemperature3Err,
+        TrendTemperature3Err,
 
-        TrandTemperature4Err,
+        TrendTemperature4Err,
 
-        TrandHALFAN_Pow,
+        TrendHALFAN_Pow,
 
-        TrandHALByp_F,
+        TrendHALByp_F,
 
-        TrandHALByp_R,
+        TrendHALByp_R,
 
-        TrandHALNTC_Enable,
+        TrendHALNTC_Enable,
 
-        TrandHALDI1,
+        TrendHALDI1,
 
-        TrandHALDI2,
+        TrendHALDI2,
 
-        TrandHALLeft,
+        TrendHALLeft,
 
-        TrandHALRight,
+        TrendHALRight,
 
-        TrandRamIdxRh3Corrected,
+        TrendRamIdxRh3Corrected,
 
-        TrandRomIdxRhSetPoint,
+        TrendRomIdxRhSetPoint,
 
-        TrandVOC,
+        TrendVOC,
 
-        TrandHACCO2Val,
+        TrendHACCO2Val,
 
         AlarmEraseFunction,
 
