@@ -35,7 +35,7 @@ namespace Valbetra.Uvc.Configurator.Policy
             return this.accounts.FirstOrDefault(account => account.Check(user, pass));
         }
 
-        public Account GetDemoAccont(string user)
+        public Account GetDemoAccount(string user)
         {
             // Throws when the name matches no account, unlike GetAccount.
             return this.accounts.First(a => a.Name == user);

@@ -10,6 +10,6 @@ namespace Valbetra.Uvc.Configurator.Policy
         /// </summary>
         Account GetAccount(string user, string pass);
 
-        Account GetDemoAccont(string user);
+        Account GetDemoAccount(string user);
     }
 }
