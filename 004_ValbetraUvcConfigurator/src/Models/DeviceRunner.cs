@@ -29,12 +29,12 @@ namespace Valbetra.Uvc.Configurator.Models
         /// Shared by every instance, so two scans never run at the same time.
         /// </summary>
         private static readonly object lockObject = new object();
-        private readonly RtdbConstStorage rtdbShema;
+        private readonly RtdbConstStorage rtdbSchema;
         private string portName;
 
         public DeviceRunner()
         {
-            rtdbShema = InstanceManager.Container.Resolve<RtdbConstStorage>();
+            rtdbSchema = InstanceManager.Container.Resolve<RtdbConstStorage>();
         }
 
         public string PortName
@@ -138,7 +138,7 @@ namespace Valbetra.Uvc.Configurator.Models
 
         private uint GetUintFromBoard(ModbusSerialTransport transp, ParameterNames name)
         {
-            var bn = this.rtdbShema.GetEntry(name);
+            var bn = this.rtdbSchema.GetEntry(name);
             var request = new X03RtuRequestMessage(
                                ModbusSlaveAddress,
                                new Melbeto.Communication.Modbus.DataTypes.Word((int)bn.Parameter * 2),

@@ -34,7 +34,7 @@ namespace Valbetra.Uvc.Configurator.Models
             }
         }
 
-        public string FormatedValue
+        public string FormattedValue
         {
             get
             {

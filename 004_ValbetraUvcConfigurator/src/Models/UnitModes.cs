@@ -18,7 +18,7 @@ namespace Valbetra.Uvc.Configurator.Models
         Away = 0x10,
         Night = 0x20,
         Fireplace = 0x40,
-        BypassManua = 0x80,
+        BypassManual = 0x80,
         Hac1Standby = 0x100,
         Hac1FireThermostat = 0x200
     };

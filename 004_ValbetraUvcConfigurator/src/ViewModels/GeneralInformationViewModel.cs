@@ -106,7 +106,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             if (dataManager.AppInfo.Mode == AppWorkMode.Board)
             {
                 dataManager.BoardName.Changed += () => BoardName = dataManager.BoardName.Value;
-                dataManager.SerialNumber.Changed += () => BoardSerialNumber = dataManager.SerialNumber.FormatedValue;
+                dataManager.SerialNumber.Changed += () => BoardSerialNumber = dataManager.SerialNumber.FormattedValue;
             }
         }
 
