@@ -150,7 +150,7 @@ namespace Tests.Configurator
 
             Assert.Equal(21f, dataManager.T2.Value);
             Assert.Equal(26f, dataManager.BypassTmax.Value);
-            Assert.Equal(storage.DbGenerationId, rtdb.RTDBgenerateVers.Data);
+            Assert.Equal(storage.DbGenerationId, rtdb.RtdbGenerateVersion.Data);
         }
     }
 }

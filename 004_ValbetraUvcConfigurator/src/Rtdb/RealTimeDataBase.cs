@@ -29,7 +29,7 @@ namespace Valbetra.Uvc.Rtdb
             }
         }
 
-        public UIntRtdbRow RTDBgenerateVers
+        public UIntRtdbRow RtdbGenerateVersion
         {
             get { return GetUInt(ParameterNames.RtdbGenerateVersion); }
         }

@@ -229,7 +229,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 					var doc = XDocument.Load(dlg.FileName);
 					var data = rh.Import(doc);
 
-					var curRtdbId = rtdb.RTDBgenerateVers.Data;
+					var curRtdbId = rtdb.RtdbGenerateVersion.Data;
 					var importRtdbId = data.RtdbId;
 
 					// A differing data version needs the user's consent. Yes is the default, and
