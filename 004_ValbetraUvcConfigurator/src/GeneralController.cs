@@ -104,11 +104,11 @@ namespace Valbetra.Uvc.Configurator
                 };
             this.confVm.ManualCalibrationViewModel.Enter+= () =>
                 {
-                    boardCmn.ParamsWrite(new[]{new ParameterRawData(ParameterNames.HmiOverrideModeRequest, RtdbDataConverter.ToRaw(10u))});
+                    boardCmn.ParamsWrite(new[]{new ParameterRawData(ParameterNames.HmiOverrideModeRequest, RtdbDataConverter.ToRaw((uint)BoardBusinessLogicStates.Installer))});
                 };
             this.confVm.ManualCalibrationViewModel.Exit += () =>
                 {
-                    boardCmn.ParamsWrite(new[]{new ParameterRawData(ParameterNames.HmiOverrideModeRequest, RtdbDataConverter.ToRaw(10u))});
+                    boardCmn.ParamsWrite(new[]{new ParameterRawData(ParameterNames.HmiOverrideModeRequest, RtdbDataConverter.ToRaw((uint)BoardBusinessLogicStates.Installer))});
                 };
             this.confVm.AlarmsBarViewModel.AcknowledjeLastActiveAlarmRequest += alarm=>
                 {
@@ -186,7 +186,7 @@ namespace Valbetra.Uvc.Configurator
                                                                {
                                                                    new ParameterRawData(ParameterNames.HmiOverrideModeRequest
                                                                                         ,
-                                                                                        RtdbDataConverter.ToRaw(10u))
+                                                                                        RtdbDataConverter.ToRaw((uint)BoardBusinessLogicStates.Installer))
                                                                });
                                  Thread.Sleep(1500);
                              }
@@ -196,7 +196,7 @@ namespace Valbetra.Uvc.Configurator
                                                                {
                                                                    new ParameterRawData(ParameterNames.HmiOverrideModeRequest
                                                                                         ,
-                                                                                        RtdbDataConverter.ToRaw(9u))
+                                                                                        RtdbDataConverter.ToRaw((uint)BoardBusinessLogicStates.Fireplace))
                                                                });
                                  Thread.Sleep(1500);
                              }
@@ -206,7 +206,7 @@ namespace Valbetra.Uvc.Configurator
                                                                {
                                                                    new ParameterRawData(ParameterNames.HmiOverrideModeRequest
                                                                                         ,
-                                                                                        RtdbDataConverter.ToRaw(6u))
+                                                                                        RtdbDataConverter.ToRaw((uint)BoardBusinessLogicStates.Summer))
                                                                });
                                  Thread.Sleep(1500);
                              }
