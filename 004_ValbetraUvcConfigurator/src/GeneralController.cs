@@ -234,8 +234,8 @@ namespace Valbetra.Uvc.Configurator
                                 RtdbDataConverter.ToRaw(1)) });
             this.confVm.SettingsViewModel.SaveRequest+= prd=>boardCmn.ParamsWrite(prd);
             this.confVm.SettingsViewModel.LoadRequest += pns => boardCmn.ParamsOnceRead(pns);
-            this.confVm.SettingsViewModel.SaveWp11Request += this.OnSettingsViewModelOnSaveRequest;
-            this.confVm.SettingsViewModel.LoadWp11Request += this.OnSettingsViewModelOnLoadRequest;
+            this.confVm.SettingsViewModel.SaveWp11Request += this.OnSettingsViewModelSaveWp11Request;
+            this.confVm.SettingsViewModel.LoadWp11Request += this.OnSettingsViewModelLoadWp11Request;
             this.confVm.PlotViewModel.WatchChanged += this.OnPlotWatchChanged;
             this.dataManager.SystemID.Changed += () =>
                 {
@@ -260,10 +260,10 @@ namespace Valbetra.Uvc.Configurator
                     this.confVm.SoftwareUpgradeViewModel.FirmwareVersion =
                         RtdbDataConverter.GetFirmwareVersion(this.dataManager.FirmwareVer.Value);
                 };
-            this.boardCmn.LoadProgress += this.readerLogsManager_LoadProgress;
-            this.boardCmn.AlarmLogReaded += this.ReaderLogsManagerAlarmLogReaded;
-            this.boardCmn.CalibrationLogReaded += this.ReaderLogsManagerCalibrationLogReaded;
-            this.boardCmn.HistoryLogReaded += this.ReaderLogsManagerHistoryLogReaded;
+            this.boardCmn.LoadProgress += this.BoardCmnLoadProgress;
+            this.boardCmn.AlarmLogReaded += this.BoardCmnAlarmLogReaded;
+            this.boardCmn.CalibrationLogReaded += this.BoardCmnCalibrationLogReaded;
+            this.boardCmn.HistoryLogReaded += this.BoardCmnHistoryLogReaded;
             this.boardCmn.MonitoringEntryReaded += this.OnMonitoringEntryReaded;
             this.boardCmn.WeekProgramReaded +=this.OnBoardCmnOnWeekProgramReaded;
             this.confVm.AlarmLogViewModel.LoadRequestCommand += this.AlarmLogViewModelLoadRequestCommand;
@@ -287,7 +287,7 @@ namespace Valbetra.Uvc.Configurator
             this.boardCmn.DoWork();
         }
 
-        private void OnSettingsViewModelOnSaveRequest()
+        private void OnSettingsViewModelSaveWp11Request()
         {
             // With WP11SettingIgnore set, the program-11 week program is never saved or loaded,
             // and no LoadStarted notification is raised.
@@ -299,7 +299,7 @@ namespace Valbetra.Uvc.Configurator
             }
         }
 
-        private void OnSettingsViewModelOnLoadRequest()
+        private void OnSettingsViewModelLoadWp11Request()
         {
             this.RequestLoadWeekProgram();
         }
@@ -457,7 +457,7 @@ namespace Valbetra.Uvc.Configurator
             }
         }
 
-        private void readerLogsManager_LoadProgress(int progress)
+        private void BoardCmnLoadProgress(int progress)
         {
             InstanceManager.Container.Resolve<INotifier>()
                 .Notify(
@@ -469,21 +469,21 @@ namespace Valbetra.Uvc.Configurator
         /// Each log-read handler hands the storage to its view and then raises LoadEnded, which
         /// pairs with the LoadStarted raised in OnLoadLogStarted.
         /// </summary>
-        private void ReaderLogsManagerHistoryLogReaded(object sender, HistoryLogReadedEventArgs arg)
+        private void BoardCmnHistoryLogReaded(object sender, HistoryLogReadedEventArgs arg)
         {
             this.confVm.PlotViewModel.UpdateLogData(arg.Storage);
             InstanceManager.Container.Resolve<INotifier>()
                 .Notify(ApplicationEventTypes.LoadEnded, new InformedEventArgs());
         }
 
-        private void ReaderLogsManagerCalibrationLogReaded(object sender, CalibrationLogReadedEventArgs arg)
+        private void BoardCmnCalibrationLogReaded(object sender, CalibrationLogReadedEventArgs arg)
         {
             this.confVm.CalibrationViewModel.UpdateLogData(arg.Storage);
             InstanceManager.Container.Resolve<INotifier>()
                 .Notify(ApplicationEventTypes.LoadEnded, new InformedEventArgs());
         }
 
-        private void ReaderLogsManagerAlarmLogReaded(object sender, AlarmLogReadedEventArgs arg)
+        private void BoardCmnAlarmLogReaded(object sender, AlarmLogReadedEventArgs arg)
         {
             this.confVm.AlarmLogViewModel.UpdateLogData(arg.Storage);
             InstanceManager.Container.Resolve<INotifier>()
