@@ -19,17 +19,17 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
         /// Обработка записи.
         /// </summary>
         /// <param name="timeStamp">Метка времени записи.</param>
-        /// <param name="intelSpeed">Скорость приточного вентилятора.</param>
+        /// <param name="inletSpeed">Скорость приточного вентилятора.</param>
         /// <param name="exhaustSpeed">Скорость вытяжного вентилятора.</param>
         /// <param name="status">Статус калибровки.</param>
         /// <returns>Запись протокола.</returns>
         public CalibrationLogEntry ParseEntry(int timeStamp,
-            ushort intelSpeed,
+            ushort inletSpeed,
             ushort exhaustSpeed,
             ushort status
             )
         {
-            var entry = new CalibrationLogEntry(DateTimeConverter.UnixTimeStampToDateTime((double)timeStamp), (int)intelSpeed, (int)exhaustSpeed,(int)status);
+            var entry = new CalibrationLogEntry(DateTimeConverter.UnixTimeStampToDateTime((double)timeStamp), (int)inletSpeed, (int)exhaustSpeed,(int)status);
             return entry;
         }
 
@@ -72,10 +72,10 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
                 {
 
                     var timeStamp = BitConverter.ToInt32(input, index); index += 4;
-                    var intelSpeed = BitConverter.ToUInt16(input, index); index += 2;
+                    var inletSpeed = BitConverter.ToUInt16(input, index); index += 2;
                     var exhaustSpeed = BitConverter.ToUInt16(input, index); index += 2;
 
-                    records[j] = ParseEntry((int)timeStamp, intelSpeed, exhaustSpeed, (input[index++]) );
+                    records[j] = ParseEntry((int)timeStamp, inletSpeed, exhaustSpeed, (input[index++]) );
                 }
             }
             catch
