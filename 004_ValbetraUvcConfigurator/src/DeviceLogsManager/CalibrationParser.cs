@@ -29,7 +29,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
             ushort status
             )
         {
-            var entry = new CalibrationLogEntry(DateTimeConverter.UnixTimeStampToDateTime((double)timeStamp), (int)inletSpeed, (int)exhaustSpeed,(int)status);
+            var entry = new CalibrationLogEntry(DateTimeConverter.UnixTimeStampToDateTime(timeStamp), inletSpeed, exhaustSpeed, status);
             return entry;
         }
 
@@ -75,7 +75,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
                     var inletSpeed = BitConverter.ToUInt16(input, index); index += 2;
                     var exhaustSpeed = BitConverter.ToUInt16(input, index); index += 2;
 
-                    records[j] = ParseEntry((int)timeStamp, inletSpeed, exhaustSpeed, (input[index++]) );
+                    records[j] = ParseEntry(timeStamp, inletSpeed, exhaustSpeed, (input[index++]) );
                 }
             }
             catch

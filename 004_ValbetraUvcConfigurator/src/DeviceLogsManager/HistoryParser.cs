@@ -49,7 +49,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
             ushort prmTemperature4Err)
         {
 
-            var entry = new HistoryLogEntry(DateTimeConverter.UnixTimeStampToDateTime((double)timeStamp))
+            var entry = new HistoryLogEntry(DateTimeConverter.UnixTimeStampToDateTime(timeStamp))
             {
                 RamIdxT0 = new FloatParam(prmRamIdxT0 , ParameterNames.RamIdxT0),
                 RamIdxT1 = new FloatParam(prmRamIdxT1 , ParameterNames.RamIdxT1),
@@ -117,7 +117,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
             RawData prmHACCO2Val)
         {
 
-            var entry = new HistoryLogEntry(DateTimeConverter.UnixTimeStampToDateTime((double)timeStamp))
+            var entry = new HistoryLogEntry(DateTimeConverter.UnixTimeStampToDateTime(timeStamp))
             {
                 RamIdxT0 = new FloatParam(prmRamIdxT0 , ParameterNames.RamIdxT0),
                 RamIdxT1 = new FloatParam(prmRamIdxT1 , ParameterNames.RamIdxT1),

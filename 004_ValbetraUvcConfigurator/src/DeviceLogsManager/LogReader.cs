@@ -136,14 +136,14 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
                                             try
                                             {
                                                 Array.Copy(
-                                                    (Word[])sub.RegistersData
+                                                    sub.RegistersData
                                                     , 0
                                                     , inBuffer
                                                     , k
-                                                    , ((Word[])sub.RegistersData).Length
+                                                    , sub.RegistersData.Length
                                                     );
 
-                                                k += ((Word[])sub.RegistersData).Length;
+                                                k += sub.RegistersData.Length;
                                             }
                                             catch (Exception ex)
                                             {
