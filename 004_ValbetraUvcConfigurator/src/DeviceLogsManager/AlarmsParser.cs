@@ -20,8 +20,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
             bool isInAlarm = 
                 Convert.ToBoolean((value >> 4) & 0b1)
                 ;
-            var entry = new AlarmLogEntry(DateTimeConverter.UnixTimeStampToDateTime(timeStamp), (AlarmId) alarmId, isInAlarm);
-            return entry;
+            return new AlarmLogEntry(DateTimeConverter.UnixTimeStampToDateTime(timeStamp), (AlarmId) alarmId, isInAlarm);
         }
 
         public AlarmStorage ParseData(Word[] inputBuffer)

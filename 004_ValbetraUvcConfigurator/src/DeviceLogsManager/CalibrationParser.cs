@@ -29,8 +29,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
             ushort status
             )
         {
-            var entry = new CalibrationLogEntry(DateTimeConverter.UnixTimeStampToDateTime(timeStamp), inletSpeed, exhaustSpeed, status);
-            return entry;
+            return new CalibrationLogEntry(DateTimeConverter.UnixTimeStampToDateTime(timeStamp), inletSpeed, exhaustSpeed, status);
         }
 
 
@@ -85,8 +84,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
                 return null;
             }
 
-            var hs = new CalibrationStorage(header, records);
-            return hs;
+            return new CalibrationStorage(header, records);
         }
 
     }

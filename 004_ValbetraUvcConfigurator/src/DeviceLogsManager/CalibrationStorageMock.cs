@@ -23,16 +23,13 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
             get
             {
                 // DateTime.Now is read again on every get, so the timestamps differ between calls.
-                var list = new CalibrationLogEntry[]
+                return new CalibrationLogEntry[]
                 {
                     new CalibrationLogEntry(DateTime.Now, 50, 45,0),
                     new CalibrationLogEntry(DateTime.Now, 60, 15,1),
                     new CalibrationLogEntry(DateTime.Now, 1, 0,0),
                     new CalibrationLogEntry(DateTime.Now, 150, 1452,1),
                 };
-                    
-
-                return list;
             }
         }
 

@@ -49,7 +49,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
             ushort prmTemperature4Err)
         {
 
-            var entry = new HistoryLogEntry(DateTimeConverter.UnixTimeStampToDateTime(timeStamp))
+            return new HistoryLogEntry(DateTimeConverter.UnixTimeStampToDateTime(timeStamp))
             {
                 RamIdxT0 = new FloatParam(prmRamIdxT0 , ParameterNames.RamIdxT0),
                 RamIdxT1 = new FloatParam(prmRamIdxT1 , ParameterNames.RamIdxT1),
@@ -80,8 +80,6 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
                 Temperature4Err = new UIntParam(prmTemperature4Err , ParameterNames.Temperature4Err),
 
             };
-
-            return entry;
         }
 
         public HistoryLogEntry ParseEntry(int timeStamp,
@@ -117,7 +115,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
             RawData prmHACCO2Val)
         {
 
-            var entry = new HistoryLogEntry(DateTimeConverter.UnixTimeStampToDateTime(timeStamp))
+            return new HistoryLogEntry(DateTimeConverter.UnixTimeStampToDateTime(timeStamp))
             {
                 RamIdxT0 = new FloatParam(prmRamIdxT0 , ParameterNames.RamIdxT0),
                 RamIdxT1 = new FloatParam(prmRamIdxT1 , ParameterNames.RamIdxT1),
@@ -152,8 +150,6 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
                 HACCO2Val = new UIntParam(prmHACCO2Val , ParameterNames.HACCO2Val),
 
             };
-
-            return entry;
         }
 
         /// <summary>
@@ -227,8 +223,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
                                              inputBuffer[k + 26].Value));
                         i++;
                     }
-                    var hs = new HistoryStorage(header, parms);
-                    return hs;
+                    return new HistoryStorage(header, parms);
                 }
                 catch (Exception ex)
                 {

@@ -20,9 +20,7 @@ namespace Valbetra.Uvc.Configurator.Models
             uint val = ((UIntRtdbRow) sender).Data;
             // The system id sits in the top byte. For example, 0x03000000 gives 3.
             var raw = (byte)((val >> 24));
-            var m = (BoardSystems)raw;
-
-            boardSystems = m;
+            boardSystems = (BoardSystems)raw;
             base.OnChanged(sender);
         }
     }
