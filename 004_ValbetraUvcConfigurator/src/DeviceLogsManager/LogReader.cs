@@ -78,7 +78,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
             Word[] inBuffer = new Word[(EndFileNumber - firstFile) * EndRecordNumberInFile];
             pm.SetMax((EndFileNumber - firstFile) * EndRecordNumberInFile);
 
-            int i2 = 0;
+            int rawProgress = 0;
             for (int fileIndex = firstFile; fileIndex < EndFileNumber; fileIndex++)
             {
                 bool fileFailed = false;
@@ -93,8 +93,8 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
             
                         try
                         {
-                            pm.RaiseProgressChanged(i2);
-                            i2 += RecordLength;
+                            pm.RaiseProgressChanged(rawProgress);
+                            rawProgress += RecordLength;
 
                             //Получим данные
                             int count = ((i + RecordLength) >= EndRecordNumberInFile) ? (EndRecordNumberInFile - i) : RecordLength;
@@ -108,22 +108,22 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
                             var byteData = transport.Send(request.ToBytes());
 
                             X14RtuResponseMessage m;
-                            MessageParseResult pRes13 = MessageParser.TryParseToX14RtuResponse(byteData);
+                            MessageParseResult parseResult = MessageParser.TryParseToX14RtuResponse(byteData);
                             //Не XX14 или Не правильный hash , тогда попробуем несколько раз прочитать данные.
-                            while (pRes13.IsException && errorCount < 5)
+                            while (parseResult.IsException && errorCount < 5)
                             {
                                 
                                 ++errorCount;
                                 byteData = transport.Send(request.ToBytes());
-                                pRes13 = MessageParser.TryParseToX14RtuResponse(byteData);
+                                parseResult = MessageParser.TryParseToX14RtuResponse(byteData);
                             }
 
-                            if (!pRes13.IsException)
+                            if (!parseResult.IsException)
                             {
-                                if (pRes13.IsParseSuccess)
+                                if (parseResult.IsParseSuccess)
                                 {
                                     
-                                    m = pRes13.Message as X14RtuResponseMessage;
+                                    m = parseResult.Message as X14RtuResponseMessage;
                                     if (m != null)
                                     {
                                         

@@ -16,12 +16,12 @@ namespace Valbetra.Uvc.Configurator.Models
         /// </summary>
         public object Clone()
         {
-            DayProgram new2 = new DayProgram();
+            DayProgram copy = new DayProgram();
             foreach (KeyValuePair<Hours, WeekProgramHourState> keyValuePair in this)
             {
-                new2.Add(keyValuePair.Key, keyValuePair.Value);
+                copy.Add(keyValuePair.Key, keyValuePair.Value);
             }
-            return new2;
+            return copy;
         }
 
         public static DayProgram CreateEmpty()

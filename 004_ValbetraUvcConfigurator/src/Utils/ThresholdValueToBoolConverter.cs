@@ -25,11 +25,11 @@ namespace Valbetra.Uvc.Configurator.Utils
             // Both value and parameter are turned into text and parsed again. A null throws, and
             // non-numeric text throws FormatException. The value round-trips in the current thread
             // culture; the parameter is XAML text, so "1.5" is read in the invariant culture.
-            var a = double.Parse(value.ToString());
-            var b = double.Parse(parameter.ToString(), CultureInfo.InvariantCulture);
+            var number = double.Parse(value.ToString());
+            var threshold = double.Parse(parameter.ToString(), CultureInfo.InvariantCulture);
             // The comparison is strict: a value equal to the threshold gives false. Example: value
             // 10 with parameter "10" yields false, while 10.1 yields true.
-            return a > b;
+            return number > threshold;
         }
 
         /// <summary>
