@@ -28,10 +28,10 @@ namespace Valbetra.Uvc.Configurator.Utils
 	public class DemoBoardCommunicator : IBoardCommunicator
 	{
         private readonly Timer timer;
-        private SubscribedParameters sp;
-        private readonly List<ParameterNames> oneSp;
-        private readonly List<ParameterRawData> wd;
-        private readonly DemoLogLoader dll;
+        private SubscribedParameters subscription;
+        private readonly List<ParameterNames> onceParameters;
+        private readonly List<ParameterRawData> pendingWrites;
+        private readonly DemoLogLoader logLoader;
         private readonly RtdbConstStorage rtdbConst;
         private readonly DemoStorage storage;
         private readonly DayProgramCollection weekProgram;
@@ -47,10 +47,10 @@ namespace Valbetra.Uvc.Configurator.Utils
             var pm = new ProgressMaster();
             pm.ProgressChanged += this.RaiseLoadProgress;
 
-            this.dll = new DemoLogLoader(pm);
+            this.logLoader = new DemoLogLoader(pm);
 
-            this.wd = new List<ParameterRawData>();
-            this.oneSp = new List<ParameterNames>();
+            this.pendingWrites = new List<ParameterRawData>();
+            this.onceParameters = new List<ParameterNames>();
 
             this.rtdbConst = C.InstanceManager.Container.Resolve<RtdbConstStorage>();
             this.storage = new DemoStorage(this.rtdbConst);
@@ -64,7 +64,7 @@ namespace Valbetra.Uvc.Configurator.Utils
         {
             // Replaces any earlier subscription. Every parameter in the set is read and reported
             // on each tick until a new set is given.
-            this.sp = prmSet;
+            this.subscription = prmSet;
         }
 
         /// <summary>
@@ -73,17 +73,17 @@ namespace Valbetra.Uvc.Configurator.Utils
         /// </summary>
         public void ParamsOnceRead(IEnumerable<ParameterNames> prms)
         {
-            this.oneSp.AddRange(prms);
+            this.onceParameters.AddRange(prms);
         }
 
         public void ParamsWrite(IEnumerable<ParameterRawData> writeData)
         {
-            this.wd.AddRange(writeData);
+            this.pendingWrites.AddRange(writeData);
         }
 
 		public LogReadRequestResult LoadLog(LogKind logKind)
 		{
-            return this.dll.LoadLog(logKind);
+            return this.logLoader.LoadLog(logKind);
 		}
 
         public event Action<Models.DayProgramCollection> WeekProgramReaded;
@@ -182,13 +182,13 @@ namespace Valbetra.Uvc.Configurator.Utils
 
         private void WriteData()
         {
-            if (this.wd != null)
+            if (this.pendingWrites != null)
             {
                 // The list is copied and then cleared before the values are applied. Writes queued
                 // by ParamsDataReaded handlers therefore wait for the next tick. The written data
                 // is echoed back to listeners as if it had been read.
-                var wd = this.wd.ToArray();
-                this.wd.Clear();
+                var wd = this.pendingWrites.ToArray();
+                this.pendingWrites.Clear();
 
                 foreach (var prd in wd)
                 {
@@ -203,9 +203,9 @@ namespace Valbetra.Uvc.Configurator.Utils
         {
             // Listeners are notified only once the loader reports a finished part. Each event
             // carries a fresh mock storage instead of loaded data.
-            if (this.dll.ReadPart() == true)
+            if (this.logLoader.ReadPart() == true)
             {
-                switch (this.dll.LogKind)
+                switch (this.logLoader.LogKind)
                 {
                     case LogKind.Alarm:
                         {
@@ -240,12 +240,12 @@ namespace Valbetra.Uvc.Configurator.Utils
 
         private void ReadOnceParameters()
         {
-            if (this.oneSp.Count > 0)
+            if (this.onceParameters.Count > 0)
             {
                 // The pending list is copied and cleared first, so each one-shot request is
                 // answered exactly once.
-                var sp = this.oneSp.ToArray();
-                this.oneSp.Clear();
+                var sp = this.onceParameters.ToArray();
+                this.onceParameters.Clear();
 
                 var prds = new ParameterRawData[sp.Length];
                 for (int i = 0; i < prds.Length; i++)
@@ -260,13 +260,13 @@ namespace Valbetra.Uvc.Configurator.Utils
 
         private void ReadParameters()
         {
-            if (this.sp != null)
+            if (this.subscription != null)
             {
-                var prds = new ParameterRawData[sp.Length];
-                for (int i = 0; i < sp.Length; i++)
+                var prds = new ParameterRawData[subscription.Length];
+                for (int i = 0; i < subscription.Length; i++)
                 {
-                    var rd = this.storage.GetValue(this.sp[i]);
-                    prds[i] = new ParameterRawData(sp[i], new RawData(rd.RawValue));
+                    var rd = this.storage.GetValue(this.subscription[i]);
+                    prds[i] = new ParameterRawData(subscription[i], new RawData(rd.RawValue));
                 }
 
                 this.RaiseParamsDataReaded(prds);
