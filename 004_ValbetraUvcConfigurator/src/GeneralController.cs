@@ -78,7 +78,7 @@ namespace Valbetra.Uvc.Configurator
             // values.
             this.confVm.AlarmsBarViewModel.SetDepending(dataManager);
             this.confVm.MainTabViewModel.DiagramViewModel.SetDepending(dataManager);
-            this.confVm.MainTabViewModel.BoardInfoViewModal.SetDepending(dataManager);
+            this.confVm.MainTabViewModel.BoardInfoViewModel.SetDepending(dataManager);
             this.confVm.SettingsViewModel.NetworkSettingsViewModel.SetDepending(dataManager);
             this.confVm.SettingsViewModel.Afterheat.SetDepending(dataManager);
             this.confVm.SettingsViewModel.Bypass.SetDepending(dataManager);
@@ -174,7 +174,7 @@ namespace Valbetra.Uvc.Configurator
             this.confVm.AlarmLogViewModel.EraseSelected +=()=>this.boardCmn.ParamsWrite(new[]
                 {
                     new ParameterRawData(ParameterNames.EraseFailureLog, RtdbDataConverter.ToRaw(2))});
-            this.confVm.MainTabViewModel.BoardInfoViewModal.ModeChanged+= ms =>
+            this.confVm.MainTabViewModel.BoardInfoViewModel.ModeChanged+= ms =>
                 {
                              // In the Installer, Fireplace and Summer states an override request
                              // is written first and given 1.5 s, and only then is the chosen mode
@@ -219,15 +219,15 @@ namespace Valbetra.Uvc.Configurator
                                 RtdbDataConverter.ToRaw((uint)ms))
                         });
                 };
-            this.confVm.MainTabViewModel.BoardInfoViewModal.DateTimeChanged+=dt=>this.boardCmn.ParamsWrite(new[]
+            this.confVm.MainTabViewModel.BoardInfoViewModel.DateTimeChanged+=dt=>this.boardCmn.ParamsWrite(new[]
                 {
                     new ParameterRawData(ParameterNames.DateandTimeCommunication, 
                                                      RtdbDataConverter.ToRaw(dt))});
-            this.confVm.MainTabViewModel.BoardInfoViewModal.WeekProgramChanged+=wp=>this.boardCmn.ParamsWrite(new[]
+            this.confVm.MainTabViewModel.BoardInfoViewModel.WeekProgramChanged+=wp=>this.boardCmn.ParamsWrite(new[]
                 {
                     new ParameterRawData(ParameterNames.LoadWeekProgram, 
                                                      RtdbDataConverter.ToRaw((uint)wp))});
-            this.confVm.MainTabViewModel.BoardInfoViewModal.ResetFilterTime +=
+            this.confVm.MainTabViewModel.BoardInfoViewModel.ResetFilterTime +=
                 ()=>this.boardCmn.ParamsWrite(
                     new[] { new ParameterRawData(
                                 ParameterNames.FilterReset, 
@@ -295,7 +295,7 @@ namespace Valbetra.Uvc.Configurator
             {
                 InstanceManager.Container.Resolve<INotifier>()
                     .Notify(ApplicationEventTypes.LoadStarted, new LoadStartedEventArgs(TargetLoadTypes.WeekProgram));
-                boardCmn.WriteWeekProgram(this.confVm.SettingsViewModel.BoardInfoViewModal.WeekProgramEditorViewModel.GetWeek11Program());
+                boardCmn.WriteWeekProgram(this.confVm.SettingsViewModel.BoardInfoViewModel.WeekProgramEditorViewModel.GetWeek11Program());
             }
         }
 
@@ -322,7 +322,7 @@ namespace Valbetra.Uvc.Configurator
         {
             if (wp != null)
             {
-                this.confVm.SettingsViewModel.BoardInfoViewModal.UpdateWeekProgramEditorDataFromBoard(wp);
+                this.confVm.SettingsViewModel.BoardInfoViewModel.UpdateWeekProgramEditorDataFromBoard(wp);
             }
 
             InstanceManager.Container.Resolve<INotifier>()
@@ -356,7 +356,7 @@ namespace Valbetra.Uvc.Configurator
             // The values the main screen shows are polled too, so the diagram and the bars stay live;
             // a value already in the list is read once a pass.
             foreach (IRtdbDependent dependent in new IRtdbDependent[] {this.confVm.MainTabViewModel.DiagramViewModel,
-                         this.confVm.MainTabViewModel.BoardInfoViewModal, this.confVm.GeneralInformationViewModel, this.confVm.AlarmsBarViewModel})
+                         this.confVm.MainTabViewModel.BoardInfoViewModel, this.confVm.GeneralInformationViewModel, this.confVm.AlarmsBarViewModel})
             {
                 regs.AddRange(dependent.GetDependencies().Except(regs).ToList());
             }

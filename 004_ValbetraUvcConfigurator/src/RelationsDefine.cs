@@ -62,7 +62,7 @@ namespace Valbetra.Uvc.Configurator
             container.RegisterType<IMainTabViewModel, MainTabViewModel>(new ContainerControlledLifetimeManager());
             container.RegisterType<IDiagramViewModel, DiagramViewModel>(new ContainerControlledLifetimeManager());
             container.RegisterType<IGeneralInformationViewModel, GeneralInformationViewModel>(new ContainerControlledLifetimeManager());
-            container.RegisterType<IBoardInfoViewModal, BoardInfoViewModal>(new ContainerControlledLifetimeManager());
+            container.RegisterType<IBoardInfoViewModel, BoardInfoViewModel>(new ContainerControlledLifetimeManager());
             container.RegisterType<ISoftwareUpgradeViewModel, SoftwareUpgradeViewModel>(new ContainerControlledLifetimeManager());
             container.RegisterType<IAlarmLogViewModel, AlarmLogViewModel>(new ContainerControlledLifetimeManager());
             container.RegisterType<ICalibrationViewModel, CalibrationViewModel>(new ContainerControlledLifetimeManager());

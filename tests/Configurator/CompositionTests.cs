@@ -16,8 +16,8 @@ namespace Tests.Configurator
             var mainTab = c.Resolve<IMainTabViewModel>();
             var settings = c.Resolve<ISettingsViewModel>();
 
-            Assert.Same(mainTab.BoardInfoViewModal, settings.BoardInfoViewModal);
-            Assert.Same(c.Resolve<WeekProgramEditorViewModel>(), settings.BoardInfoViewModal.WeekProgramEditorViewModel);
+            Assert.Same(mainTab.BoardInfoViewModel, settings.BoardInfoViewModel);
+            Assert.Same(c.Resolve<WeekProgramEditorViewModel>(), settings.BoardInfoViewModel.WeekProgramEditorViewModel);
             Assert.Same(c.Resolve<IDiagramViewModel>(), mainTab.DiagramViewModel);
         }
     }

@@ -29,7 +29,7 @@ namespace Tests.Configurator
                 c.RegisterInstance(storage, new ContainerControlledLifetimeManager());
                 c.RegisterInstance(new RealTimeDataBase(storage), new ContainerControlledLifetimeManager());
                 c.RegisterInstance(new WeekProgramEditorViewModel(), new ContainerControlledLifetimeManager());
-                c.RegisterType<IBoardInfoViewModal, BoardInfoViewModal>(new ContainerControlledLifetimeManager());
+                c.RegisterType<IBoardInfoViewModel, BoardInfoViewModel>(new ContainerControlledLifetimeManager());
                 c.RegisterType<IDiagramViewModel, DiagramViewModel>(new ContainerControlledLifetimeManager());
                 c.RegisterType<IMainTabViewModel, MainTabViewModel>(new ContainerControlledLifetimeManager());
                 c.RegisterType<ISettingsViewModel, SettingsViewModel>(new ContainerControlledLifetimeManager());

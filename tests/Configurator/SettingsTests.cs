@@ -58,7 +58,7 @@ namespace Tests.Configurator
         private SettingsViewModel SettingsOnTheBoard()
         {
             var settings = new SettingsViewModel();
-            settings.BoardInfoViewModal.SetDepending(dataManager);
+            settings.BoardInfoViewModel.SetDepending(dataManager);
             settings.House.SetDepending(dataManager);
             return settings;
         }
@@ -76,7 +76,7 @@ namespace Tests.Configurator
             Assert.Equal(0x01221E46u, Raw(house.GetRtdbData())[ParameterNames.FAN_STEP1_SETTING_ZALBELIX]);
 
             Board(ParameterNames.SystemID, RtdbDataConverter.ToRaw((uint) BoardSystems.AP310 << 24));
-            Assert.Equal(BoardSystems.AP310, settings.BoardInfoViewModal.CurrentBoard);
+            Assert.Equal(BoardSystems.AP310, settings.BoardInfoViewModel.CurrentBoard);
             Assert.All(house.Fans, f => Assert.EndsWith("WELMETIX", f.ParamName.ToString()));
         }
 
@@ -84,7 +84,7 @@ namespace Tests.Configurator
         public void APollPassKeepsTheUnitTypeFilterAndFanStepEdits()
         {
             var settings = SettingsOnTheBoard();
-            var boardInfo = settings.BoardInfoViewModal;
+            var boardInfo = settings.BoardInfoViewModel;
             Board(ParameterNames.SystemID, RtdbDataConverter.ToRaw((uint) BoardSystems.VALBETRA310 << 24));
             Board(ParameterNames.FilterCleaning, RtdbDataConverter.ToRaw(90u));
             Board(ParameterNames.FAN_STEP1_SETTING_ZALBELIX, RtdbDataConverter.ToRaw(0x01221E46u));
@@ -112,7 +112,7 @@ namespace Tests.Configurator
         [Fact]
         public void AChosenModeIsHandedOnForWriting()
         {
-            var boardInfo = new BoardInfoViewModal(new WeekProgramEditorViewModel());
+            var boardInfo = new BoardInfoViewModel(new WeekProgramEditorViewModel());
             boardInfo.SetDepending(dataManager);
             var modes = new List<BoardBusinessLogicStates>();
             boardInfo.ModeChanged += modes.Add;
@@ -129,7 +129,7 @@ namespace Tests.Configurator
         {
             var settings = new SettingsViewModel();
             var editor = settings.WeekProgramEditorViewModel;
-            Assert.Same(editor, settings.BoardInfoViewModal.WeekProgramEditorViewModel);
+            Assert.Same(editor, settings.BoardInfoViewModel.WeekProgramEditorViewModel);
             var monday8 = editor.HoursVm.Single(h => h.DayOfWeek == System.DayOfWeek.Monday && h.HourKind == Hours.H8);
             monday8.IsSelected = true;
 

@@ -12,6 +12,6 @@ namespace Valbetra.Uvc.Configurator.ViewModels
     {
         IDiagramViewModel DiagramViewModel { get; }
 
-        IBoardInfoViewModal BoardInfoViewModal { get; }
+        IBoardInfoViewModel BoardInfoViewModel { get; }
     }
 }

@@ -16,7 +16,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// <summary>
         /// Модель представления информации о текущей плате.
         /// </summary>
-        IBoardInfoViewModal BoardInfoViewModal { get; }
+        IBoardInfoViewModel BoardInfoViewModel { get; }
 
         /// <summary>
         /// Модель представления сетевых параметров.

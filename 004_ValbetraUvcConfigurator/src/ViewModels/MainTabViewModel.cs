@@ -7,15 +7,15 @@ namespace Valbetra.Uvc.Configurator.ViewModels
     /// </summary>
     public class MainTabViewModel : CitizenViewModel, IMainTabViewModel
     {
-        public MainTabViewModel(IDiagramViewModel diagramViewModel, IBoardInfoViewModal boardInfoViewModal)
+        public MainTabViewModel(IDiagramViewModel diagramViewModel, IBoardInfoViewModel boardInfoViewModel)
             : base(CitizenId.TabMain)
         {
             DiagramViewModel = diagramViewModel;
-            BoardInfoViewModal = boardInfoViewModal;
+            BoardInfoViewModel = boardInfoViewModel;
         }
 
         public IDiagramViewModel DiagramViewModel { get; private set; }
 
-        public IBoardInfoViewModal BoardInfoViewModal { get; private set; }
+        public IBoardInfoViewModel BoardInfoViewModel { get; private set; }
     }
 }

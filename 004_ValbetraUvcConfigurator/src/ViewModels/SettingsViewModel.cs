@@ -22,7 +22,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
     {
         #region Members
 
-        private readonly IBoardInfoViewModal boardInfoViewModal;
+        private readonly IBoardInfoViewModel boardInfoViewModel;
 
         private readonly NetworkSettingsViewModel networkSettingsViewModel;
         private readonly ObservableCollection<SettingPartViewModel> settingParts;
@@ -56,8 +56,8 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         {
             // The board info is the shared instance, and its editor is the one edited here, so the
             // program edited is the one the board info saves.
-            boardInfoViewModal = InstanceManager.Container.Resolve<IBoardInfoViewModal>();
-            weekProgramEditorViewModel = boardInfoViewModal.WeekProgramEditorViewModel;
+            boardInfoViewModel = InstanceManager.Container.Resolve<IBoardInfoViewModel>();
+            weekProgramEditorViewModel = boardInfoViewModel.WeekProgramEditorViewModel;
             networkSettingsViewModel = new NetworkSettingsViewModel();
             currentSettingPart = null;
 
@@ -70,8 +70,8 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             bypassViewModel = new BypassSettingsViewModel();
             autoSetpointViewModel = new AutoSetpointSettingsViewModel();
             defrostViewModel = new DefrostSettingsViewModel();
-            houseViewModel.HousingKindChanged += boardInfoViewModal.UpdateProgramm11BySocial;
-            boardInfoViewModal.BoardTypeChanged += houseViewModel.BoardSystemHandle;
+            houseViewModel.HousingKindChanged += boardInfoViewModel.UpdateProgramm11BySocial;
+            boardInfoViewModel.BoardTypeChanged += houseViewModel.BoardSystemHandle;
             settingParts = new ObservableCollection<SettingPartViewModel>
                 {
                     new SettingPartViewModel(CitizenId.SettingWeekProg11, ResetSettingsAvailable.Allowed),
@@ -127,11 +127,11 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             currentSettingPart.OnReset();
             if (currentSettingPart.Id == CitizenId.SettingFilter)
             {
-                boardInfoViewModal.OnResetSettings();
+                boardInfoViewModel.OnResetSettings();
             }
             if (currentSettingPart.Id == CitizenId.SettingWeekProg11)
             {
-                boardInfoViewModal.WeekProgramEditorViewModel.ResetWeekProgram();
+                boardInfoViewModel.WeekProgramEditorViewModel.ResetWeekProgram();
             }
 
         }
@@ -199,7 +199,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         private void OnLoad()
         {
             OnLoadWp11();
-            boardInfoViewModal.ResetSystemType();
+            boardInfoViewModel.ResetSystemType();
 
             var parameterNamesForReadDataFromRtdb = (ParameterNames[])Enum.GetValues(typeof(ParameterNames));
             RaiseLoadRequest(parameterNamesForReadDataFromRtdb);
@@ -218,7 +218,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                     break;
 
                 case CitizenId.SettingFilter:
-                        prmRawData = BoardInfoViewModal.GetRtdbData().Where(p => p.Name == ParameterNames.FilterCleaning);
+                        prmRawData = BoardInfoViewModel.GetRtdbData().Where(p => p.Name == ParameterNames.FilterCleaning);
                     break;
 
                 case CitizenId.SettingDateTime:
@@ -237,7 +237,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                     break;
 
                 case CitizenId.SettingUnitType:
-                        prmRawData = BoardInfoViewModal.GetRtdbData().Where(p =>
+                        prmRawData = BoardInfoViewModel.GetRtdbData().Where(p =>
                             (p.Name == ParameterNames.TempUnitType) ||
                             (p.Name == ParameterNames.FlowSensingFormat) ||
                             (p.Name == ParameterNames.FlowSettingFormat) ||
@@ -258,7 +258,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                         // 1. Unit type data
                         // 2. Bypass
 
-                        var prmList = new List<ParameterRawData>(BoardInfoViewModal.GetRtdbData().Where(p => p.Name == ParameterNames.TempUnitType));
+                        var prmList = new List<ParameterRawData>(BoardInfoViewModel.GetRtdbData().Where(p => p.Name == ParameterNames.TempUnitType));
                         prmList.AddRange(Bypass.GetRtdbData());
                         
                         prmRawData = prmList;
@@ -299,9 +299,9 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             OnLoad();
         }
 
-        public IBoardInfoViewModal BoardInfoViewModal
+        public IBoardInfoViewModel BoardInfoViewModel
         {
-            get { return this.boardInfoViewModal; }
+            get { return this.boardInfoViewModel; }
         }
         /// <summary>
         /// Gets the network settings view model.

@@ -10,7 +10,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
     /// <summary>
     /// Определяет сигнатуру модели представления для панели информации о устройстве.
     /// </summary>
-    public interface IBoardInfoViewModal : IRtdbDependent, IRtdbUpdates, ICitizen
+    public interface IBoardInfoViewModel : IRtdbDependent, IRtdbUpdates, ICitizen
     {
         /// <summary>
         /// Main tab device panel: board type, components, clock, week programs and filter state.

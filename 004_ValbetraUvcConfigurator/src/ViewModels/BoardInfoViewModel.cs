@@ -19,7 +19,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
     /// the unit mode and the filter. It owns the data of the unit type, filter and date/time
     /// settings.
     /// </summary>
-    public class BoardInfoViewModal : CitizenViewModel, IBoardInfoViewModal
+    public class BoardInfoViewModel : CitizenViewModel, IBoardInfoViewModel
     {
         /// <summary>
         /// A board clock further than this from the PC's is shown as out of sync.
@@ -54,7 +54,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         private double filterPeriod;
         private bool isWeekProgramState;
 
-        public BoardInfoViewModal(WeekProgramEditorViewModel editor) : base(CitizenId.TabMain)
+        public BoardInfoViewModel(WeekProgramEditorViewModel editor) : base(CitizenId.TabMain)
         {
             this.editor = editor;
             boardComponents = Enum.GetValues(typeof(M.BoardComponents)).Cast<M.BoardComponents>()
