@@ -20,7 +20,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         private readonly ObservableCollection<CharNormalDataModel> graphs;
         private readonly AxisViewModel[] axes;
         private readonly DataSeriesViewModel[] series;
-        private readonly TrandViewModel[] trands;
+        private readonly TrendViewModel[] trends;
         private readonly List<CharNormalDataModel> source;
         private readonly ChartScrollViewModel scrollVm;
         private string beginPartTimeStamp;
@@ -50,65 +50,65 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             // Each trend's position in this array must match the index used when building series
             // below; inserting or reordering an entry shifts every later series onto a different
             // axis.
-            trands = new[]
+            trends = new[]
             {
-                new TrandViewModel(Resources.Plot_Hrc2TemperatureTitle,
+                new TrendViewModel(Resources.Plot_Hrc2TemperatureTitle,
                     ParameterNames.Ram_H7_RC_2_Temperature, ToColor(0xcccc00), CitizenId.TrendRamIdxT0),
-                new TrandViewModel(Resources.Plot_T1TemperatureTitle,
+                new TrendViewModel(Resources.Plot_T1TemperatureTitle,
                     ParameterNames.Ram_HRC1_Temperature, ToColor(0xffcc00), CitizenId.TrendRamIdxT1),
-                new TrandViewModel(Resources.Plot_T2TemperatureTitle,
+                new TrendViewModel(Resources.Plot_T2TemperatureTitle,
                     ParameterNames.Ram_HRC2_Temperature, ToColor(0xff9900), CitizenId.TrendRamIdxT2),
-                new TrandViewModel(Resources.Plot_T3TemperatureTitle,
+                new TrendViewModel(Resources.Plot_T3TemperatureTitle,
                     ParameterNames.Ram_HRC3_Temperature, ToColor(0xcc6600), CitizenId.TrendRamIdxT3),
-                new TrandViewModel(Resources.Plot_T4TemperatureTitle,
+                new TrendViewModel(Resources.Plot_T4TemperatureTitle,
                     ParameterNames.Ram_SupplyAir, ToColor(0xff3300), CitizenId.TrendRamIdxT4),
-                new TrandViewModel(Resources.Plot_T1SensorInVoltTitle,
+                new TrendViewModel(Resources.Plot_T1SensorInVoltTitle,
                     ParameterNames.ADC_ch_NTC_V1, ToColor(0xcc0000), CitizenId.TrendHALTI1),
-                new TrandViewModel(Resources.Plot_T2SensorInVoltTitle,
+                new TrendViewModel(Resources.Plot_T2SensorInVoltTitle,
                     ParameterNames.ADC_ch_NTC_V2, ToColor(0xcc0066), CitizenId.TrendHALTI2),
-                new TrandViewModel(Resources.Plot_T3SensorInVoltTitle,
+                new TrendViewModel(Resources.Plot_T3SensorInVoltTitle,
                     ParameterNames.ADC_ch_NTC_V3, ToColor(0xcc0099), CitizenId.TrendHALTI3),
-                new TrandViewModel(Resources.Plot_T4SensorInVoltTitle,
+                new TrendViewModel(Resources.Plot_T4SensorInVoltTitle,
                     ParameterNames.ADC_ch_NTC_V4, ToColor(0x9900cc), CitizenId.TrendHALTI4),
-                new TrandViewModel(Resources.Plot_Press1InVoltTitle,
+                new TrendViewModel(Resources.Plot_Press1InVoltTitle,
                     ParameterNames.ADC_ch_PRESS_V1, ToColor(0x6600cc), CitizenId.TrendHALPressIN1),
-                new TrandViewModel(Resources.Plot_Press2InVoltTitle,
+                new TrendViewModel(Resources.Plot_Press2InVoltTitle,
                     ParameterNames.ADC_ch_PRESS_V2, ToColor(0x333399), CitizenId.TrendHALPressIN2),
-                new TrandViewModel(Resources.Plot_Fan1TahoTitle,
+                new TrendViewModel(Resources.Plot_Fan1TahoTitle,
                     ParameterNames.ADC_ch_TAHO_F1_V1, ToColor(0x3300ff), CitizenId.TrendHALTaho1),
-                new TrandViewModel(Resources.Plot_Fan2TahoTitle,
+                new TrendViewModel(Resources.Plot_Fan2TahoTitle,
                     ParameterNames.ADC_ch_TAHO_F1_V2, ToColor(0x336699), CitizenId.TrendHALTaho2),
-                new TrandViewModel(Resources.Plot_T1SensErrorTitle,
+                new TrendViewModel(Resources.Plot_T1SensErrorTitle,
                     ParameterNames.Ram_ErrorsTemperature1, ToColor(0x0099cc), CitizenId.TrendTemperature1Err),
-                new TrandViewModel(Resources.Plot_T2SensErrorTitle,
+                new TrendViewModel(Resources.Plot_T2SensErrorTitle,
                     ParameterNames.Ram_ErrorsTemperature2, ToColor(0x339999), CitizenId.TrendTemperature2Err),
-                new TrandViewModel(Resources.Plot_T3SensErrorTitle,
+                new TrendViewModel(Resources.Plot_T3SensErrorTitle,
                     ParameterNames.Ram_ErrorsTemperature3, ToColor(0x006666), CitizenId.TrendTemperature3Err),
-                new TrandViewModel(Resources.Plot_T4SensErrorTitle,
+                new TrendViewModel(Resources.Plot_T4SensErrorTitle,
                     ParameterNames.Ram_ErrorsTemperature4, ToColor(0x33cccc), CitizenId.TrendTemperature4Err),
-                new TrandViewModel(Resources.Plot_FanPowerTitle,
+                new TrendViewModel(Resources.Plot_FanPowerTitle,
                     ParameterNames.Ram_FAN_Pow, ToColor(0x00cc99), CitizenId.TrendHALFAN_Pow),
-                new TrandViewModel(Resources.Plot_BypassFTitle,
+                new TrendViewModel(Resources.Plot_BypassFTitle,
                     ParameterNames.Ram_Byp_F, ToColor(0x006633), CitizenId.TrendHALByp_F),
-                new TrandViewModel(Resources.Plot_BypassRTitle,
+                new TrendViewModel(Resources.Plot_BypassRTitle,
                     ParameterNames.Ram_Byp_R, ToColor(0x339933), CitizenId.TrendHALByp_R),
-                new TrandViewModel(Resources.Plot_NtcEnableTitle,
+                new TrendViewModel(Resources.Plot_NtcEnableTitle,
                     ParameterNames.Ram_Heater_Enable, ToColor(0xcccc33), CitizenId.TrendHALNTC_Enable),
-                new TrandViewModel(Resources.Plot_Di1InputTitle,
+                new TrendViewModel(Resources.Plot_Di1InputTitle,
                     ParameterNames.Ram_DI_1, ToColor(0x999900), CitizenId.TrendHALDI1),
-                new TrandViewModel(Resources.Plot_Di2InputTitle,
+                new TrendViewModel(Resources.Plot_Di2InputTitle,
                     ParameterNames.Ram_DI_2, ToColor(0x999999), CitizenId.TrendHALDI2),
-                new TrandViewModel(Resources.Plot_LeftSwitchTitle,
+                new TrendViewModel(Resources.Plot_LeftSwitchTitle,
                     ParameterNames.Ram_Fan1_Counter, ToColor(0x666666), CitizenId.TrendHALLeft),
-                new TrandViewModel(Resources.Plot_RigthSwitchTitle,
+                new TrendViewModel(Resources.Plot_RigthSwitchTitle,
                     ParameterNames.Ram_Fan2_Counter, ToColor(0x000000), CitizenId.TrendHALRight),
-                new TrandViewModel(Resources.Plot_RH3CorrectedTitle,
+                new TrendViewModel(Resources.Plot_RH3CorrectedTitle,
                     ParameterNames.Ram_H3_PH_Carr, ToColor(0x999900), CitizenId.TrendRamIdxRh3Corrected),
-                new TrandViewModel(Resources.Plot_RHSetPointTitle,
+                new TrendViewModel(Resources.Plot_RHSetPointTitle,
                     ParameterNames.BMS_H3_Accept, ToColor(0x999999), CitizenId.TrendRomIdxRhSetPoint),
-                new TrandViewModel(Resources.Plot_VOC,
+                new TrendViewModel(Resources.Plot_VOC,
                     ParameterNames.Ram_Analog_1_Filtered_Value, ToColor(0x666666), CitizenId.TrendVOC),
-                new TrandViewModel(Resources.Plot_HAC_CO2Tltle,
+                new TrendViewModel(Resources.Plot_HAC_CO2Tltle,
                     ParameterNames.Ram_CO2_Value_Filtered, ToColor(0x000000), CitizenId.TrendHACCO2Val),
             };
 
@@ -131,38 +131,38 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                 new AxisViewModel()
             };
 
-            // Sized from trands, so every trend needs its own assignment below; a trend added
+            // Sized from trends, so every trend needs its own assignment below; a trend added
             // without one leaves a null entry in Series.
-            series = new DataSeriesViewModel[trands.Length];
-            series[0] = new DataSeriesViewModel(axes[0], trands[0]);
-            series[1] = new DataSeriesViewModel(axes[0], trands[1]);
-            series[2] = new DataSeriesViewModel(axes[0], trands[2]);
-            series[3] = new DataSeriesViewModel(axes[0], trands[3]);
-            series[4] = new DataSeriesViewModel(axes[0], trands[4]);
-            series[5] = new DataSeriesViewModel(axes[1], trands[5]);
-            series[6] = new DataSeriesViewModel(axes[1], trands[6]);
-            series[7] = new DataSeriesViewModel(axes[1], trands[7]);
-            series[8] = new DataSeriesViewModel(axes[1], trands[8]);
-            series[9] = new DataSeriesViewModel(axes[1], trands[9]);
-            series[10] = new DataSeriesViewModel(axes[1], trands[10]);
-            series[11] = new DataSeriesViewModel(axes[4], trands[11]);
-            series[12] = new DataSeriesViewModel(axes[4], trands[12]);
-            series[13] = new DataSeriesViewModel(axes[2], trands[13]);
-            series[14] = new DataSeriesViewModel(axes[2], trands[14]);
-            series[15] = new DataSeriesViewModel(axes[2], trands[15]);
-            series[16] = new DataSeriesViewModel(axes[2], trands[16]);
-            series[17] = new DataSeriesViewModel(axes[3], trands[17]);
-            series[18] = new DataSeriesViewModel(axes[3], trands[18]);
-            series[19] = new DataSeriesViewModel(axes[3], trands[19]);
-            series[20] = new DataSeriesViewModel(axes[3], trands[20]);
-            series[21] = new DataSeriesViewModel(axes[3], trands[21]);
-            series[22] = new DataSeriesViewModel(axes[3], trands[22]);
-            series[23] = new DataSeriesViewModel(axes[3], trands[23]);
-            series[24] = new DataSeriesViewModel(axes[3], trands[24]);
-            series[25] = new DataSeriesViewModel(axes[6], trands[25]);
-            series[26] = new DataSeriesViewModel(axes[6], trands[26]);
-            series[27] = new DataSeriesViewModel(axes[5], trands[27]);
-            series[28] = new DataSeriesViewModel(axes[5], trands[28]);
+            series = new DataSeriesViewModel[trends.Length];
+            series[0] = new DataSeriesViewModel(axes[0], trends[0]);
+            series[1] = new DataSeriesViewModel(axes[0], trends[1]);
+            series[2] = new DataSeriesViewModel(axes[0], trends[2]);
+            series[3] = new DataSeriesViewModel(axes[0], trends[3]);
+            series[4] = new DataSeriesViewModel(axes[0], trends[4]);
+            series[5] = new DataSeriesViewModel(axes[1], trends[5]);
+            series[6] = new DataSeriesViewModel(axes[1], trends[6]);
+            series[7] = new DataSeriesViewModel(axes[1], trends[7]);
+            series[8] = new DataSeriesViewModel(axes[1], trends[8]);
+            series[9] = new DataSeriesViewModel(axes[1], trends[9]);
+            series[10] = new DataSeriesViewModel(axes[1], trends[10]);
+            series[11] = new DataSeriesViewModel(axes[4], trends[11]);
+            series[12] = new DataSeriesViewModel(axes[4], trends[12]);
+            series[13] = new DataSeriesViewModel(axes[2], trends[13]);
+            series[14] = new DataSeriesViewModel(axes[2], trends[14]);
+            series[15] = new DataSeriesViewModel(axes[2], trends[15]);
+            series[16] = new DataSeriesViewModel(axes[2], trends[16]);
+            series[17] = new DataSeriesViewModel(axes[3], trends[17]);
+            series[18] = new DataSeriesViewModel(axes[3], trends[18]);
+            series[19] = new DataSeriesViewModel(axes[3], trends[19]);
+            series[20] = new DataSeriesViewModel(axes[3], trends[20]);
+            series[21] = new DataSeriesViewModel(axes[3], trends[21]);
+            series[22] = new DataSeriesViewModel(axes[3], trends[22]);
+            series[23] = new DataSeriesViewModel(axes[3], trends[23]);
+            series[24] = new DataSeriesViewModel(axes[3], trends[24]);
+            series[25] = new DataSeriesViewModel(axes[6], trends[25]);
+            series[26] = new DataSeriesViewModel(axes[6], trends[26]);
+            series[27] = new DataSeriesViewModel(axes[5], trends[27]);
+            series[28] = new DataSeriesViewModel(axes[5], trends[28]);
         }
 
         /// <summary>
@@ -242,9 +242,9 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// <summary>
         /// Признаки типа данных графика.
         /// </summary>
-        public IEnumerable<TrandViewModel> Trends
+        public IEnumerable<TrendViewModel> Trends
         {
-            get { return trands; }
+            get { return trends; }
         }
 
         /// <summary>

@@ -4,16 +4,16 @@ using C1.WPF.C1Chart;
 namespace Valbetra.Uvc.Configurator.ViewModels {
   public class DataSeriesViewModel : ViewModelLocal {
     private readonly AxisViewModel axis;
-    private readonly TrandViewModel trand;
+    private readonly TrendViewModel trend;
     private bool isSelected;
-    public DataSeriesViewModel(AxisViewModel axis, TrandViewModel trand) {
+    public DataSeriesViewModel(AxisViewModel axis, TrendViewModel trend) {
       this.axis = axis;
-      this.trand = trand;
-      this.trand.Taken += TrandTaken;
+      this.trend = trend;
+      this.trend.Taken += TrendTaken;
       this.isSelected = false;
     }
 
-    private void TrandTaken(bool obj) {
+    private void TrendTaken(bool obj) {
       // View must be assigned before the trend raises Taken, or this line throws.
       View.Visibility = obj ? System.Windows.Visibility.Visible : System.Windows.Visibility.Hidden;
       // A released trend drops out of selection, so listeners hear the deselect.
@@ -30,8 +30,8 @@ namespace Valbetra.Uvc.Configurator.ViewModels {
 
     public DataSeries View { get; set; }
 
-    public TrandViewModel Trand {
-      get { return trand; }
+    public TrendViewModel Trend {
+      get { return trend; }
     }
 
     public bool IsSelected {
@@ -46,7 +46,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels {
       }
     }
 
-    public void TikeTrand() {
+    public void ToggleTrend() {
       IsSelected = !IsSelected;
     }
 

@@ -50,12 +50,12 @@ namespace Valbetra.Uvc.Configurator.View.Controls {
 			// so they always change together.
 			if (obj.IsSelected) {
 				obj.Axis.IsVisible = true;
-				obj.Trand.IsSelected = true;
+				obj.Trend.IsSelected = true;
 				ViewSel(obj.View);
 			}
 			else {
 				obj.Axis.IsVisible = false;
-				obj.Trand.IsSelected = false;
+				obj.Trend.IsSelected = false;
 				ViewUnSel(obj.View);
 			}
 		}
@@ -71,11 +71,11 @@ namespace Valbetra.Uvc.Configurator.View.Controls {
 				var vm = ViewModel.Chart.Series[idx];
 
 				if ((int)kind == idx) { //toggle
-					vm.TikeTrand();
+					vm.ToggleTrend();
 				}
 				else {
 					if (vm.IsSelected) //mutex mit allen anderen
-						vm.TikeTrand();
+						vm.ToggleTrend();
 				}
 			}
 		}

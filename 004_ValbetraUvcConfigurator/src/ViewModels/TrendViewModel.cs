@@ -11,7 +11,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
     /// <summary>
     /// Параметр выбранный для трендового отображения
     /// </summary>
-    public class TrandViewModel  : CitizenViewModel
+    public class TrendViewModel  : CitizenViewModel
     {
         #region поля-переменные
         /// <summary>
@@ -38,13 +38,13 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
         #region конструкторы
         /// <summary>
-        /// Инициализирует экземпляр класса <see cref="TrandViewModel" />  .
+        /// Инициализирует экземпляр класса <see cref="TrendViewModel" />  .
         /// </summary>
         /// <param name="name">название параметра</param>
         /// <param name="paramId">id параметра</param>
         /// <param name="color">цвет отображения</param>
         /// <param name="id">id владелецеца</param>
-        public TrandViewModel(string name, ParameterNames paramId, Color color,CitizenId id)
+        public TrendViewModel(string name, ParameterNames paramId, Color color,CitizenId id)
             : base(id)
         {
             // Name, identifier and colour are fixed for the life of the object; only the two flags
