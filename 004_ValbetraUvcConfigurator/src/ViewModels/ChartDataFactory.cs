@@ -29,9 +29,9 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// and 4. Errors start at 1, 5, 9 and 13, a four-unit band each, which holds the error
         /// codes 0 to 3 that CreateRandomData produces; a larger code would run into the next band.
         /// </summary>
-        public static CharNormalDataModel NormalizeData(ChartDataModel cdm)
+        public static ChartNormalDataModel NormalizeData(ChartDataModel cdm)
         {
-            CharNormalDataModel ret = new CharNormalDataModel()
+            ChartNormalDataModel ret = new ChartNormalDataModel()
             {
                 RamIdxT0 = NormalTemp(cdm.RamIdxT0),
                 RamIdxT1 = NormalTemp(cdm.RamIdxT1),

@@ -17,11 +17,11 @@ namespace Valbetra.Uvc.Configurator.ViewModels
     {
         private const string ZeroTimeStamp = "--:--:--";
 
-        private readonly ObservableCollection<CharNormalDataModel> graphs;
+        private readonly ObservableCollection<ChartNormalDataModel> graphs;
         private readonly AxisViewModel[] axes;
         private readonly DataSeriesViewModel[] series;
         private readonly TrendViewModel[] trends;
-        private readonly List<CharNormalDataModel> source;
+        private readonly List<ChartNormalDataModel> source;
         private readonly ChartScrollViewModel scrollVm;
         private string beginPartTimeStamp;
         private string endPartTimeStamp;
@@ -37,8 +37,8 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
         public ChartViewModel()
         {
-            graphs = new ObservableCollection<CharNormalDataModel>();
-            source = new List<CharNormalDataModel>();
+            graphs = new ObservableCollection<ChartNormalDataModel>();
+            source = new List<ChartNormalDataModel>();
 
             // Update(0) runs before the Scrolled and Slide handlers are attached, so any event it
             // raises at this point reaches no handler here.
@@ -207,7 +207,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                 }
                 else
                 {
-                    var empty = new CharNormalDataModel();
+                    var empty = new ChartNormalDataModel();
                     empty.SetTimeStamp(DateTime.MinValue);
                     graphs.Add(empty);
                 }
@@ -218,7 +218,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// <summary>
         /// Экземпляр класса для получения данных графика. 
         /// </summary>
-        public IEnumerable<CharNormalDataModel> Graphs
+        public IEnumerable<ChartNormalDataModel> Graphs
         {
             get { return graphs; }
         }

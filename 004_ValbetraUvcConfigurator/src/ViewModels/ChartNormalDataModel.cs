@@ -7,7 +7,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
     /// shown does not refresh the view. Every reading starts at 0, so an unset one plots as 0, not
     /// as a gap.
     /// </summary>
-    public class CharNormalDataModel
+    public class ChartNormalDataModel
     {
 
         private DateTime timeStampValue;
