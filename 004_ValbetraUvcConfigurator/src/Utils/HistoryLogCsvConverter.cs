@@ -282,16 +282,16 @@ namespace Valbetra.Uvc.Configurator.Utils
 						result.HALTaho2 = System.Convert.ToInt32(vobj);
 						break;
 					case Columns.T1SensorError:
-						result.Temperature1Err = (TepmeratureErrors)System.Convert.ToInt32(vobj);
+						result.Temperature1Err = (TemperatureErrors)System.Convert.ToInt32(vobj);
 						break;
 					case Columns.T2SensorError:
-						result.Temperature2Err = (TepmeratureErrors)System.Convert.ToInt32(vobj);
+						result.Temperature2Err = (TemperatureErrors)System.Convert.ToInt32(vobj);
 						break;
 					case Columns.T3SensorError:
-						result.Temperature3Err = (TepmeratureErrors)System.Convert.ToInt32(vobj);
+						result.Temperature3Err = (TemperatureErrors)System.Convert.ToInt32(vobj);
 						break;
 					case Columns.T4SensorError:
-						result.Temperature4Err = (TepmeratureErrors)System.Convert.ToInt32(vobj);
+						result.Temperature4Err = (TemperatureErrors)System.Convert.ToInt32(vobj);
 						break;
 					default:
 						throw new ArgumentOutOfRangeException();

@@ -14,7 +14,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels {
     /// <summary>
     /// Values are fixed explicitly, with Ok as zero.
     /// </summary>
-    public enum TepmeratureErrors { Ok = 0, Incorrect = 1, ToSmall = 2, ToBig = 3 }
+    public enum TemperatureErrors { Ok = 0, Incorrect = 1, ToSmall = 2, ToBig = 3 }
     public enum PollutionLevels { Level3 = 3, Level2 = 2, Level1 = 1, Level0 = 0 }
 
     /// <summary>

@@ -94,7 +94,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             return value ? 1 : 0;
         }
 
-        public static double NormalError(TepmeratureErrors error)
+        public static double NormalError(TemperatureErrors error)
         {
             return Convert.ToDouble((int)error);
         }
@@ -130,10 +130,10 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                 HALPressIN2 = random.NextDouble() * MaxVolt,
                 HALTaho1 = random.NextDouble() * 5000,
                 HALTaho2 = random.NextDouble() * 5000,
-                Temperature1Err = (TepmeratureErrors)random.Next(4),
-                Temperature2Err = (TepmeratureErrors)random.Next(4),
-                Temperature3Err = (TepmeratureErrors)random.Next(4),
-                Temperature4Err = (TepmeratureErrors)random.Next(4),
+                Temperature1Err = (TemperatureErrors)random.Next(4),
+                Temperature2Err = (TemperatureErrors)random.Next(4),
+                Temperature3Err = (TemperatureErrors)random.Next(4),
+                Temperature4Err = (TemperatureErrors)random.Next(4),
                 HALFAN_Pow = random.NextDouble() > 0.5,
                 HALByp_F = random.NextDouble() > 0.5,
                 HALByp_R = random.NextDouble() > 0.5,
@@ -211,9 +211,9 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// The raw value is cast without a range check, so an unknown code yields an undefined enum
         /// value.
         /// </summary>
-        public static TepmeratureErrors ConvertToTempError(UIntParam prm)
+        public static TemperatureErrors ConvertToTempError(UIntParam prm)
         {
-            return (TepmeratureErrors)prm.Value;
+            return (TemperatureErrors)prm.Value;
         }
         /// <summary>
         /// Clamps the tacho reading to 0..5000, the same upper bound CreateRandomData uses.

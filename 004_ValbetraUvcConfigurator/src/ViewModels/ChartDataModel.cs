@@ -28,10 +28,10 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// Each error state is kept as the enum; NormalizeData turns it into a numeric level for
         /// charting.
         /// </summary>
-        public TepmeratureErrors Temperature1Err { get; set; }
-        public TepmeratureErrors Temperature2Err { get; set; }
-        public TepmeratureErrors Temperature3Err { get; set; }
-        public TepmeratureErrors Temperature4Err { get; set; }
+        public TemperatureErrors Temperature1Err { get; set; }
+        public TemperatureErrors Temperature2Err { get; set; }
+        public TemperatureErrors Temperature3Err { get; set; }
+        public TemperatureErrors Temperature4Err { get; set; }
 
         public bool HALFAN_Pow { get; set; }
         public bool HALByp_F { get; set; }
