@@ -4,11 +4,11 @@ using System.Windows.Controls;
 namespace Valbetra.Uvc.Configurator.View.Controls
 {
     /// <summary>
-    /// Interaction logic for MacAdressBox.xaml
+    /// Interaction logic for MacAddressBox.xaml
     /// </summary>
-    public partial class MacAdressBox : UserControl
+    public partial class MacAddressBox : UserControl
     {
-        public MacAdressBox()
+        public MacAddressBox()
         {
             // Builds the six numeric boxes from XAML; null until this runs.
             InitializeComponent();
