@@ -121,7 +121,7 @@ namespace Tests.Configurator
             Board(ParameterNames.CurrentBLState, RtdbDataConverter.ToRaw((uint) BoardBusinessLogicStates.Away));
 
             Assert.Equal(new List<BoardBusinessLogicStates> {BoardBusinessLogicStates.Away}, modes);
-            Assert.Equal(SplBtnSupButtonViewModel.GetString(BoardBusinessLogicStates.Away), boardInfo.SystemModeViewModel.CurrentModeTitle);
+            Assert.Equal(SplSubButtonViewModel.GetString(BoardBusinessLogicStates.Away), boardInfo.SystemModeViewModel.CurrentModeTitle);
         }
 
         [Fact]

@@ -77,7 +77,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// </summary>
         public string Information
         {
-            get { return IsConnected || isDemo ? SplBtnSupButtonViewModel.GetString(boardBusinessLogic) : transportState.ToString(); }
+            get { return IsConnected || isDemo ? SplSubButtonViewModel.GetString(boardBusinessLogic) : transportState.ToString(); }
         }
 
         public bool IsDemo

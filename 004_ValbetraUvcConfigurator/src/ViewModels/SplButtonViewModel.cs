@@ -8,15 +8,15 @@ namespace Valbetra.Uvc.Configurator.ViewModels
     {
         #region FIELDS
 
-        private readonly SplBtnSupButtonViewModel auto;
+        private readonly SplSubButtonViewModel auto;
 
-        private readonly SplBtnSupButtonViewModel manual;
+        private readonly SplSubButtonViewModel manual;
 
-        private readonly SplBtnSupButtonViewModel week;
+        private readonly SplSubButtonViewModel week;
 
-        private readonly SplBtnSupButtonViewModel away;
+        private readonly SplSubButtonViewModel away;
 
-        private readonly SplBtnSupButtonViewModel fireplace;
+        private readonly SplSubButtonViewModel fireplace;
 
         private string lastModeTitle;
         private string currentModeTitle;
@@ -29,11 +29,11 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
         public SplButtonViewModel()
         {
-            this.auto = new SplBtnSupButtonViewModel(BoardBusinessLogicStates.Demand);
-            this.manual = new SplBtnSupButtonViewModel(BoardBusinessLogicStates.Manual);
-            this.week = new SplBtnSupButtonViewModel(BoardBusinessLogicStates.WeekProgram);
-            this.away = new SplBtnSupButtonViewModel(BoardBusinessLogicStates.Away);
-            this.fireplace = new SplBtnSupButtonViewModel(BoardBusinessLogicStates.Fireplace);
+            this.auto = new SplSubButtonViewModel(BoardBusinessLogicStates.Demand);
+            this.manual = new SplSubButtonViewModel(BoardBusinessLogicStates.Manual);
+            this.week = new SplSubButtonViewModel(BoardBusinessLogicStates.WeekProgram);
+            this.away = new SplSubButtonViewModel(BoardBusinessLogicStates.Away);
+            this.fireplace = new SplSubButtonViewModel(BoardBusinessLogicStates.Fireplace);
 
             auto.Selected += Selected;
             manual.Selected += Selected;
@@ -57,7 +57,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             {
                 // This shows the mode the unit reports, which can differ from LastModeTitle, the
                 // user's last pick.
-                CurrentModeTitle = SplBtnSupButtonViewModel.GetString(blstate.Value);
+                CurrentModeTitle = SplSubButtonViewModel.GetString(blstate.Value);
 
                 this.auto.UpdateMode(blstate.Value);
                 this.manual.UpdateMode(blstate.Value);
@@ -73,7 +73,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// <summary>
         /// All five sub-buttons share this handler; the chosen one supplies the mode and title.
         /// </summary>
-        private void Selected(SplBtnSupButtonViewModel obj)
+        private void Selected(SplSubButtonViewModel obj)
         {
             Mode = obj.Mode;
             LastModeTitle = obj.Title;
@@ -82,27 +82,27 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             OnTakeMode(Mode);
         }
 
-        public SplBtnSupButtonViewModel AutoSub
+        public SplSubButtonViewModel AutoSub
         {
             get { return this.auto; }
         }
 
-        public SplBtnSupButtonViewModel ManualSub
+        public SplSubButtonViewModel ManualSub
         {
             get { return this.manual; }
         }
 
-        public SplBtnSupButtonViewModel WeekSub
+        public SplSubButtonViewModel WeekSub
         {
             get { return this.week; }
         }
 
-        public SplBtnSupButtonViewModel AwaySub
+        public SplSubButtonViewModel AwaySub
         {
             get { return this.away; }
         }
 
-        public SplBtnSupButtonViewModel FireSub
+        public SplSubButtonViewModel FireSub
         {
             get { return this.fireplace; }
         }

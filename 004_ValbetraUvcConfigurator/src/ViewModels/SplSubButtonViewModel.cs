@@ -8,14 +8,14 @@ namespace Valbetra.Uvc.Configurator.ViewModels
     /// One button per operating mode. The title is looked up once, here in the constructor, so a
     /// later change of UI culture does not relabel an existing button.
     /// </summary>
-    public sealed class SplBtnSupButtonViewModel : ViewModelLocal
+    public sealed class SplSubButtonViewModel : ViewModelLocal
     {
         private readonly System.Windows.Input.ICommand selectCmd;
         private readonly string title;
         private readonly BoardBusinessLogicStates md;
         private bool _Visible;
         private readonly SplButtonViewModel owner;
-        public SplBtnSupButtonViewModel(BoardBusinessLogicStates mode)
+        public SplSubButtonViewModel(BoardBusinessLogicStates mode)
         {
             // The command can always execute. Selecting only raises Selected; switching the unit's
             // mode is left to the listeners.
@@ -63,13 +63,13 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         }
         #endregion public information point
         #region event
-        public event Action<SplBtnSupButtonViewModel> Selected;
+        public event Action<SplSubButtonViewModel> Selected;
 
         public void OnSelected()
         {
             // Copied to a local so a listener unsubscribing between the null check and the call
             // cannot cause a null reference.
-            Action<SplBtnSupButtonViewModel> eh = this.Selected;
+            Action<SplSubButtonViewModel> eh = this.Selected;
             if (eh != null)
                 eh(this);
         }
