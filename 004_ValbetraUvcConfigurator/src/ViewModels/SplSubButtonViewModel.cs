@@ -14,7 +14,6 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         private readonly string title;
         private readonly BoardBusinessLogicStates md;
         private bool _Visible;
-        private readonly SplButtonViewModel owner;
         public SplSubButtonViewModel(BoardBusinessLogicStates mode)
         {
             // The command can always execute. Selecting only raises Selected; switching the unit's
@@ -22,7 +21,6 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             this.selectCmd = new RelayCommand(this.OnSelect);
             this.md = mode;
             title = GetString(mode);
-            owner = owner;
         }
 
         private void OnSelect()
