@@ -110,7 +110,7 @@ namespace Valbetra.Uvc.Configurator
                 {
                     boardCmn.ParamsWrite(new[]{new ParameterRawData(ParameterNames.HmiOverrideModeRequest, RtdbDataConverter.ToRaw((uint)BoardBusinessLogicStates.Installer))});
                 };
-            this.confVm.AlarmsBarViewModel.AcknowledjeLastActiveAlarmRequest += alarm=>
+            this.confVm.AlarmsBarViewModel.AcknowledgeLastActiveAlarmRequest += alarm=>
                 {
                     this.boardCmn.ParamsWrite(new []{new ParameterRawData(ParameterNames.LastAcknowledgedAlarm, RtdbDataConverter.ToRaw(alarm))});
                 };

@@ -20,12 +20,12 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// <summary>
         /// Display name and description pair for one alarm id.
         /// </summary>
-        public sealed class AlarmFrendlyInfo
+        public sealed class AlarmFriendlyInfo
         {
             public readonly string Name;
             public readonly string Description;
 
-            public AlarmFrendlyInfo(string name, string descr)
+            public AlarmFriendlyInfo(string name, string descr)
             {
                 Name = name;
                 Description = descr;
@@ -125,8 +125,8 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                         if (storageEntry.Id == AlarmId.E15_Unit_Restaurado) continue;
                     }
                     AlarmId id = storageEntry.Id;
-                    AlarmFrendlyInfo tmp = GetNameAndDescript(id);
-                    AlarmEntryViewModel wekItem = new AlarmEntryViewModel()
+                    AlarmFriendlyInfo tmp = GetNameAndDescript(id);
+                    AlarmEntryViewModel entryViewModel = new AlarmEntryViewModel()
                                                       {
                                                           ID = id,
                                                           TimeStamp = storageEntry.TimeStamp,
@@ -134,7 +134,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                                                           Description = tmp.Description,
                                                           IsHide = !storageEntry.Acknowledge,
                                                       };
-                    viewModels.Add(wekItem);
+                    viewModels.Add(entryViewModel);
                 }
             }
             // sort by timestamp
@@ -151,44 +151,44 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// <summary>
         /// Unknown ids fall to the default case, so every id gets a name and description.
         /// </summary>
-        public static AlarmFrendlyInfo GetNameAndDescript(AlarmId id)
+        public static AlarmFriendlyInfo GetNameAndDescript(AlarmId id)
         {
             switch (id)
             {
                 case AlarmId.None:
-                    return new AlarmFrendlyInfo(Resources.Alarms_NoneAlarmName, Resources.Alarms_UnknownDescription);
+                    return new AlarmFriendlyInfo(Resources.Alarms_NoneAlarmName, Resources.Alarms_UnknownDescription);
                 case AlarmId.E01_EEprom_Error:
-                    return new AlarmFrendlyInfo(Resources.Alarms_E1AlarmName, Resources.Alarms_E1Description);
+                    return new AlarmFriendlyInfo(Resources.Alarms_E1AlarmName, Resources.Alarms_E1Description);
                 case AlarmId.E02_Maint_Freecooling:
-                    return new AlarmFrendlyInfo(Resources.Alarms_E2AlarmName, Resources.Alarms_E2Description);
+                    return new AlarmFriendlyInfo(Resources.Alarms_E2AlarmName, Resources.Alarms_E2Description);
                 case AlarmId.E03_Sensor_T_Supply:
-                    return new AlarmFrendlyInfo(Resources.Alarms_E3AlarmName, Resources.Alarms_E3Description);
+                    return new AlarmFriendlyInfo(Resources.Alarms_E3AlarmName, Resources.Alarms_E3Description);
                 case AlarmId.E04_Sensor_T_Exterior:
-                    return new AlarmFrendlyInfo(Resources.Alarms_E4AlarmName, Resources.Alarms_E4Description);
+                    return new AlarmFriendlyInfo(Resources.Alarms_E4AlarmName, Resources.Alarms_E4Description);
                 case AlarmId.E05_Sensor_T_Return:
-                    return new AlarmFrendlyInfo(Resources.Alarms_E5AlarmName, Resources.Alarms_E5Description);
+                    return new AlarmFriendlyInfo(Resources.Alarms_E5AlarmName, Resources.Alarms_E5Description);
                 case AlarmId.E06_Sensor_T_Expulsion:
-                    return new AlarmFrendlyInfo(Resources.Alarms_E6AlarmName, Resources.Alarms_E6Description);
+                    return new AlarmFriendlyInfo(Resources.Alarms_E6AlarmName, Resources.Alarms_E6Description);
                 case AlarmId.E07_Sensor_T_AHU:
-                    return new AlarmFrendlyInfo(Resources.Alarms_E7AlarmName, Resources.Alarms_E7Description);
+                    return new AlarmFriendlyInfo(Resources.Alarms_E7AlarmName, Resources.Alarms_E7Description);
                 case AlarmId.E08_Sensor_T_Room1:
-                    return new AlarmFrendlyInfo(Resources.Alarms_E8AlarmName, Resources.Alarms_E8Description);
+                    return new AlarmFriendlyInfo(Resources.Alarms_E8AlarmName, Resources.Alarms_E8Description);
                 case AlarmId.E09_Unit_Reiniciado:
-                    return new AlarmFrendlyInfo(Resources.Alarms_E9AlarmName, Resources.Alarms_E9Description);
+                    return new AlarmFriendlyInfo(Resources.Alarms_E9AlarmName, Resources.Alarms_E9Description);
                 case AlarmId.E10_Antifreeze:
-                    return new AlarmFrendlyInfo(Resources.Alarms_E10AlarmName, Resources.Alarms_E10Description);
+                    return new AlarmFriendlyInfo(Resources.Alarms_E10AlarmName, Resources.Alarms_E10Description);
                 case AlarmId.E11_Force_On:
-                    return new AlarmFrendlyInfo(Resources.Alarms_E11AlarmName, Resources.Alarms_E11Description);
+                    return new AlarmFriendlyInfo(Resources.Alarms_E11AlarmName, Resources.Alarms_E11Description);
                 case AlarmId.E12_Timeout_CO2:
-                    return new AlarmFrendlyInfo(Resources.Alarms_E12AlarmName, Resources.Alarms_E12Description);
+                    return new AlarmFriendlyInfo(Resources.Alarms_E12AlarmName, Resources.Alarms_E12Description);
                 case AlarmId.E13_Timeout_RH:
-                    return new AlarmFrendlyInfo(Resources.Alarms_E13AlarmName, Resources.Alarms_E13Description);
+                    return new AlarmFriendlyInfo(Resources.Alarms_E13AlarmName, Resources.Alarms_E13Description);
                 case AlarmId.E14_Timeout_BMS:
-                    return new AlarmFrendlyInfo(Resources.Alarms_E14AlarmName, Resources.Alarms_E14Description);
+                    return new AlarmFriendlyInfo(Resources.Alarms_E14AlarmName, Resources.Alarms_E14Description);
                 case AlarmId.E15_Unit_Restaurado:
-                    return new AlarmFrendlyInfo(Resources.Alarms_E15AlarmName, Resources.Alarms_E15Description);
+                    return new AlarmFriendlyInfo(Resources.Alarms_E15AlarmName, Resources.Alarms_E15Description);
                 default:
-                    return new AlarmFrendlyInfo(Resources.Alarms_UnknownAlarmName, Resources.Alarms_UnknownDescription);
+                    return new AlarmFriendlyInfo(Resources.Alarms_UnknownAlarmName, Resources.Alarms_UnknownDescription);
             }
         }
 

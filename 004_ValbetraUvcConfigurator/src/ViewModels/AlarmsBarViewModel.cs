@@ -18,7 +18,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         private readonly ICommand aacmd;
         /// <summary>
         /// Starts at a value other than 0, so a first reading of 0 still hides the bar and raises
-        /// IsAlarmsVibible.
+        /// IsAlarmsVisible.
         /// </summary>
         private uint oldAlarmValue = 0x7FFFFFF4;
 
@@ -27,8 +27,8 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         private string currentAlarms;
         public string CurrentAlarms { get { return currentAlarms; } }
 
-        private bool isAlarmsVibible;
-        public bool IsAlarmsVibible { get { return isAlarmsVibible; } }
+        private bool isAlarmsVisible;
+        public bool IsAlarmsVisible { get { return isAlarmsVisible; } }
        
         private UIntRtdbDataHandler lastActiveAlarm;
 
@@ -44,20 +44,20 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
         private void DoAckCmd()
         {
-            RaiseAcknowledjeLastActiveAlarmRequest();
+            RaiseAcknowledgeLastActiveAlarmRequest();
         }
 
-        public ICommand ActiveAcknowledjeCommand { get { return aacmd; } }
+        public ICommand ActiveAcknowledgeCommand { get { return aacmd; } }
 
         /// <summary>
         /// Needs SetDepending first; before that lastActiveAlarm is null and this throws.
         /// </summary>
         public string LastAlarm { get { return ((AlarmId)lastActiveAlarm.Value).ToString(); } }
 
-        public event Action<uint> AcknowledjeLastActiveAlarmRequest;
-        private void RaiseAcknowledjeLastActiveAlarmRequest()
+        public event Action<uint> AcknowledgeLastActiveAlarmRequest;
+        private void RaiseAcknowledgeLastActiveAlarmRequest()
         {
-            var handle = AcknowledjeLastActiveAlarmRequest;
+            var handle = AcknowledgeLastActiveAlarmRequest;
             // Sends the alarm value current at the moment the command runs.
             if (handle != null) { handle(lastActiveAlarm.Value); }
         }
@@ -91,12 +91,12 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             if (monitoringAlarmHandler.Value == 0)
             {
                 // CurrentAlarms keeps its last text; only the visibility flag changes.
-                isAlarmsVibible = false;
-                RaisePropertyChanged("IsAlarmsVibible");
+                isAlarmsVisible = false;
+                RaisePropertyChanged("IsAlarmsVisible");
             }
             else
             {
-                isAlarmsVibible = true;
+                isAlarmsVisible = true;
 
                 StringBuilder sb = new StringBuilder();
 
@@ -115,7 +115,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                 currentAlarms = sb.ToString();
 
                 // Both notifications fire after the fields are set, so bindings read the new text.
-                RaisePropertyChanged("IsAlarmsVibible");
+                RaisePropertyChanged("IsAlarmsVisible");
                 RaisePropertyChanged("CurrentAlarms");
             }
         }

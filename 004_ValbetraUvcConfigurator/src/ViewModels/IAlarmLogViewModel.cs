@@ -14,7 +14,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
     public interface IAlarmLogViewModel : ILogViewModel<IAlarmStorage>, IObserver, ICitizen
     {
         /// <summary>
-        /// Команда нажатие на кнопку Acknowledje.
+        /// Команда нажатие на кнопку Acknowledge.
         /// </summary>
         ICommand AcknowledgeCommand { get; }
 

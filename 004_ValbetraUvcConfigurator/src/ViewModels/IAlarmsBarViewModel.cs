@@ -13,12 +13,12 @@ namespace Valbetra.Uvc.Configurator.ViewModels
     {
         string CurrentAlarms { get; }
 
-        bool IsAlarmsVibible { get; }
+        bool IsAlarmsVisible { get; }
 
-        ICommand ActiveAcknowledjeCommand { get; }
+        ICommand ActiveAcknowledgeCommand { get; }
 
         string LastAlarm { get; }
 
-        event Action<uint> AcknowledjeLastActiveAlarmRequest;
+        event Action<uint> AcknowledgeLastActiveAlarmRequest;
     }
 }
