@@ -48,11 +48,11 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         private States state;
         private bool isPerforming;
         private int progressValue;
-        private int supFlotImb;
+        private int supFlowImb;
         private double timerCounter;
         private double timerFinishValue;
 
-        private bool isWeekCanEnadle = false;
+        private bool isWeekCanEnable = false;
 
         private BoardSystems currentBoardSystem;
 
@@ -136,17 +136,17 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             }
         }
 
-        public int SupFlotImb
+        public int SupFlowImb
         {
             get
             {
-                return this.supFlotImb;
+                return this.supFlowImb;
             }
 
             set
             {
-                this.supFlotImb = value;
-                this.RaisePropertyChanged(() => this.SupFlotImb);
+                this.supFlowImb = value;
+                this.RaisePropertyChanged(() => this.SupFlowImb);
             }
         }
 
@@ -269,14 +269,14 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         {
             // The flow is sent as unsigned; a negative value set from the view would wrap to a
             // large number.
-            this.OnRequestWriteData((uint)this.normalFlowExVal, this.supFlotImb);
+            this.OnRequestWriteData((uint)this.normalFlowExVal, this.supFlowImb);
         }
 
         /// <summary>
         /// Default flow limits per unit model as (min, max, val); an unknown model gets the AP190
         /// values.
         /// </summary>
-        private static class ConfigarationTable
+        private static class ConfigurationTable
         {
             private static readonly Row Default = new Row(80, 140, 100);
             private static readonly Row Ap190   = new Row(80, 140, 100);
@@ -384,7 +384,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// Weekly calibration also needs the board's weekly-enable flag, which updates with no
         /// requery of its own.
         /// </summary>
-        private bool CanWeek() => this.state == States.Ready && this.isWeekCanEnadle;
+        private bool CanWeek() => this.state == States.Ready && this.isWeekCanEnable;
 
         private bool CanInit() => this.state == States.Ready;
 
@@ -450,7 +450,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                 if (this.currentBoardSystem != systemId.BoardSystems)
                 {
                     this.currentBoardSystem = systemId.BoardSystems;
-                    var br = ConfigarationTable.Get(this.currentBoardSystem);
+                    var br = ConfigurationTable.Get(this.currentBoardSystem);
                     this.NormalFlowExMax = br.Max;
                     this.NormalFlowExMin = br.Min;
                     this.NormalFlowExVal = br.Val;
@@ -471,7 +471,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
             supplyImbalance.Changed += () =>
             {
-                this.SupFlotImb = supplyImbalance.Value;
+                this.SupFlowImb = supplyImbalance.Value;
             };
 
             this.calFlow = calibFlow;
@@ -487,7 +487,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             };
             weeklyCanEnable.Changed += () =>
             {
-                this.isWeekCanEnadle = weeklyCanEnable.Value;
+                this.isWeekCanEnable = weeklyCanEnable.Value;
                 CommandManager.InvalidateRequerySuggested();
             };
 

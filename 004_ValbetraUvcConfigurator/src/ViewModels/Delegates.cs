@@ -7,5 +7,5 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
     public delegate void LoadRequestCommandEventHandler(LoadRequestCommandEventArgs args);
 
-    public delegate void SpeedChangedHandler(double exhoust, double supply);
+    public delegate void SpeedChangedHandler(double exhaust, double supply);
 }

@@ -24,7 +24,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
         int ProgressValue { get; }
 
-        int SupFlotImb { get; set; }
+        int SupFlowImb { get; set; }
 
         bool IsVisible { get; set; }
 

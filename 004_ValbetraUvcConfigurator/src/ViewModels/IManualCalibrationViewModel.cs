@@ -42,6 +42,6 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
         event Action Stepped;
 
-        event InitHandler InitHadler;
+        event InitHandler Init;
     }
 }

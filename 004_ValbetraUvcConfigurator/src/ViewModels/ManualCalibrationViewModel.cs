@@ -21,7 +21,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         #region Constants
 
         /// <summary>
-        /// Each A/B pair below uses the same two images with the sides swapped. AplyRule shows the
+        /// Each A/B pair below uses the same two images with the sides swapped. ApplyRule shows the
         /// SwitchB pair for PositionA and the SwitchA pair for PositionB.
         /// </summary>
         private const string SwitchBLeftPath           = "/Welmetix iFlow;component/Resource/ManualCalibInstructionDiagonalAC.png";
@@ -68,7 +68,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         private ManualCalibSteps                                        step;
         /// <summary>
         /// None and UNKNOWN are the starting values. A first reading equal to them does not run
-        /// AplyRule, which leaves the constructor's null images and Default tables in place.
+        /// ApplyRule, which leaves the constructor's null images and Default tables in place.
         /// </summary>
         private SwitchAorBState                                         switchState                   = SwitchAorBState.None;
         private BoardSystems                                            currentBoardSystem            = BoardSystems.UNKNOWN;
@@ -319,7 +319,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         public event Action                 RequestReadCurrentBoardSpeed;
         public event Action                 Exit;
         public event Action                 Stepped;
-        public event InitHandler            InitHadler;
+        public event InitHandler            Init;
 
         #endregion
 
@@ -330,7 +330,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// </summary>
         public void SetDepending(DataManager dataManager)
         {
-            AttachHadlers(dataManager.NominalRpmSetmin, dataManager.NominalRpmSetMax, dataManager.RefValEx, dataManager.RefValSupl, dataManager.SwitchAB, dataManager.SystemID, dataManager.CurrentBLState);
+            AttachHandlers(dataManager.NominalRpmSetmin, dataManager.NominalRpmSetMax, dataManager.RefValEx, dataManager.RefValSupl, dataManager.SwitchAB, dataManager.SystemID, dataManager.CurrentBLState);
         }
 
         public IEnumerable<Valbetra.Uvc.Rtdb.ParameterNames> GetDependencies()
@@ -342,7 +342,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// The parameters take min before max, unlike the field order. SetDepending passes them in
         /// this order, so keep the two in step.
         /// </summary>
-        private void AttachHadlers(UIntRtdbDataHandler nominalRpmSetmin,
+        private void AttachHandlers(UIntRtdbDataHandler nominalRpmSetmin,
                                     UIntRtdbDataHandler nominalRpmSetMax,
                                     UIntRtdbDataHandler refValEx, 
                                     UIntRtdbDataHandler refValSupl, 
@@ -453,7 +453,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             {
                 this.currentBoardSystem = currentBoardSys;
                 this.currentTable = this.tables.ContainsKey(currentBoardSys) ? this.tables[currentBoardSys] : null;
-                AplyRule();
+                ApplyRule();
             }
         }
 
@@ -465,7 +465,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             if(this.switchState != _switchAB.Value)
             {
                 this.switchState = _switchAB.Value;
-                AplyRule();
+                ApplyRule();
             }
         }
 
@@ -474,7 +474,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// exists. With PositionA, exhaust uses Fan1 and supply uses Fan2. With PositionB they are
         /// swapped.
         /// </summary>
-        private void AplyRule()
+        private void ApplyRule()
         {
             FlowPressureTable fan1;
             FlowPressureTable fan2;
@@ -553,7 +553,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// </summary>
         private void HandlerChanged()
         {
-            RaiseInitHadler(_nominalRpmSetMax.Value, _nominalRpmSetmin.Value, _refValEx.Value, _refValSupl.Value);
+            RaiseInit(_nominalRpmSetMax.Value, _nominalRpmSetmin.Value, _refValEx.Value, _refValSupl.Value);
         }
 
         /// <summary>
@@ -600,9 +600,9 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             }
         }
 
-        private void RaiseInitHadler(double speedmax, double speedmin, double exspeed, double supspeed)
+        private void RaiseInit(double speedmax, double speedmin, double exspeed, double supspeed)
         {
-            var handler = this.InitHadler;
+            var handler = this.Init;
 
             if (handler != null)
             {

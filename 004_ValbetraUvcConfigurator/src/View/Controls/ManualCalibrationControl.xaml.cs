@@ -27,14 +27,14 @@ namespace Valbetra.Uvc.Configurator.View.Controls
             if (old != null)
             {
                 old.Stepped -= ShowStep;
-                old.InitHadler -= Init;
+                old.Init -= Init;
             }
             var vm = e.NewValue as IManualCalibrationViewModel;
             if (vm == null) return;
             exAirFlow.ViewModel = vm.ExAirFlowVm;
             supAirFlow.ViewModel = vm.SupAirFlowVm;
             vm.Stepped += ShowStep;
-            vm.InitHadler += Init;
+            vm.Init += Init;
             ShowStep();
         }
 
