@@ -15,7 +15,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         private readonly Table SetpointsTable;
         private readonly RangeSettingViewModel rh;
         private readonly VocSetpointViewModelManager voc;
-        private Table.Collumn currentSetpointState;
+        private Table.Column currentSetpointState;
 
         public AutoSetpointSettingsViewModel() : 
             base(CitizenId.SettingAutoSetpointDemand, ResetSettingsAvailable.Allowed)
@@ -25,17 +25,17 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             // directions.
             SetpointsTable = new Table
             {
-                Low = new Table.Collumn
+                Low = new Table.Column
                 {
                     Co2 = new Table.Part {Ppm1 = 600, Ppm2 = 900, Ppm3 = 1200},
                     Voc = new Table.Part {Ppm1 = 600, Ppm2 = 1300, Ppm3 = 1800}
                 },
-                Medium = new Table.Collumn
+                Medium = new Table.Column
                 {
                     Co2 = new Table.Part {Ppm1 = 550, Ppm2 = 800, Ppm3 = 1000},
                     Voc = new Table.Part {Ppm1 = 600, Ppm2 = 1100, Ppm3 = 1600}
                 },
-                High = new Table.Collumn
+                High = new Table.Column
                 {
                     Co2 = new Table.Part {Ppm1 = 500, Ppm2 = 750, Ppm3 = 800},
                     Voc = new Table.Part {Ppm1 = 600, Ppm2 = 900, Ppm3 = 1400}
@@ -47,7 +47,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             rh = new RangeSettingViewModel {IsEnabled = true, Minimum = 35, Maximum = 65, Value=45};
             voc = new VocSetpointViewModelManager();
 
-            currentSetpointState = new Table.Collumn();
+            currentSetpointState = new Table.Column();
         }
 
         public RangeSettingViewModel Rh
@@ -150,7 +150,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
         #endregion
 
-        private Table.Collumn GetTableColumn()
+        private Table.Column GetTableColumn()
         {
             if(voc.Selected == null) return currentSetpointState;
             switch (voc.Selected.Value)
@@ -169,7 +169,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// A preset matches only when all six values are equal. Otherwise the result is -1, which
         /// is none of the three kinds.
         /// </summary>
-        private VocSetPointKind GetSetPoint(Table.Collumn clmn)
+        private VocSetPointKind GetSetPoint(Table.Column clmn)
         {
             if(clmn.Voc.Ppm1 == SetpointsTable.High.Voc.Ppm1 &&
                 clmn.Voc.Ppm2 == SetpointsTable.High.Voc.Ppm2 &&
@@ -210,10 +210,10 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// </summary>
         private struct Table
         {
-            public Collumn Low;
-            public Collumn Medium;
-            public Collumn High;
-            public struct Collumn
+            public Column Low;
+            public Column Medium;
+            public Column High;
+            public struct Column
             {
                 public Part Co2;
                 public Part Voc;

@@ -272,7 +272,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             get { return systemModeViewModel; }
         }
 
-        public void UpdateProgramm11BySocial(HousingKind hk)
+        public void UpdateProgram11BySocial(HousingKind hk)
         {
             editor.UpdateBySocial(hk);
         }

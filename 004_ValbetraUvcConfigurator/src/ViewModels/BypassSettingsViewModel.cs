@@ -17,7 +17,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
         private readonly RangeSettingViewModel tmax;
 
-        private bool isBpEdabled;
+        private bool isBpEnabled;
 
         // two tmax... because bypass tmin = 0 mean disable bypass. Board need any value in tmax...
         // to fix problem- save old tmax value before disable bypass. And when enable set saved.
@@ -30,7 +30,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         public BypassSettingsViewModel()
             : base(CitizenId.SettingBypass, ResetSettingsAvailable.Allowed)
         {
-            isBpEdabled = false;
+            isBpEnabled = false;
             tmin = new RangeSettingViewModel()
                            {
                                IsEnabled = true,
@@ -79,12 +79,12 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                                                       // range.
                                                       if (Math.Abs(dataManager.BypassTmax.Value - 0.0) < 0.001)
                                                       {
-                                                          IsBypassEdabled = false;
+                                                          IsBypassEnabled = false;
                                                           Tmax.Value = Tmax.Minimum;
                                                       }
                                                       else
                                                       {
-                                                          IsBypassEdabled = true;
+                                                          IsBypassEnabled = true;
                                                           Tmax.Value = dataManager.BypassTmax.Value;
                                                       }
                                                       Tmax.IsEnabled = true;
@@ -111,7 +111,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             double tmax_ = tmax.Value;
 
             // When bypass is disabled, 0 is written as Tmax whatever the slider shows.
-            if (!IsBypassEdabled) tmax_ = 0;
+            if (!IsBypassEnabled) tmax_ = 0;
             
             return new[]
                        {
@@ -136,13 +136,13 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// <summary>
         /// Get/set value of 'enable bypass' property.
         /// </summary>
-        public bool IsBypassEdabled
+        public bool IsBypassEnabled
         {
-            get { return isBpEdabled; }
+            get { return isBpEnabled; }
             set
             {
-                isBpEdabled = value;
-                RaisePropertyChanged("IsBypassEdabled");
+                isBpEnabled = value;
+                RaisePropertyChanged("IsBypassEnabled");
             }
         }
 
@@ -155,7 +155,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
             // Defaults are restored only while bypass is enabled; otherwise the current values
             // stay.
-            if (IsBypassEdabled)
+            if (IsBypassEnabled)
             {
                 Tmin.IsEnabled = true;
                 Tmin.Value = 13.0;

@@ -11,7 +11,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 	/// </summary>
 	public class DefrostSettingsViewModel : SettingPartViewModel, IRtdbDependent, IRtdbUpdates
 	{
-		private readonly RangeSettingViewModel outdorTempLimit;
+		private readonly RangeSettingViewModel outdoorTempLimit;
 		private readonly RangeSettingViewModel exhaustTempLowLimit;
 		private readonly RangeSettingViewModel exhaustTempUpLimit;
 		private readonly RangeSettingViewModel minEfficiency;
@@ -23,7 +23,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 		{
 			// Initial values only show until the device reports its own values through
 			// SetDepending.
-			outdorTempLimit = new RangeSettingViewModel
+			outdoorTempLimit = new RangeSettingViewModel
 					{
 						Minimum = -5,
 						Maximum = 0,
@@ -69,11 +69,11 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 			};
 		}
 
-		public RangeSettingViewModel OutdorTempLimit
+		public RangeSettingViewModel OutdoorTempLimit
 		{
 			get
 			{
-				return outdorTempLimit;
+				return outdoorTempLimit;
 			}
 		}
 
@@ -111,7 +111,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 		public void SetDepending(DataManager dataManager)
 		{
 			dataManager.OutdoorTempLimit.Changed 
-				+= () => outdorTempLimit.Value = dataManager.OutdoorTempLimit.Value;
+				+= () => outdoorTempLimit.Value = dataManager.OutdoorTempLimit.Value;
 			dataManager.DefrostTempLowLimit.Changed
 				+= () => exhaustTempLowLimit.Value = dataManager.DefrostTempLowLimit.Value;
 			dataManager.DefrostTempUpLimit.Changed
@@ -161,7 +161,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 				{
 					new Rtdb.Models.ParameterRawData(
 									Rtdb.ParameterNames.DefrostNightTempLimit,
-									Rtdb.RtdbDataConverter.ToRaw((double)outdorTempLimit.Value)),
+									Rtdb.RtdbDataConverter.ToRaw((double)outdoorTempLimit.Value)),
 
 					new Rtdb.Models.ParameterRawData(
 									Rtdb.ParameterNames.ExhaustLowTempLimit,

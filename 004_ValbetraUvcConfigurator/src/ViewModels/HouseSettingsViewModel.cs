@@ -86,10 +86,10 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 			FANStep3SettingZalbelix = new FanStepViewModel( ParameterNames.FAN_STEP3_SETTING_ZALBELIX, Resources.Settings_System_FanStep3Caption ) { IsEditable = false };
 			FANStep4SettingZalbelix = new FanStepViewModel( ParameterNames.FAN_STEP4_SETTING_ZALBELIX, Resources.Settings_System_FanStep4Caption ) { IsEditable = false };
 
-			FANStep0SettingZalbelix.Changed += ForHousingSynq;
-			FANStep0SettingWelmetix.Changed += ForHousingSynq;
-			FANStep1SettingZalbelix.Changed += ForIsolationSynk;
-			FANStep1SettingWelmetix.Changed += ForIsolationSynk;
+			FANStep0SettingZalbelix.Changed += ForHousingSync;
+			FANStep0SettingWelmetix.Changed += ForHousingSync;
+			FANStep1SettingZalbelix.Changed += ForIsolationSync;
+			FANStep1SettingWelmetix.Changed += ForIsolationSync;
 
 
 			IsSocial = false;
@@ -100,7 +100,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 		/// value leaves the sentinel -1, which matches no choice and disables the insulation
 		/// selector.
 		/// </summary>
-		private void ForIsolationSynk( FanStepViewModel obj )
+		private void ForIsolationSync( FanStepViewModel obj )
 		{
 			// Hidden steps belong to the family the current board does not use, so they must not
 			// drive the shared selector.
@@ -134,7 +134,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 		/// Step 0 enabled means non-social housing; HousingChanged disables step 0 for Social, so
 		/// the two stay consistent both ways.
 		/// </summary>
-		private void ForHousingSynq( FanStepViewModel obj )
+		private void ForHousingSync( FanStepViewModel obj )
 		{
 			if ( !obj.IsVisible ) return;
 			var value = obj.IsEnabled ? HousingKind.NonSocial : HousingKind.Social;
@@ -182,7 +182,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 			FANStep1SettingZalbelix.AutoSetback = FANStep1SettingWelmetix.AutoSetback = 0;
 			FANStep1SettingZalbelix.SpeedRatio = FANStep1SettingWelmetix.SpeedRatio = 70;
 			// Duty cycle is set last; each assignment may raise Changed, which reaches
-			// ForIsolationSynk, and by then the other fields are in place.
+			// ForIsolationSync, and by then the other fields are in place.
 			FANStep1SettingZalbelix.DutyCycle = FANStep1SettingWelmetix.DutyCycle = dc;
 		}
 		#endregion

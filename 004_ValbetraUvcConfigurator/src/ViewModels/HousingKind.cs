@@ -1,7 +1,7 @@
 namespace Valbetra.Uvc.Configurator.ViewModels
 {
     /// <summary>
-    /// Housing kind, used by UpdateProgramm11BySocial.
+    /// Housing kind, used by UpdateProgram11BySocial.
     /// </summary>
     public enum HousingKind
     {

@@ -49,7 +49,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
         SplButtonViewModel SystemModeViewModel { get; }
 
-        void UpdateProgramm11BySocial(HousingKind hk);
+        void UpdateProgram11BySocial(HousingKind hk);
 
         /// <summary>
         /// Raised with the new mode; the owner writes it to the board.

@@ -18,7 +18,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         
         string User { get; set; }
 
-        Account GetAccont();
+        Account GetAccount();
 
         RelayCommand<PasswordBox> OkayCommand { get; }
 

@@ -21,7 +21,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
         private bool showError;
         private string user;
-        private Account resultAccont;
+        private Account resultAccount;
 
         private readonly string[] userNames;
 
@@ -34,7 +34,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             // Initialization.
             this.accMan = accountManager;
             this.okayCmd = new RelayCommand<PasswordBox>(this.ValidatePassword);
-            this.resultAccont = null;
+            this.resultAccount = null;
             this.userNames = new [] 
                 { Resources.Authentication_LoginName_User, 
                   Resources.Authentication_LoginName_Installer,
@@ -59,9 +59,9 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             if (acc != null)
             {
                 this.ShowErrorMessage = false;
-                this.resultAccont = acc;
+                this.resultAccount = acc;
                 // Rase event.
-                this.OnAuthorized(resultAccont);
+                this.OnAuthorized(resultAccount);
             }
             else
             {
@@ -85,9 +85,9 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// <summary>
         /// Returns null until a sign-in succeeds.
         /// </summary>
-        public Account GetAccont()
+        public Account GetAccount()
         {
-            return this.resultAccont;
+            return this.resultAccount;
         }
 
         #region Interface to UI

@@ -31,7 +31,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         {
         }
 
-        internal ResetSettingsAvailable ResetAvialable
+        internal ResetSettingsAvailable ResetAvailable
         {
             get { return rsa; }
         }

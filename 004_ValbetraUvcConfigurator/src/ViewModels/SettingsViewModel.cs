@@ -70,7 +70,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             bypassViewModel = new BypassSettingsViewModel();
             autoSetpointViewModel = new AutoSetpointSettingsViewModel();
             defrostViewModel = new DefrostSettingsViewModel();
-            houseViewModel.HousingKindChanged += boardInfoViewModel.UpdateProgramm11BySocial;
+            houseViewModel.HousingKindChanged += boardInfoViewModel.UpdateProgram11BySocial;
             boardInfoViewModel.BoardTypeChanged += houseViewModel.BoardSystemHandle;
             settingParts = new ObservableCollection<SettingPartViewModel>
                 {
@@ -114,7 +114,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         private bool CanReset()
         {
             if (currentSettingPart == null) return false;
-            return (currentSettingPart.ResetAvialable == ResetSettingsAvailable.Allowed);
+            return (currentSettingPart.ResetAvailable == ResetSettingsAvailable.Allowed);
 
         }
         /// <summary>

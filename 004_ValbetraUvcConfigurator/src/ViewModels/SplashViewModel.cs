@@ -172,7 +172,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 			// cancelled, and nothing starts.
 			if(r != null && r.Value) {
 				// Аккаут успешно залогинен
-				Account acc = vm.GetAccont();
+				Account acc = vm.GetAccount();
 				StartWork(AppWorkMode.Board, acc, s1.Port);
 			}
 		}
@@ -228,7 +228,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
 			if(r != null && r.Value) {
 				// Аккаунт успешно залогинен
-				Account acc = vm.GetAccont();
+				Account acc = vm.GetAccount();
 				StartWork(AppWorkMode.Demo, acc, null);
 			}
 		}

@@ -51,7 +51,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                     };
 
             daysprog = new ObservableCollection<DayProgramViewModel>();
-            RefrashDayProgs();
+            RefreshDayProgs();
         }
 
         public DaysProgramViewModelCollection Days
@@ -60,16 +60,16 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         }
 
         /// <summary>
-        /// Every DayOfWeek is read from programms, so it must contain all seven days.
+        /// Every DayOfWeek is read from programs, so it must contain all seven days.
         /// </summary>
-        public void Update(DayProgramCollection programms)
+        public void Update(DayProgramCollection programs)
         {
             var vals = (DayOfWeek[])Enum.GetValues(typeof(DayOfWeek));
             foreach (var dayOfWeek in vals)
             {
-                UpdatePrivate(dayOfWeek, programms[dayOfWeek]);
+                UpdatePrivate(dayOfWeek, programs[dayOfWeek]);
             }
-            RefrashDayProgs();
+            RefreshDayProgs();
 
             RaisePropertyChanged("Days");
         }
@@ -84,7 +84,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         public void Update(DayOfWeek dof, DayProgram dp)
         {
             UpdatePrivate(dof, dp);
-            RefrashDayProgs();
+            RefreshDayProgs();
             RaisePropertyChanged("Days");
         }
 
@@ -92,7 +92,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// The collection is cleared and refilled rather than replaced, so bindings keep the same
         /// instance.
         /// </summary>
-        private void RefrashDayProgs()
+        private void RefreshDayProgs()
         {
             daysprog.Clear();
             foreach (var keyValuePair in Days)
