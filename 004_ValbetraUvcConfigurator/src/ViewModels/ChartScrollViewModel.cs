@@ -83,12 +83,12 @@ namespace Valbetra.Uvc.Configurator.ViewModels
       get { return scale; }
     }
 
-    public void Update(int lenght)
+    public void Update(int length)
     {
       // Gives the last zero-based part index. Length 45 gives 2 (parts 0..2), length 40 gives 1,
       // and length 0 gives 0.
-      int m = lenght/PartSize;
-      if (lenght%PartSize == 0) m--;
+      int m = length/PartSize;
+      if (length%PartSize == 0) m--;
       if (m < 0) m = 0;
       maximum = m;
       // Sets the field, not Value, so the pause timer is not restarted. Both events fire at once

@@ -207,9 +207,9 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 		/// Runs on a CO2 value change and again whenever either sensor-enabled flag changes, so
 		/// availability stays in step with both component handlers.
 		/// </summary>
-		private void PrecessCo2()
+		private void ProcessCo2()
 		{
-			this.CO2Value = this.co2SensHander.Value;
+			this.CO2Value = this.co2SensHandler.Value;
 			// Available if either a CO2 or a VOC sensor is enabled; the value is read from the
 			// same source in both cases.
 			this.IsCO2Available = this.IsCo2SensEnabled || this.IsVocSensEnabled;
@@ -244,7 +244,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 		/// </summary>
 		private void ProcessRh()
 		{
-			this.RHValue = this.rhSensHander.Value;
+			this.RHValue = this.rhSensHandler.Value;
 			this.RaisePropertyChanged("RHValue");
 			this.RaisePropertyChanged("IsRhSensEnabled");
 		}
@@ -510,8 +510,8 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 			                                                            Rtdb.ParameterNames.CurrentBLState
 		                                                            };
 
-		private UIntRtdbDataHandler co2SensHander;
-		private UIntRtdbDataHandler rhSensHander;
+		private UIntRtdbDataHandler co2SensHandler;
+		private UIntRtdbDataHandler rhSensHandler;
 		private FilterRtdbDataHandler filterTime;
 		private UIntRtdbDataHandler filterRemainingTime;
 
@@ -547,7 +547,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 		/// The mode is a flag set, so more than one program icon can be on at once; zero turns all
 		/// of them off.
 		/// </summary>
-		private void UnitModeHadle(UnitModes unitModeValue)
+		private void UnitModeHandle(UnitModes unitModeValue)
 		{
 			this.IsProgramAuto = (unitModeValue & UnitModes.Auto) == UnitModes.Auto;
 			this.IsProgramAway = (unitModeValue & UnitModes.Away) == UnitModes.Away;
@@ -592,18 +592,18 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 			};
 
 			isHeatRecoveryRtdbDataHandler.Changed += () => this.IsHeatRecovery = isHeatRecoveryRtdbDataHandler.Value;
-			unitMode.Changed += () => this.UnitModeHadle((UnitModes)unitMode.Value);
-			// Filter and sensor handlers are kept in fields because ProcessFilter, PrecessCo2 and
+			unitMode.Changed += () => this.UnitModeHandle((UnitModes)unitMode.Value);
+			// Filter and sensor handlers are kept in fields because ProcessFilter, ProcessCo2 and
 			// ProcessRh read them later, when other handlers fire.
 			this.filterTime = filter;
 			this.filterTime.Changed += this.ProcessFilter;
 			this.filterRemainingTime = filterRemTime;
 			this.filterRemainingTime.Changed += this.ProcessFilter;
 			fanSpeed.Changed += () => this.FanValue = fanSpeed.Value;
-			this.co2SensHander = co2;
-			this.co2SensHander.Changed += this.PrecessCo2;
-			this.rhSensHander = rh;
-			this.rhSensHander.Changed += this.ProcessRh;
+			this.co2SensHandler = co2;
+			this.co2SensHandler.Changed += this.ProcessCo2;
+			this.rhSensHandler = rh;
+			this.rhSensHandler.Changed += this.ProcessRh;
 			cmpnts.Changed += () =>
 			{
 				this.IsVocSensEnabled = cmpnts.CheckComponent(BoardComponents.VocSens);
@@ -613,7 +613,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 				// recomputed after they change.
 				this.ProcessFilter();
 				this.ProcessRh();
-				this.PrecessCo2();
+				this.ProcessCo2();
 			};
 			sysId.Changed += () =>
 			{
@@ -631,7 +631,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 			hacComponents.Changed += () =>
 			{
 				this.IsCo2SensEnabled = hacComponents.CheckComponent(Components.CO2Sensor);
-				this.PrecessCo2();
+				this.ProcessCo2();
 			};
 			// Any state other than Summer clears summer mode.
 			blState.Changed += () => this.IsSummerMode = blState.Value == BoardBusinessLogicStates.Summer;

@@ -23,13 +23,13 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
         string Termo5 { get; }
         
-        #region [ Bypass Models Proprty ]
+        #region [ Bypass Models Property ]
 
         bool IsHeatRecovery { get; }
 
         bool IsBypass { get; }
 
-        #endregion [ Bypass Models Proprty ]
+        #endregion [ Bypass Models Property ]
 
         /// <summary>
         /// IsCO2Available and IsCo2 are separate flags.

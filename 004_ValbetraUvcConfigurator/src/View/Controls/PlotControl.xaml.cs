@@ -162,7 +162,7 @@ namespace Valbetra.Uvc.Configurator.View.Controls {
 		/// </summary>
 		IPlotViewModel ViewModel { get { return DataContext as IPlotViewModel; } }
 
-		private void ExportBottonClick(object sender, RoutedEventArgs e) {
+		private void ExportButtonClick(object sender, RoutedEventArgs e) {
 			var dlg = new SaveFileDialog() {
 				FileName = "chart",
 				Filter = "Bitmap (bmp) |*.bmp|JPEG (jpg)|" + "*.jpg;*.jpeg|PNG (png)|*.png",

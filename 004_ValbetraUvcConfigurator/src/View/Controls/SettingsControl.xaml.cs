@@ -21,10 +21,10 @@ namespace Valbetra.Uvc.Configurator.View.Controls
         /// </summary>
         private void SettingsControlDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            var nevv = e.NewValue as ISettingsViewModel;
-            if (nevv != null)
+            var newVm = e.NewValue as ISettingsViewModel;
+            if (newVm != null)
             {
-                nevv.PartChanged += PartChanged;
+                newVm.PartChanged += PartChanged;
             }
             var old = e.OldValue as ISettingsViewModel;
             if (old != null)
