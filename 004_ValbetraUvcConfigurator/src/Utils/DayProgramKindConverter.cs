@@ -42,7 +42,7 @@ namespace Valbetra.Uvc.Configurator.Utils
                     return Res.WeekProgramEditor_SaturdayColumnHeader;
                 case DayProgramKind.WorkDay:
                     return Res.WeekProgramEditor_WorkDaysColumnHeader;
-                case DayProgramKind.WeekandDay:
+                case DayProgramKind.WeekendDay:
                     return Res.WeekProgramEditor_WeekendColumnHeader;
                 // Any other numeric value of the enum has no header and throws here instead of
                 // falling back to a default text.

@@ -29,7 +29,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
         /// <summary>
         /// Marks as current the entry for hour h in every day program that applies to dof, and
-        /// clears all other entries. A single-day program and WorkDay or WeekandDay can both match,
+        /// clears all other entries. A single-day program and WorkDay or WeekendDay can both match,
         /// so more than one entry may end up current.
         /// </summary>
         public void UpdateCurrentSelectionByTime(DayOfWeek dof, Hours h)
@@ -62,7 +62,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         }
 
         /// <summary>
-        /// Example: Saturday matches the Saturday and WeekandDay kinds, never WorkDay.
+        /// Example: Saturday matches the Saturday and WeekendDay kinds, never WorkDay.
         /// </summary>
         private static bool FindMatch(DayOfWeek dof, DayProgramKind dpk)
         {
@@ -104,7 +104,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                         || dof == DayOfWeek.Friday)
                         return true;
                     break;
-                case DayProgramKind.WeekandDay:
+                case DayProgramKind.WeekendDay:
                     if (dof == DayOfWeek.Sunday
                         || dof == DayOfWeek.Saturday)
                         return true;

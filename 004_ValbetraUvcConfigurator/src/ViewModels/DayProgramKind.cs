@@ -1,7 +1,7 @@
 namespace Valbetra.Uvc.Configurator.ViewModels
 {
     /// <summary>
-    /// First seven follow the calendar from Sunday; WorkDay and WeekandDay are group entries.
+    /// First seven follow the calendar from Sunday; WorkDay and WeekendDay are group entries.
     /// </summary>
     public enum DayProgramKind
     {
@@ -21,6 +21,6 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
         WorkDay,
 
-        WeekandDay
+        WeekendDay
     }
 }
