@@ -187,7 +187,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                     var evtType = firstEntry ? CalibrationState.Run : CalibrationState.Start;
                     firstEntry = true;
                     // Only bit 0 of Status is taken as the result, e.g. Status 0x0003 gives 1.
-                    var result = (CalibrationResult)(e.Status & (ushort)1);
+                    var result = (CalibrationResult)(e.Status & 1);
                     var exhFan = e.ExhaustSpeed;
                     var inFan = e.InletSpeed;
 
