@@ -69,8 +69,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             byte b1 = Convert.ToByte(Data1);
             byte b2 = Convert.ToByte(Data2);
             byte b3 = Convert.ToByte(Data3);
-            uint result = ((uint)b0 << 24) | ((uint)b1 << 16) | ((uint)b2 << 8) | b3;
-            return result;
+            return ((uint)b0 << 24) | ((uint)b1 << 16) | ((uint)b2 << 8) | b3;
         }
 
         /// <summary>
