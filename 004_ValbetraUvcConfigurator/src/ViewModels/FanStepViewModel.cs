@@ -14,19 +14,19 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         {
             // Byte layout, high to low: enable flag, duty cycle, auto setback, speed ratio. For
             // 0x01324B64 this gives SpeedRatio 0x64, AutoSetback 0x4B, DutyCycle 0x32 and enabled.
-            var value1 = (paramVal >> 24) & 0xFF;
-            var value2 = (paramVal >> 16) & 0xFF;
-            var value3 = (paramVal >> 8) & 0xFF;
-            var value4 = paramVal & 0xFF;
+            var enabledByte = (paramVal >> 24) & 0xFF;
+            var dutyCycleByte = (paramVal >> 16) & 0xFF;
+            var autoSetbackByte = (paramVal >> 8) & 0xFF;
+            var speedRatioByte = paramVal & 0xFF;
 
             // Each setter raises Changed, so one update fires it four times, once with only the
             // speed ratio new.
-            SpeedRatio = (byte)value4;
-            AutoSetback = (byte)value3;
-            DutyCycle = (byte)value2;
+            SpeedRatio = (byte)speedRatioByte;
+            AutoSetback = (byte)autoSetbackByte;
+            DutyCycle = (byte)dutyCycleByte;
             // Any nonzero top byte counts as enabled, so a value such as 0x02 reads back as 1
             // after GetParamData.
-            IsEnabled = ((byte)value1 > 0);
+            IsEnabled = ((byte)enabledByte > 0);
         }
 
       public RawData GetParamData()

@@ -154,12 +154,12 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 		#region {Methods}
 		void ShowUserValidation() {
 			// Проверка версий
-			var s1 = descriptors[SelectedIndex];
+			var descriptor = descriptors[SelectedIndex];
 			RtdbConstStorage constStorage = InstanceManager.Container.Resolve<RtdbConstStorage>();
 
 			// A database id mismatch only warns; login still goes ahead afterwards.
-			if(s1.RtdbGenerateVersion != constStorage.DbGenerationId) {
-				string message = string.Format(Resources.Splashl_WarningRtdbIdMessage, Assembly.GetExecutingAssembly().GetName().Version, s1.FirmwareVersion, constStorage.DbGenerationId, s1.RtdbGenerateVersion);
+			if(descriptor.RtdbGenerateVersion != constStorage.DbGenerationId) {
+				string message = string.Format(Resources.Splashl_WarningRtdbIdMessage, Assembly.GetExecutingAssembly().GetName().Version, descriptor.FirmwareVersion, constStorage.DbGenerationId, descriptor.RtdbGenerateVersion);
 				MessageBox.Show(message, Resources.Splash_WarningMessageWindowTitle, MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK);
 			}
 
@@ -173,7 +173,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 			if(r != null && r.Value) {
 				// Аккаут успешно залогинен
 				Account acc = vm.GetAccount();
-				StartWork(AppWorkMode.Board, acc, s1.Port);
+				StartWork(AppWorkMode.Board, acc, descriptor.Port);
 			}
 		}
 
