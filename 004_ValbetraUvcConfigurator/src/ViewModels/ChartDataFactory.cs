@@ -144,10 +144,10 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                 HALLeft = random.NextDouble() > 0.5,
                 HALRight = random.NextDouble() > 0.5,
 
-                RamIdxRh3Corrected = random.NextDouble() * 10000,
-                RomIdxRhSetPoint = random.NextDouble() * 10000,
-                VOC = random.NextDouble() * 10000,
-                HACCO2Val = random.NextDouble() * 10000
+                RamIdxRh3Corrected = random.NextDouble() * ChartMaxValue,
+                RomIdxRhSetPoint = random.NextDouble() * ChartMaxValue,
+                VOC = random.NextDouble() * ChartMaxValue,
+                HACCO2Val = random.NextDouble() * ChartMaxValue
 
 
 

@@ -171,8 +171,8 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// </summary>
         private void ScrollVmSlide(int part)
         {
-            var begin = part * 20;
-            var end = begin + 20;
+            var begin = part * ChartScrollViewModel.PartSize;
+            var end = begin + ChartScrollViewModel.PartSize;
             BeginPartTimeStamp = source.Count > begin
                 ? source[begin].TimeStampValue.ToString("yyyy.MM.dd HH:mm:ss")
                 : ZeroTimeStamp;
@@ -197,8 +197,8 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             // Clear and each Add raise separate collection notifications on the
             // ObservableCollection, so the chart may redraw once per point while a page loads.
             graphs.Clear();
-            var begin = part * 20;
-            var end = begin + 20;
+            var begin = part * ChartScrollViewModel.PartSize;
+            var end = begin + ChartScrollViewModel.PartSize;
             for (var i = begin; i < end; ++i)
             {
                 if (source.Count > i)
