@@ -21,7 +21,7 @@ namespace Valbetra.Uvc.Configurator.View.Controls {
 			// A replaced or cleared view model lets go of the series before the new one takes them
 			// over, so a click toggles a series once.
 			var old = e.OldValue as IPlotViewModel;
-			foreach (C1.WPF.C1Chart.DataSeries dataItem in  charData.Children){
+			foreach (C1.WPF.C1Chart.DataSeries dataItem in  chartData.Children){
 				var kind = (SeriesKind)dataItem.Tag;
 				if (old != null) old.Chart.Series[(int)kind].SelectChanged -= SvmSelectChanged;
 				dataItem.MouseUp -= ChildMouseUp;
