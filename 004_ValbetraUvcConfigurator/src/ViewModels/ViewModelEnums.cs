@@ -21,7 +21,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels {
     /// Calibration steps in the order they run; values follow declaration order, so reordering
     /// renumbers them.
     /// </summary>
-    public enum ManualCalibSteps { Enter = 0, ConMenEx, EntDesEx, AdjEx, ConMenSp, EntDesSp, AnjSp, Exit, Repeat }
+    public enum ManualCalibSteps { Enter = 0, ConMenEx, EntDesEx, AdjEx, ConMenSp, EntDesSp, AdjSp, Exit, Repeat }
     public enum VocSetPointKind {
         Low = 0,
         Medium = 1,

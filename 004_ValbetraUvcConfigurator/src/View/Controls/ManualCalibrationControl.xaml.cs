@@ -11,7 +11,7 @@ namespace Valbetra.Uvc.Configurator.View.Controls
         public ManualCalibrationControl()
         {
             InitializeComponent();
-            steps = new[] { stepConMenEx, stepEntDesEx, stepAdjEx, stepConMenSp, stepEntDesSp, stepAnjSp };
+            steps = new[] { stepConMenEx, stepEntDesEx, stepAdjEx, stepConMenSp, stepEntDesSp, stepAdjSp };
             for (var i = 0; i < steps.Length; i++)
                 steps[i].ViewModel.Message = Properties.Resources.StepInfoView_DefaultCaption + " " + (i + 1);
             DataContextChanged += ManualCalibrationControlDataContextChanged;
