@@ -51,9 +51,8 @@ namespace Valbetra.Uvc.Configurator.View
 		{
 			var date = this.calendar.SelectedDate ?? DateTime.Now;
 			var time = this.timeEditor.Value ?? DateTime.Now.TimeOfDay;
-			var result = new DateTime(date.Year, date.Month, date.Day,
+			return new DateTime(date.Year, date.Month, date.Day,
 									  time.Hours, time.Minutes, time.Seconds);
-			return result;
 		}
 
 		private void CancelClick(object sender, RoutedEventArgs e)

@@ -114,7 +114,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// </summary>
         internal static ChartDataModel CreateRandomData()
         {
-            ChartDataModel ret = new ChartDataModel()
+            return new ChartDataModel()
             {
                 TimeStamp = DateTime.Now,
                 RamIdxT0 = random.NextDouble()*MaxTemper,
@@ -152,7 +152,6 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
 
             };
-            return ret;
         }
 
         /// <summary>
@@ -163,7 +162,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         {
             if (entry == null)
                 throw new ArgumentNullException("entry");
-            ChartDataModel ret = new ChartDataModel()
+            return new ChartDataModel()
             {
                 TimeStamp = entry.TimeStamp,
                 RamIdxT0 = ConvertToTemp(entry.RamIdxT0),
@@ -198,7 +197,6 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                 VOC = entry.VOC == null? 0 : entry.VOC.Value,
                 HACCO2Val = entry.HACCO2Val == null? 0 : entry.HACCO2Val.Value
             };
-            return ret;
         }
         /// <summary>
         /// Any nonzero raw value counts as on.

@@ -86,12 +86,11 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 			var mac4Block = Convert.ToByte(data4);
 			var mac5Block = Convert.ToByte(data5);
 
-			var mac = new Pair<uint, uint>
+			return new Pair<uint, uint>
 			{
 				Second = ((uint)mac2Block << 24) | ((uint)mac3Block << 16) | ((uint)mac4Block << 8) | mac5Block,
 				First = ((uint)mac0Block << 8) | mac1Block
 			};
-			return mac;
 		}
 		
 		/// <summary>
