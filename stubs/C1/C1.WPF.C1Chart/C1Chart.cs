@@ -8,7 +8,7 @@
 // XAML shape (xmlns:c1c="clr-namespace:C1.WPF.C1Chart;assembly=C1.WPF.C1Chart"):
 //   <c1c:C1Chart x:Name="c1Chart1" Background="White">
 //     <c1c:C1Chart.Data>
-//       <c1c:ChartData x:Name="charData" ItemsSource="{Binding Chart.Graphs}">
+//       <c1c:ChartData x:Name="chartData" ItemsSource="{Binding Chart.Graphs}">
 //         <c1c:DataSeries Tag="{x:Static vm:SeriesKind.RamIdxT0}" ValuePath="RamIdxT0" ConnectionStroke="Red"/>
 //       </c1c:ChartData>
 //     </c1c:C1Chart.Data>
