@@ -42,7 +42,7 @@ namespace Melbeto.Communication.Modbus.Crc
 
         public static byte Calculate(IEnumerable<byte> data)
         {
-            int sum = data.Sum(b => (int)b);
+            int sum = data.Sum(b => b);
             return (byte) ((-sum)&0xFF);
         }
     }
