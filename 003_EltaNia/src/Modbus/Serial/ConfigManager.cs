@@ -196,5 +196,5 @@ namespace EltaNia.Modbus.Serial
             ConfigManager.SetRetriesByPortName(portName, value);
         }
     }
-    #endregion Public clasees
+    #endregion Public classes
 }
