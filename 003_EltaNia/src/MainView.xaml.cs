@@ -704,8 +704,7 @@ namespace EltaNia
             }
             else
             {
-                CultureInfo curInfo = CultureInfo.InstalledUICulture;
-                Thread.CurrentThread.CurrentUICulture = curInfo;
+                Thread.CurrentThread.CurrentUICulture = CultureInfo.InstalledUICulture;
             }
         }
 

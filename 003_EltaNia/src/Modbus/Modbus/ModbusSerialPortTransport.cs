@@ -299,8 +299,7 @@ namespace EltaNia.Modbus.Modbus
                     int diff = Environment.TickCount - ticks2;
                     // Environment.TickCount wraps around, so a negative difference is shifted to
                     // keep the elapsed time from going below zero.
-                    int diff1 = (diff < 0) ? diff + int.MaxValue : diff;
-                    ticksLeft -= diff1;
+                    ticksLeft -= (diff < 0) ? diff + int.MaxValue : diff;
                 }
 
                 responseData = new byte[length];
