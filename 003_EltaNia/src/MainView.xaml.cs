@@ -941,14 +941,14 @@ MessageBoxImage.Information, MessageBoxResult.Cancel, MessageBoxOptions.ServiceN
         private bool CheckVCP()
         {
             bool res = false;
-            int index = MsiQueryProductState("{9853299F-7AD8-4560-9896-60650BD8ACBF}");
+            int state = MsiQueryProductState("{9853299F-7AD8-4560-9896-60650BD8ACBF}");
             // MsiQueryProductState returns 5 for installed (default) and 3 for installed locally.
             // Both count as installed.
-            res = (index == 3 || index == 5);
+            res = (state == 3 || state == 5);
             if (!res)
             {
-                index =  MsiQueryProductState("{AF0ACDD1-3842-47C7-B153-B8DB92CDA42D}");
-                res = (index == 3 || index == 5);
+                state =  MsiQueryProductState("{AF0ACDD1-3842-47C7-B153-B8DB92CDA42D}");
+                res = (state == 3 || state == 5);
 
             }
 
