@@ -841,7 +841,7 @@ MessageBoxImage.Information, MessageBoxResult.Cancel, MessageBoxOptions.ServiceN
                         {
                             foreach (string s in ports)
                             {
-                                LogMessageToFile(s.ToString());
+                                LogMessageToFile(s);
                                 EltaNia.Modbus.Board board = null;
                                 try
                                 {
