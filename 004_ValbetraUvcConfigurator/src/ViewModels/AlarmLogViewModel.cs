@@ -38,14 +38,14 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         }
 
         private readonly ICommand ackCmd;
-        private readonly ObservableCollection<AlarmEntryViewModel> entrs;
+        private readonly ObservableCollection<AlarmEntryViewModel> entries;
         private readonly EraseFunctionCitizen eraseFunctionCitizen;
         private readonly DispatcherTimer dispatcherTimer;
         public AlarmLogViewModel()
             : base(CitizenId.TabAlarm)
         {
             ackCmd = new RelayCommand(OnAcknowledge, CanAcknowledge);
-            entrs = new ObservableCollection<AlarmEntryViewModel>();
+            entries = new ObservableCollection<AlarmEntryViewModel>();
             eraseCmd = new RelayCommand(OnErase, CanErase);
             // Starts disabled; it is enabled only while a reload after acknowledge is pending.
             dispatcherTimer = new DispatcherTimer() { Interval = new TimeSpan(0, 0, 5), IsEnabled = false};
@@ -86,7 +86,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         private void OnAcknowledge()
         {
             DateTime timestamp = DateTime.MinValue;
-            foreach (AlarmEntryViewModel x in entrs)
+            foreach (AlarmEntryViewModel x in entries)
             {
                 if (x.TimeStamp > timestamp)
                 {
@@ -141,10 +141,10 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             viewModels.Sort((a, b) => b.TimeStamp.CompareTo(a.TimeStamp));
 
             // send in UI
-            entrs.Clear();
+            entries.Clear();
             foreach (AlarmEntryViewModel v in viewModels)
             {
-                entrs.Add(v);
+                entries.Add(v);
             }
         }
         
@@ -198,7 +198,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         {
             get
             {
-                return entrs;
+                return entries;
             }
         }
 
@@ -226,7 +226,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         {
             // The view is cleared before handlers run; the board erase is left to the
             // EraseSelected subscribers.
-            entrs.Clear();
+            entries.Clear();
 
             if (EraseSelected != null) EraseSelected();
         }
