@@ -125,7 +125,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                 boardDateTime = DateTimeConverter.UnixTimeStampToDateTime(dataManager.BoardDateTime.Value);
                 CurrentProgram.UpdateCurrentSelectionByTime(boardDateTime.DayOfWeek, (Hours) boardDateTime.Hour);
                 RaisePropertyChanged("BoardDateTime");
-                RaisePropertyChanged("IsDataTimeSync");
+                RaisePropertyChanged("IsDateTimeSync");
             };
             dataManager.BoardName.Changed += () => BoardName = dataManager.BoardName.Value;
             dataManager.SerialNumber.Changed += () =>
@@ -227,7 +227,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             get { return DateTime.MinValue; }
         }
 
-        public bool IsDataTimeSync
+        public bool IsDateTimeSync
         {
             get { return Math.Abs((DateTime.Now - BoardDateTime).TotalSeconds) <= SyncToleranceSeconds; }
         }

@@ -37,7 +37,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
         DateTime StartExploitationDate { get; }
 
-        bool IsDataTimeSync { get; }
+        bool IsDateTimeSync { get; }
 
         string BoardName { get; set; }
 
