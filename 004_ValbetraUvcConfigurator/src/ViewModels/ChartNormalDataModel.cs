@@ -238,10 +238,10 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
         public double HACCO2Val
         {
-            get => haCco2Val;
-            set => haCco2Val = value;
+            get => hacCo2Val;
+            set => hacCo2Val = value;
         }
 
-        private double haCco2Val;
+        private double hacCo2Val;
     }
 }
