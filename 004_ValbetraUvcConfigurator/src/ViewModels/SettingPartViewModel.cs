@@ -13,16 +13,16 @@ namespace Valbetra.Uvc.Configurator.ViewModels
     /// </summary>
     public class SettingPartViewModel : CitizenViewModel
     {
-        private readonly string ttl;
-        private readonly ResetSettingsAvailable rsa;
+        private readonly string title;
+        private readonly ResetSettingsAvailable resetAvailable;
 
         public SettingPartViewModel(CitizenId id, ResetSettingsAvailable canReset) : base(id)
         {
-            ttl = GetTitle(id).ToUpper();
-            rsa = canReset;
+            title = GetTitle(id).ToUpper();
+            resetAvailable = canReset;
         }
 
-        public string Title { get { return ttl; } }
+        public string Title { get { return title; } }
 
         /// <summary>
         /// Empty by default; sections that support reset override it.
@@ -33,7 +33,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
         internal ResetSettingsAvailable ResetAvailable
         {
-            get { return rsa; }
+            get { return resetAvailable; }
         }
 
         /// <summary>
