@@ -121,10 +121,10 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
     void RaiseScrolled()
     {
-      Action<int> slide = Scrolled;
-      if (slide != null)
+      Action<int> scrolled = Scrolled;
+      if (scrolled != null)
       {
-        slide(value);
+        scrolled(value);
       }
     }
 
