@@ -98,7 +98,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             var loadFinishedEvent = new InformedObject(ApplicationEventTypes.LoadFinished);
             loadFinishedEvent.Informed += OnLoadFinished;
 
-            io = new InformedObject[]
+            informedObjects = new InformedObject[]
                     {   loadStartedEvent,
                         loadFinishedEvent
                     };
@@ -436,10 +436,10 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
         public IEnumerable<IInformedObject> InformedObjects
         {
-            get { return this.io; }
+            get { return this.informedObjects; }
         }
 
-        private readonly IEnumerable<IInformedObject> io;
+        private readonly IEnumerable<IInformedObject> informedObjects;
 
         private bool isCanChange;
 
