@@ -150,9 +150,8 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 		#region IRtdbUpdates Members
 
 		/// <summary>
-		/// Values are cast before conversion, so the raw encoding follows the cast type: the
-		/// temperature and efficiency limits go as double, the others as uint, which truncates any
-		/// fraction.
+		/// The raw encoding follows the type passed: the temperature and efficiency limits go as
+		/// double, the others are cast to uint, which truncates any fraction.
 		/// </summary>
 		public IEnumerable<Rtdb.Models.ParameterRawData> GetRtdbData()
 		{
@@ -161,19 +160,19 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 				{
 					new Rtdb.Models.ParameterRawData(
 									Rtdb.ParameterNames.DefrostNightTempLimit,
-									Rtdb.RtdbDataConverter.ToRaw((double)outdoorTempLimit.Value)),
+									Rtdb.RtdbDataConverter.ToRaw(outdoorTempLimit.Value)),
 
 					new Rtdb.Models.ParameterRawData(
 									Rtdb.ParameterNames.ExhaustLowTempLimit,
-									Rtdb.RtdbDataConverter.ToRaw((double)exhaustTempLowLimit.Value)),
+									Rtdb.RtdbDataConverter.ToRaw(exhaustTempLowLimit.Value)),
 
 					new Rtdb.Models.ParameterRawData(
 									Rtdb.ParameterNames.ExhaustHighTempLimit,
-									Rtdb.RtdbDataConverter.ToRaw((double)exhaustTempUpLimit.Value)),
+									Rtdb.RtdbDataConverter.ToRaw(exhaustTempUpLimit.Value)),
 					
 					new Rtdb.Models.ParameterRawData(
 									Rtdb.ParameterNames.DefrostEffLimit,
-									Rtdb.RtdbDataConverter.ToRaw((double)minEfficiency.Value)),
+									Rtdb.RtdbDataConverter.ToRaw(minEfficiency.Value)),
 
 					new Rtdb.Models.ParameterRawData(
 									Rtdb.ParameterNames.DefrostMinTimeBefore,
