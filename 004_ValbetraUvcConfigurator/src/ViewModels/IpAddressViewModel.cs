@@ -1,5 +1,3 @@
-using System;
-
 namespace Valbetra.Uvc.Configurator.ViewModels
 {
     /// <summary>
@@ -65,11 +63,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// </summary>
         public uint GetValue()
         {
-            byte b0 = Convert.ToByte(Data0);
-            byte b1 = Convert.ToByte(Data1);
-            byte b2 = Convert.ToByte(Data2);
-            byte b3 = Convert.ToByte(Data3);
-            return ((uint)b0 << 24) | ((uint)b1 << 16) | ((uint)b2 << 8) | b3;
+            return ((uint)Data0 << 24) | ((uint)Data1 << 16) | ((uint)Data2 << 8) | Data3;
         }
 
         /// <summary>

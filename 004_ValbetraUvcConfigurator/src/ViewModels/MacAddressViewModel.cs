@@ -1,4 +1,3 @@
-using System;
 using Valbetra.Uvc.Core.Containers;
 
 namespace Valbetra.Uvc.Configurator.ViewModels
@@ -79,17 +78,10 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 		/// </summary>
 		public Pair<uint, uint> GetValue()
 		{
-			var mac0Block = Convert.ToByte(data0);
-			var mac1Block = Convert.ToByte(data1);
-			var mac2Block = Convert.ToByte(data2);
-			var mac3Block = Convert.ToByte(data3);
-			var mac4Block = Convert.ToByte(data4);
-			var mac5Block = Convert.ToByte(data5);
-
 			return new Pair<uint, uint>
 			{
-				Second = ((uint)mac2Block << 24) | ((uint)mac3Block << 16) | ((uint)mac4Block << 8) | mac5Block,
-				First = ((uint)mac0Block << 8) | mac1Block
+				Second = ((uint)data2 << 24) | ((uint)data3 << 16) | ((uint)data4 << 8) | data5,
+				First = ((uint)data0 << 8) | data1
 			};
 		}
 		
