@@ -128,15 +128,11 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             if (roomTemp.IsEnabled)
                 t5 = (int)Math.Round(roomTemp.Value);
 
-            var t2r = RtdbDataConverter.ToRaw(t2);
-            var t3r = RtdbDataConverter.ToRaw(t3);
-            var t5r = RtdbDataConverter.ToRaw(t5);
-
             return new[]
                        {
-                           new ParameterRawData(ParameterNames.AfterHeaterT2Setpoint, t2r),
-                           new ParameterRawData(ParameterNames.AfterHeaterT3Setpoint, t3r),
-                           new ParameterRawData(ParameterNames.AfterHeaterT5Setpoint, t5r)
+                           new ParameterRawData(ParameterNames.AfterHeaterT2Setpoint, RtdbDataConverter.ToRaw(t2)),
+                           new ParameterRawData(ParameterNames.AfterHeaterT3Setpoint, RtdbDataConverter.ToRaw(t3)),
+                           new ParameterRawData(ParameterNames.AfterHeaterT5Setpoint, RtdbDataConverter.ToRaw(t5))
                        };
         }
     }

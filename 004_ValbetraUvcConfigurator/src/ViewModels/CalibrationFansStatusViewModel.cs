@@ -174,10 +174,8 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
 		private void PressureChanged()
 		{
-			var pres1 = string.Format( "{0:0}", po1.Value );
-			var pres2 = string.Format( "{0:0}", po2.Value );
-			SupplyPressure = pres1;
-			ExhaustPressure = pres2;
+			SupplyPressure = string.Format( "{0:0}", po1.Value );
+			ExhaustPressure = string.Format( "{0:0}", po2.Value );
 		}
 
 		/// <summary>
@@ -216,10 +214,8 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
 		private void FanCtrlChanged()
 		{
-			var suplSpeedV = supFanCtrl.Value.ToString( CultureInfo.InvariantCulture );
-			var exSpeedV = extFanCtrl.Value.ToString( CultureInfo.InvariantCulture );
-			SupplySpeed = suplSpeedV;
-			ExhaustSpeed = exSpeedV;
+			SupplySpeed = supFanCtrl.Value.ToString( CultureInfo.InvariantCulture );
+			ExhaustSpeed = extFanCtrl.Value.ToString( CultureInfo.InvariantCulture );
 		}
 
 

@@ -188,10 +188,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                     firstEntry = true;
                     // Only bit 0 of Status is taken as the result, e.g. Status 0x0003 gives 1.
                     var result = (CalibrationResult)(e.Status & 1);
-                    var exhFan = e.ExhaustSpeed;
-                    var inFan = e.InletSpeed;
-
-                    this.entries.Add(new CalibrationEntryViewModel(e.TimeStamp, evtType, result, exhFan, inFan));
+                    this.entries.Add(new CalibrationEntryViewModel(e.TimeStamp, evtType, result, e.ExhaustSpeed, e.InletSpeed));
                 }
             }
 

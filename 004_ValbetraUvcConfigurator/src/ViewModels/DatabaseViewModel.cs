@@ -148,23 +148,20 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 				{
 					case ParameterTypes.Dword:
 						var uintVal = 0u;
-						var uintEd = prm.Editor;
 						// Editor text that does not parse is sent as 0.
-						if (!uint.TryParse(uintEd, out uintVal)) { uintVal = 0; }
+						if (!uint.TryParse(prm.Editor, out uintVal)) { uintVal = 0; }
 						raw = RtdbDataConverter.ToRaw(uintVal);
 						break;
 					case ParameterTypes.SignedDword:
 						var intVal = 0;
-						var intEd = prm.Editor;
-						if (!int.TryParse(intEd, out intVal)) { intVal = 0; }
+						if (!int.TryParse(prm.Editor, out intVal)) { intVal = 0; }
 						raw = RtdbDataConverter.ToRaw(intVal);
 						break;
 					case ParameterTypes.Float:
 						var flVal = 0.0f;
-						var flEd = prm.Editor;
 						// Parsing uses the current culture, so the decimal separator follows the
 						// user's locale.
-						if (!float.TryParse(flEd, out flVal)) { flVal = 0.0f; }
+						if (!float.TryParse(prm.Editor, out flVal)) { flVal = 0.0f; }
 						raw = RtdbDataConverter.ToRaw(flVal);
 						break;
 				}

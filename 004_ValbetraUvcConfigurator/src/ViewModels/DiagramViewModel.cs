@@ -354,8 +354,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 		/// </summary>
 		private void ProcessFilter()
 		{
-			var fv = this.filterTime.Value;
-			this.FilterValue = (uint)fv;
+			this.FilterValue = (uint)this.filterTime.Value;
 			// The unsigned reading is cast to int; a value above int.MaxValue would come out
 			// negative.
 			this.RemainingFilterTime = (int)this.filterRemainingTime.Value;
@@ -562,8 +561,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 		/// </summary>
 		private void ProcessT5()
 		{
-			var val = this.hrcIsEnabled && !this.t5Is88;
-			this.IsT5Visible = val;
+			this.IsT5Visible = this.hrcIsEnabled && !this.t5Is88;
 			this.RaisePropertyChanged("IsT5Visible");
 		}    
 		#endregion

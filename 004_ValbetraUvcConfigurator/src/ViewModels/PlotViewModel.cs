@@ -116,8 +116,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             {
                 if (entry != null)
                 {
-                    ChartDataModel data = ChartDataFactory.CreateData(entry);
-                    this.chart.Add(data);
+                    this.chart.Add(ChartDataFactory.CreateData(entry));
                 }
             }
         }

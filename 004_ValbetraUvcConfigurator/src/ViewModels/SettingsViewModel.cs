@@ -201,8 +201,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             OnLoadWp11();
             boardInfoViewModel.ResetSystemType();
 
-            var parameterNamesForReadDataFromRtdb = (ParameterNames[])Enum.GetValues(typeof(ParameterNames));
-            RaiseLoadRequest(parameterNamesForReadDataFromRtdb);
+            RaiseLoadRequest((ParameterNames[])Enum.GetValues(typeof(ParameterNames)));
         }
 
         /// <summary>
