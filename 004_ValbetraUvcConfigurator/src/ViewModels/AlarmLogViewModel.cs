@@ -109,7 +109,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// </summary>
         public void UpdateLogData(IAlarmStorage storage)
         {
-            // convert to viewable formt.
+            // convert to viewable format.
             List<AlarmEntryViewModel> viewModels = new List<AlarmEntryViewModel>();
             if (storage != null)
             {

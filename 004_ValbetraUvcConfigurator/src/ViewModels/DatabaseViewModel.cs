@@ -26,7 +26,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 {
 	#region DatabaseViewModel
 
-	/// <summary>Represents base implemntation of the database UC's view model.</summary>
+	/// <summary>Represents base implementation of the database UC's view model.</summary>
 	public class DatabaseViewModel : CitizenViewModel, IDatabaseViewModel
 	{
 		/// <summary>Read request command.</summary>

@@ -6,7 +6,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
     public class IpAddressViewModel : ViewModelLocal
     {
         /// <summary>
-        /// 11111111 xxxxxxx xxxxxxxx xxxxxxxx IP address
+        /// 11111111 xxxxxxxx xxxxxxxx xxxxxxxx IP address
         /// </summary>
         private byte data0;
         /// <summary>

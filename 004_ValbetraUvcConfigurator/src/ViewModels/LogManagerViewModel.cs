@@ -74,9 +74,9 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         #endregion
 
         /// <summary>
-        /// Gets the informed objests.
+        /// Gets the informed objects.
         /// </summary>
-        /// <value>The informed objests.</value>
+        /// <value>The informed objects.</value>
         public IEnumerable<IInformedObject> InformedObjects
         {
             get { return this.infObjs; }

@@ -17,7 +17,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
     /// the <b>editor</b> property, to which the user is expected to bind to.
     /// <see cref="Editor"/>
     /// </item>
-    /// Bother members are not required to be of type <b>string</b>, however.
+    /// Both members are not required to be of type <b>string</b>, however.
     /// </list>
     /// </summary>
     public sealed class ParameterViewModel : ViewModelLocal, IParameterViewModel
@@ -81,7 +81,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         }
 
         /// <summary>
-        /// For convinence we name the parameter by its enum value, name, repackaged as string.
+        /// For convenience we name the parameter by its enum value, name, repackaged as string.
         /// <seealso cref="ParamName"/>
         /// <seealso cref="ParameterNames.ToString()"/>
         /// </summary>

@@ -60,7 +60,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             {
                 this.ShowErrorMessage = false;
                 this.resultAccount = acc;
-                // Rase event.
+                // Raise event.
                 this.OnAuthorized(resultAccount);
             }
             else

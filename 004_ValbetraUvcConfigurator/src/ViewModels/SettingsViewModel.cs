@@ -30,12 +30,12 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
 
         /// <summary>
-        /// Save Settngs Command
+        /// Save Settings Command
         /// </summary>
         private readonly ICommand saveCmd;
 
         /// <summary>
-        /// Load Settngs Command
+        /// Load Settings Command
         /// </summary>
         private readonly ICommand loadCmd;
 
