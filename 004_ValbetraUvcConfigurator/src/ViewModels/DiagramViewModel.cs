@@ -65,7 +65,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
 		#endregion
 
-		#region MyRegion
+		#region Properties
 
 		/// <summary>
 		/// Уличный воздух, Температура
