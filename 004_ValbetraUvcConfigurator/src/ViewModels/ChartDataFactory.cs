@@ -233,8 +233,8 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             float val = prm.Value;
             if (val > MaxVolt)
                 return MaxVolt ;
-            if (val < 0)
-                return 0;
+            if (val < MinVolt)
+                return MinVolt;
             return val;
 
         }
