@@ -232,17 +232,17 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
             // The state is Reading during the load. If the file read throws, the state stays
             // Reading and GetOutBuffer returns null.
             state = LogReaderState.Reading;
-            BinaryReader bw = new BinaryReader(File.OpenRead(nameFile));
+            BinaryReader br = new BinaryReader(File.OpenRead(nameFile));
             FileInfo fileInfo = new FileInfo(nameFile);
 
             // A trailing odd byte in the file is ignored.
             outbuffer = new Word[fileInfo.Length / 2];
             for (int i = 0; i < outbuffer.Length; i++)
             {
-                Word word = new Word(bw.ReadInt16());
+                Word word = new Word(br.ReadInt16());
                 outbuffer[i] = word;
             }
-            bw.Close();
+            br.Close();
             state = LogReaderState.Readed;
         }
         private static readonly NLog.Logger logger = NLog.LogManager.GetCurrentClassLogger();
