@@ -37,8 +37,7 @@ namespace Valbetra.Uvc.Configurator
             // The storage must exist before the database, which is constructed with it; both are
             // registered as single shared instances.
             container.RegisterInstance<RtdbConstStorage>(storage, new ContainerControlledLifetimeManager());
-            var rtdb = new RealTimeDataBase(storage);
-            container.RegisterInstance<RealTimeDataBase>(rtdb, new ContainerControlledLifetimeManager());
+            container.RegisterInstance<RealTimeDataBase>(new RealTimeDataBase(storage), new ContainerControlledLifetimeManager());
 
             // One editor view model is created eagerly and every resolve returns that same
             // instance.

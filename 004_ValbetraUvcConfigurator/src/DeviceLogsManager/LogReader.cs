@@ -239,8 +239,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
             outbuffer = new Word[fileInfo.Length / 2];
             for (int i = 0; i < outbuffer.Length; i++)
             {
-                Word word = new Word(br.ReadInt16());
-                outbuffer[i] = word;
+                outbuffer[i] = new Word(br.ReadInt16());
             }
             br.Close();
             state = LogReaderState.Readed;

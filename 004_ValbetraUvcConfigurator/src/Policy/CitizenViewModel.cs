@@ -20,8 +20,7 @@ namespace Valbetra.Uvc.Configurator.Policy
 
             citId = id;
 
-            var p = InstanceManager.Container.Resolve<IPoliceman>();
-            p.Register(this);
+            InstanceManager.Container.Resolve<IPoliceman>().Register(this);
         }
 
         public virtual void Arrest()

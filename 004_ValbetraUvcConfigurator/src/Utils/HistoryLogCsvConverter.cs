@@ -311,9 +311,7 @@ namespace Valbetra.Uvc.Configurator.Utils
 
 			foreach (var col in columns)
 			{
-				var h = col.Trim();
-				var ci = GetColumnId(h);
-				result.Add(ci);
+				result.Add(GetColumnId(col.Trim()));
 			}
 
 			return result.ToArray();
@@ -333,16 +331,14 @@ namespace Valbetra.Uvc.Configurator.Utils
 				var str = col.Trim();
 
 				double d;
-				var dbl = double.TryParse(str, out d);
-				if (dbl)
+				if (double.TryParse(str, out d))
 				{
 					list.Add(d);
 					continue;
 				}
 
 				DateTime ts;
-				var dt = DateTime.TryParse(str, out ts);
-				if (dt)
+				if (DateTime.TryParse(str, out ts))
 				{
 					list.Add(ts);
 					continue;
