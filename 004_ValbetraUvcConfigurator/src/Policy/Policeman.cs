@@ -143,7 +143,7 @@ namespace Valbetra.Uvc.Configurator.Policy
             };
 
             role = Roles.None;
-            tabs = new List<ICitizen>();
+            citizens = new List<ICitizen>();
         }
 
         /// <summary>
@@ -151,7 +151,7 @@ namespace Valbetra.Uvc.Configurator.Policy
         /// </summary>
         public void Raid()
         {
-            foreach (var citizen in tabs)
+            foreach (var citizen in citizens)
             {
                 // Needs an exact match on both Id and role, so role values are never combined or
                 // ordered: Admin gets nothing that is not listed for Admin by name. Each call
@@ -178,7 +178,7 @@ namespace Valbetra.Uvc.Configurator.Policy
         {
             // Registering does not apply the current role; the citizen keeps its state until the
             // next Raid. Registering the same citizen twice makes it evaluated twice per Raid.
-            tabs.Add(citizen);
+            citizens.Add(citizen);
         }
         /// <summary>
         /// Установка новой роли текущего пользователя.
@@ -189,7 +189,7 @@ namespace Valbetra.Uvc.Configurator.Policy
             // Only stores the role; nothing changes in the interface until Raid is called.
             role = newRole;
         }
-        private readonly List<ICitizen> tabs;
+        private readonly List<ICitizen> citizens;
         private readonly Rule[] rules;
         private Roles role;
     }
