@@ -6,7 +6,7 @@ namespace Valbetra.Uvc.Configurator.Models
     public class SystemNumberRtdbDataHandler : RtdbDataHandler
     {
         /// <summary>
-        /// SystemNumber formating string for GUI.
+        /// SystemNumber formatting string for GUI.
         /// </summary>
         public const string ValueFormatForGui = "{0:D16}";
 
