@@ -15,7 +15,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
     public class AlarmsBarViewModel : ViewModelBase,
         IAlarmsBarViewModel, IRtdbDependent
     {
-        private readonly ICommand aacmd;
+        private readonly ICommand activeAcknowledgeCommand;
         /// <summary>
         /// Starts at a value other than 0, so a first reading of 0 still hides the bar and raises
         /// IsAlarmsVisible.
@@ -39,7 +39,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
         public AlarmsBarViewModel()
         {
-            aacmd = new RelayCommand(DoAckCmd);
+            activeAcknowledgeCommand = new RelayCommand(DoAckCmd);
         }
 
         private void DoAckCmd()
@@ -47,7 +47,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             RaiseAcknowledgeLastActiveAlarmRequest();
         }
 
-        public ICommand ActiveAcknowledgeCommand { get { return aacmd; } }
+        public ICommand ActiveAcknowledgeCommand { get { return activeAcknowledgeCommand; } }
 
         /// <summary>
         /// Needs SetDepending first; before that lastActiveAlarm is null and this throws.
