@@ -83,11 +83,11 @@ namespace Melbeto.Communication.Modbus.Messages
         /// <summary>
         /// Parses to x10 rtu response.
         /// </summary>
-        /// <param name="request">The request.</param>
+        /// <param name="response">The response.</param>
         /// <returns></returns>
-        public static X10RtuResponseMessage ParseToX10RtuResponse(byte[] request)
+        public static X10RtuResponseMessage ParseToX10RtuResponse(byte[] response)
         {
-            MessageParseResult r = TryParseToX10RtuResponse(request);
+            MessageParseResult r = TryParseToX10RtuResponse(response);
             if (r.IsException)
                 throw r.Exception;
 
@@ -112,7 +112,7 @@ namespace Melbeto.Communication.Modbus.Messages
                 return new MessageParseResult(
                     new MessageIsWrongException("Rtu x03 response message is not correct."));
 
-            byte source = response[0];
+            byte slaveAddress = response[0];
             if ((Functions) response[1] != Functions.X03ReadHoldingRegisters)
                 return new MessageParseResult(
                     new MessageIsWrongException("Rtu x03 response message is not correct, Function is " +
@@ -140,7 +140,7 @@ namespace Melbeto.Communication.Modbus.Messages
             {
                 words[i] = DataConverter.ToWord(response[j], response[j + 1]);
             }
-            return new MessageParseResult(new X03RtuResponseMessage(source, words));
+            return new MessageParseResult(new X03RtuResponseMessage(slaveAddress, words));
         }
         /// <summary>
         /// Trys the parse to x03 rtu request.
@@ -156,7 +156,7 @@ namespace Melbeto.Communication.Modbus.Messages
                 return new MessageParseResult(
                     new MessageIsWrongException("Rtu x03 request message is not correct."));
 
-            byte source = request[0];
+            byte slaveAddress = request[0];
             if ((Functions) request[1] != Functions.X03ReadHoldingRegisters)
                 return new MessageParseResult(
                     new MessageIsWrongException("Rtu x03 request message is not correct, Function is " +
@@ -170,7 +170,7 @@ namespace Melbeto.Communication.Modbus.Messages
             Word adr = DataConverter.ToWord(request[2], request[3]);
             Word quantity = DataConverter.ToWord(request[4], request[5]);
 
-            return new MessageParseResult(new X03RtuRequestMessage(source, adr, quantity));
+            return new MessageParseResult(new X03RtuRequestMessage(slaveAddress, adr, quantity));
         }
 
         /// <summary>
@@ -188,7 +188,7 @@ namespace Melbeto.Communication.Modbus.Messages
                 return new MessageParseResult(
                     new MessageIsWrongException("Rtu x04 response message is not correct."));
 
-            byte source = response[0];
+            byte slaveAddress = response[0];
             if ((Functions) response[1] != Functions.X04ReadInputRegisters)
                 return new MessageParseResult(
                     new MessageIsWrongException("Rtu x04 response message is not correct, Function is " +
@@ -213,7 +213,7 @@ namespace Melbeto.Communication.Modbus.Messages
             {
                 words[i] = DataConverter.ToWord(response[j], response[j + 1]);
             }
-            return new MessageParseResult(new X04RtuResponseMessage(source, words));
+            return new MessageParseResult(new X04RtuResponseMessage(slaveAddress, words));
         }
         /// <summary>
         /// Trys the parse to x04 rtu request.
@@ -230,7 +230,7 @@ namespace Melbeto.Communication.Modbus.Messages
                 return new MessageParseResult(
                     new MessageIsWrongException("Rtu x04 request message is not correct."));
 
-            byte source = request[0];
+            byte slaveAddress = request[0];
             if ((Functions) request[1] != Functions.X04ReadInputRegisters)
                 return new MessageParseResult(
                     new MessageIsWrongException("Rtu x04 request message is not correct, Function is " +
@@ -242,7 +242,7 @@ namespace Melbeto.Communication.Modbus.Messages
             Word adr = DataConverter.ToWord(request[2], request[3]);
             Word quantity = DataConverter.ToWord(request[4], request[5]);
 
-            return new MessageParseResult(new X04RtuRequestMessage(source, adr, quantity));
+            return new MessageParseResult(new X04RtuRequestMessage(slaveAddress, adr, quantity));
         }
 
         /// <summary>
@@ -260,7 +260,7 @@ namespace Melbeto.Communication.Modbus.Messages
                 return new MessageParseResult(
                     new MessageIsWrongException("Rtu x10 request message is not correct."));
 
-            byte source = request[0];
+            byte slaveAddress = request[0];
             if ((Functions) request[1] != Functions.X10WriteMultipleRegisters)
                 return new MessageParseResult(
                     new MessageIsWrongException("Rtu x10 request message is not correct, Function is " +
@@ -274,12 +274,12 @@ namespace Melbeto.Communication.Modbus.Messages
             Word adr = DataConverter.ToWord(request[2], request[3]);
             Word quantity = DataConverter.ToWord(request[4], request[5]);
 
-            var b = new int[request.Length - 9];
-            for (int i = 0; i < b.Length; i++)
+            var outputData = new int[request.Length - 9];
+            for (int i = 0; i < outputData.Length; i++)
             {
-                b[i] = request[i + 7];
+                outputData[i] = request[i + 7];
             }
-            if (request[6] != b.Length)
+            if (request[6] != outputData.Length)
                 return new MessageParseResult(
                     new MessageIsWrongException("Rtu x10 response message is not correct, ByteCount not equals data length."));
 
@@ -294,7 +294,7 @@ namespace Melbeto.Communication.Modbus.Messages
                 words[i] = DataConverter.ToWord(request[j], request[j + 1]);
             }
 
-            return new MessageParseResult(new X10RtuRequestMessage(source, adr, quantity, words));
+            return new MessageParseResult(new X10RtuRequestMessage(slaveAddress, adr, quantity, words));
         }
         /// <summary>
         /// Parses to x10 rtu response.
@@ -310,7 +310,7 @@ namespace Melbeto.Communication.Modbus.Messages
             if (!ProtocolConservator.Rtu.IsValid(data))
                 return new MessageParseResult(new MessageIsWrongException("Rtu x10 response message is not correct."));
 
-            byte source = response[0];
+            byte slaveAddress = response[0];
             if ((Functions) response[1] != Functions.X10WriteMultipleRegisters)
                 return new MessageParseResult(new MessageIsWrongException("Rtu x10 response message is not correct, Function is " +
                                                                           response[1]));
@@ -322,7 +322,7 @@ namespace Melbeto.Communication.Modbus.Messages
             var adr = DataConverter.ToWord(response[2], response[3]);
             var quantity = DataConverter.ToWord(response[4], response[5]);
 
-            return new MessageParseResult(new X10RtuResponseMessage(source, adr, quantity));
+            return new MessageParseResult(new X10RtuResponseMessage(slaveAddress, adr, quantity));
         }
 
         public static MessageParseResult TryParseToX14RtuResponse(byte[] response)
@@ -334,7 +334,7 @@ namespace Melbeto.Communication.Modbus.Messages
             if (!ProtocolConservator.Rtu.IsValid(data))
                 return new MessageParseResult(new MessageIsWrongException("Rtu x14 response message is not correct."));
 
-            byte source = response[0];
+            byte slaveAddress = response[0];
             if ((Functions) response[1] != Functions.X14ReadFileRecord)
                 return new MessageParseResult(new MessageIsWrongException("Rtu x14 response message is not correct, Function is " +
                                                                           response[1]));
@@ -356,7 +356,7 @@ namespace Melbeto.Communication.Modbus.Messages
                 subResps.Add(s);
             }
 
-            return new MessageParseResult(new X14RtuResponseMessage(source, subResps.ToArray()));
+            return new MessageParseResult(new X14RtuResponseMessage(slaveAddress, subResps.ToArray()));
         }
         /// <summary>
         /// The byte at startIndex gives the sub-response length, and endIndex is startIndex plus
