@@ -178,17 +178,17 @@ namespace EltaNia.Modbus.Modbus
                     {
                         // Every record goes to file 153, numbered by its offset/242; the last may
                         // be shorter.
-                        int Num = BLOCK_RECORD_SIZE;
+                        int recordLength = BLOCK_RECORD_SIZE;
                         if (fileBytes.Length - i < BLOCK_RECORD_SIZE)
-                            Num = fileBytes.Length - i;
+                            recordLength = fileBytes.Length - i;
 
-                        byte[] bufferToSend = new byte[Num];
+                        byte[] bufferToSend = new byte[recordLength];
                         
                         try
                         {
-                            Array.Copy(fileBytes, i, bufferToSend, 0, Num);
+                            Array.Copy(fileBytes, i, bufferToSend, 0, recordLength);
 
-                            WriteFileRecord(153, (ushort)(i / BLOCK_RECORD_SIZE), (ushort)Num, bufferToSend);
+                            WriteFileRecord(153, (ushort)(i / BLOCK_RECORD_SIZE), (ushort)recordLength, bufferToSend);
                         }
                         catch
                         { throw; }

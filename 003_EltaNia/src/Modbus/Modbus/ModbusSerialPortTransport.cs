@@ -234,7 +234,7 @@ namespace EltaNia.Modbus.Modbus
 
                 while (ticksLeft > 0)
                 {
-                    int ticks2 = Environment.TickCount;
+                    int passStartTicks = Environment.TickCount;
                     Thread.Sleep(interval);
 
                     try
@@ -296,7 +296,7 @@ namespace EltaNia.Modbus.Modbus
                     {
                     }
 
-                    int diff = Environment.TickCount - ticks2;
+                    int diff = Environment.TickCount - passStartTicks;
                     // Environment.TickCount wraps around, so a negative difference is shifted to
                     // keep the elapsed time from going below zero.
                     ticksLeft -= (diff < 0) ? diff + int.MaxValue : diff;

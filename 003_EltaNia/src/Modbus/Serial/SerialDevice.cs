@@ -376,12 +376,12 @@ namespace EltaNia.Modbus.Serial
         public Byte[] ReadArray()
         {
             ReOpenPortIfNeeded();
-            Byte[] ByteArray = new Byte[_serialPort.BytesToRead];
+            Byte[] result = new Byte[_serialPort.BytesToRead];
             if (_serialPort.BytesToRead > 0)
             {
-                _serialPort.Read(ByteArray, 0, ByteArray.Length);
+                _serialPort.Read(result, 0, result.Length);
             }
-            return ByteArray;
+            return result;
         }
         //Заточка под RS485
         public Byte[] ReadArrayRs485(int count)
