@@ -51,11 +51,10 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
                 // Set before the timer is created so a second start request made meanwhile is
                 // rejected.
                 this.isReading = true;
-                var timerCallback = new TimerCallback(this.ReadAlarmsFromDevice);
                 // Due time of 50 ms moves the read onto a thread-pool thread; the period of
                 // 100000000 ms is large so the callback runs once in practice, and the callback
                 // disposes the timer itself.
-                this.timer = new Timer(timerCallback, null, 50, 100000000);
+                this.timer = new Timer(this.ReadAlarmsFromDevice, null, 50, 100000000);
                 return LogReadRequestResult.Accepted;
             }
             return LogReadRequestResult.Rejected;
@@ -65,8 +64,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
             if (!this.isReading)
             {
                 this.isReading = true;
-                var timerCallback = new TimerCallback(this.ReadHistoryFromDevice);
-                this.timer = new Timer(timerCallback, null, 50, 100000000);
+                this.timer = new Timer(this.ReadHistoryFromDevice, null, 50, 100000000);
                 return LogReadRequestResult.Accepted;
             }
             return LogReadRequestResult.Rejected;
@@ -76,8 +74,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
             if (!this.isReading)
             {
                 this.isReading = true;
-                var timerCallback = new TimerCallback(this.ReadCalibrationFromDevice);
-                this.timer = new Timer(timerCallback, null, 50, 100000000);
+                this.timer = new Timer(this.ReadCalibrationFromDevice, null, 50, 100000000);
                 return LogReadRequestResult.Accepted;
             }
             return LogReadRequestResult.Rejected;

@@ -19,8 +19,7 @@ namespace Valbetra.Uvc.Configurator.Models
         {
             uint val = ((UIntRtdbRow) sender).Data;
             // The system id sits in the top byte. For example, 0x03000000 gives 3.
-            var raw = (byte)((val >> 24));
-            boardSystems = (BoardSystems)raw;
+            boardSystems = (BoardSystems)(val >> 24);
             base.OnChanged(sender);
         }
     }

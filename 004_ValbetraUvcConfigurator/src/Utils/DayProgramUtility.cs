@@ -76,7 +76,7 @@ namespace Valbetra.Uvc.Configurator.Utils
 			{
 				// Hour i of the block is nibble 7 - i; for example i = 0 takes bits 28 to 31.
 				var curData = data >> 28 - i * 4 & 0x0F;
-				hs[(Hours)(i + startHour)] = (WeekProgramHourState)(byte)curData;
+				hs[(Hours)(i + startHour)] = (WeekProgramHourState)curData;
 			}
 		}
 

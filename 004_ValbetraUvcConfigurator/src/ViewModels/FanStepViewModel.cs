@@ -26,7 +26,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             DutyCycle = (byte)dutyCycleByte;
             // Any nonzero top byte counts as enabled, so a value such as 0x02 reads back as 1
             // after GetParamData.
-            IsEnabled = ((byte)enabledByte > 0);
+            IsEnabled = (enabledByte > 0);
         }
 
       public RawData GetParamData()

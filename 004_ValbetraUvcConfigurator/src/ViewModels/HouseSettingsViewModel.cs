@@ -205,7 +205,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 		{
 			// The raw device value is cast straight to the enum, so it must match a
 			// FireplaceInHouse member.
-			dataManager.FireplacePresent.Changed += () => Fireplace.SetSelected( (FireplaceInHouse)(int)dataManager.FireplacePresent.Value );
+			dataManager.FireplacePresent.Changed += () => Fireplace.SetSelected( (FireplaceInHouse)dataManager.FireplacePresent.Value );
 
 			var fanStep0SettingWelmetix = dataManager.FANStep0SettingWelmetix;
 			var fanStep1SettingWelmetix = dataManager.FANStep1SettingWelmetix;

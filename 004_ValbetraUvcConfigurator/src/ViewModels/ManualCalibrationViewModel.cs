@@ -391,7 +391,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         {
             // Advances by enum ordinal. This relies on ManualCalibSteps being declared in walk
             // order, with Repeat as the last step.
-            this.Step = (ManualCalibSteps)((int)this.Step + 1);
+            this.Step = this.Step + 1;
 
             if(this.Step == ManualCalibSteps.ConMenEx) 
             {
@@ -410,7 +410,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
             // Stepping past Repeat sets Step to an out-of-range value first, so the setter fires
             // twice before Step returns to Enter.
-            if((int)this.Step > (int)ManualCalibSteps.Repeat)
+            if(this.Step > ManualCalibSteps.Repeat)
             {
                 this.Step = ManualCalibSteps.Enter;
             }
