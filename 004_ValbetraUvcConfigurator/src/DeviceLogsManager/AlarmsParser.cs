@@ -43,16 +43,16 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
                 int bufferPosition = 0;
                 // The first two words give the current entry index. The next two give the maximum
                 // entry count.
-                int currEntryStart = (UInt16) inputBuffer[bufferPosition] + 65536*(UInt16) inputBuffer[bufferPosition + 1];
+                int currentEntry = (UInt16) inputBuffer[bufferPosition] + 65536*(UInt16) inputBuffer[bufferPosition + 1];
                 bufferPosition += 2;
-                int maxEntryStart = (UInt16) inputBuffer[bufferPosition] + 65536*(UInt16) inputBuffer[bufferPosition + 1];
+                int maxEntries = (UInt16) inputBuffer[bufferPosition] + 65536*(UInt16) inputBuffer[bufferPosition + 1];
                 // Entries start at byte 8, after the four header words.
                 bufferPosition = 8;
                 // A zero maximum means an empty log. The result then holds a null header and null
                 // entries.
-                if (maxEntryStart != 0)
+                if (maxEntries != 0)
                 {
-                    if (maxEntryStart == 100)
+                    if (maxEntries == 100)
                     {
                         // Each entry is 5 bytes: a 4-byte Unix timestamp plus one status byte. For
                         // example, a 508-byte buffer gives (508-8)/5 = 100 entries.
@@ -61,8 +61,8 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
 
                         // The log has wrapped: entries from the current index to the end are read
                         // here, each into its own slot; the loop below reads those before it.
-                        bufferPosition = 8 + currEntryStart*5;
-                        for (int i = currEntryStart; i < count; i++)
+                        bufferPosition = 8 + currentEntry*5;
+                        for (int i = currentEntry; i < count; i++)
                         {
                             int timeStamp = BitConverter.ToInt32(buffer, bufferPosition);
                             bufferPosition += 4;
@@ -73,15 +73,14 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
                     }
                     else
                     {
-                        int count = currEntryStart;
-                        resultLog = new AlarmLogEntry[count];
+                        resultLog = new AlarmLogEntry[currentEntry];
                     }
 
-                    alarmLogHeader = new AlarmLogHeader(currEntryStart, maxEntryStart);
+                    alarmLogHeader = new AlarmLogHeader(currentEntry, maxEntries);
 
-                    // The first currEntryStart entries are read in buffer order into slots 0 and
+                    // The first currentEntry entries are read in buffer order into slots 0 and
                     // up.
-                    for (int i = 0; i < currEntryStart; i++)
+                    for (int i = 0; i < currentEntry; i++)
                     {
                         int timeStamp = BitConverter.ToInt32(buffer, bufferPosition);
                         bufferPosition += 4;

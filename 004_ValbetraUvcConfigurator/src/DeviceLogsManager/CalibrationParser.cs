@@ -54,15 +54,14 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
                 //Считываем значение счетчика записей.
                 int index = 0;
                 // The record count is the first byte only, so at most 254 records are read.
-                byte low = input[index++];
+                byte recordsCount = input[index++];
                 // A count of 0xFF (erased memory) or 0 means there is no log, and the method
                 // returns null rather than an empty storage.
-                if (low == 0xFF || low == 0) //прочитанный байт 0xFF - память пуста 
+                if (recordsCount == 0xFF || recordsCount == 0) //прочитанный байт 0xFF - память пуста 
                     return null;
 
-                header = new CalibrationLogHeader(low);
+                header = new CalibrationLogHeader(recordsCount);
                 //Считываем столько записей сколько доступно.
-                int recordsCount = low;
                 records = new CalibrationLogEntry[recordsCount];
                 // Each record is 9 bytes, starting at byte 1: a 4-byte timestamp, two 2-byte
                 // speeds and a 1-byte status. Because of the 1-byte offset, records do not line up

@@ -167,7 +167,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
                 try
                 {
 
-                    var parms = new List<HistoryLogEntry>();
+                    var entries = new List<HistoryLogEntry>();
 
                     var header = new HistoryLogHeader(size, count);
 
@@ -189,12 +189,11 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
                         ushort lowWord = inputBuffer[k].Value;
                         // The timestamp is stored low word first. The OR gives a signed 32-bit
                         // value.
-                        int timeStampUnchecked = inputBuffer[k + 1].Value << 16;
-                        int timeStamp = timeStampUnchecked | lowWord;
+                        int timeStamp = inputBuffer[k + 1].Value << 16 | lowWord;
 
                         //time stamp = -1 не записано в память 
                         if (timeStamp != -1)
-                            parms.Add(ParseEntry(
+                            entries.Add(ParseEntry(
                                 timeStamp,
                                              inputBuffer[k + 2].Value,
                                              inputBuffer[k + 3].Value,
@@ -223,7 +222,7 @@ namespace Valbetra.Uvc.Configurator.DeviceLogsManager
                                              inputBuffer[k + 26].Value));
                         i++;
                     }
-                    return new HistoryStorage(header, parms);
+                    return new HistoryStorage(header, entries);
                 }
                 catch (Exception ex)
                 {
