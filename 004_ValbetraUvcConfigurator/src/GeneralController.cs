@@ -364,11 +364,7 @@ namespace Valbetra.Uvc.Configurator
             // "RhMean;Co2Average". Empty parts, such as the one after a trailing ';', are skipped.
             // A name that does not parse is logged as a warning and skipped, so one bad entry does
             // not stop the rest. Duplicates of built-in entries are added again as they stand.
-            var userDefined = Settings.Default.PeriodicallyReadingParameters;
-
-            var delimiter = new[] { ';' };
-            var parts = userDefined.Split(delimiter);
-            foreach (var part in parts)
+            foreach (var part in Settings.Default.PeriodicallyReadingParameters.Split(';'))
             {
                 if (!string.IsNullOrEmpty(part))
                 {
@@ -422,15 +418,12 @@ namespace Valbetra.Uvc.Configurator
 
             // 1 is the unit address passed to the communicator. The view model's Dispatcher is
             // passed in so events can be raised on the UI thread.
-            var boardCmnT = new BoardCommunicator(new ModbusSerialTransport(port), 1, this.confVm.Dispatcher);
-            this.boardCmn = boardCmnT;
+            var boardCommunicator = new BoardCommunicator(new ModbusSerialTransport(port), 1, this.confVm.Dispatcher);
+            this.boardCmn = boardCommunicator;
             this.boardCmn.ParamsDataReaded += this.BoardCmnParamsDataReaded;
 
-            // The resolved IActionDistributor is cast to the concrete ActionDistributor, so
-            // registration needs that exact type. Only board mode registers the communicator as an
-            // observer; demo mode does not.
-            var actionDistributor = (ActionDistributor)InstanceManager.Container.Resolve<IActionDistributor>();
-            actionDistributor.RegisterObserver(boardCmnT);
+            // Only board mode registers the communicator as an observer; demo mode does not.
+            InstanceManager.Container.Resolve<IActionDistributor>().RegisterObserver(boardCommunicator);
         }
 
         /// <summary>
