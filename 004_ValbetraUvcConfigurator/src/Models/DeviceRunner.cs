@@ -73,18 +73,18 @@ namespace Valbetra.Uvc.Configurator.Models
 
                             var l = this.GetUintFromBoard(modbusTransport, ParameterNames.DeviceSerialNumberLow);
                             var h = this.GetUintFromBoard(modbusTransport, ParameterNames.DeviceSerialNumberHi);
-                            var x1 = this.GetUintFromBoard(modbusTransport, ParameterNames.BoardName_1);
-                            var x2 = this.GetUintFromBoard(modbusTransport, ParameterNames.BoardName_2);
-                            var x3 = this.GetUintFromBoard(modbusTransport, ParameterNames.BoardName_3);
-                            var x4 = this.GetUintFromBoard(modbusTransport, ParameterNames.BoardName_4);
-                            var x5 = this.GetUintFromBoard(modbusTransport, ParameterNames.BoardName_5);
-                            var x6 = this.GetUintFromBoard(modbusTransport, ParameterNames.BoardName_6);
-                            var x7 = this.GetUintFromBoard(modbusTransport, ParameterNames.BoardName_7);
-                            var x8 = this.GetUintFromBoard(modbusTransport, ParameterNames.BoardName_8);
+                            var name1 = this.GetUintFromBoard(modbusTransport, ParameterNames.BoardName_1);
+                            var name2 = this.GetUintFromBoard(modbusTransport, ParameterNames.BoardName_2);
+                            var name3 = this.GetUintFromBoard(modbusTransport, ParameterNames.BoardName_3);
+                            var name4 = this.GetUintFromBoard(modbusTransport, ParameterNames.BoardName_4);
+                            var name5 = this.GetUintFromBoard(modbusTransport, ParameterNames.BoardName_5);
+                            var name6 = this.GetUintFromBoard(modbusTransport, ParameterNames.BoardName_6);
+                            var name7 = this.GetUintFromBoard(modbusTransport, ParameterNames.BoardName_7);
+                            var name8 = this.GetUintFromBoard(modbusTransport, ParameterNames.BoardName_8);
                             // The board name is stored across eight 32-bit parameters, read in
                             // order 1..8.
                             var boardname =
-                                RtdbDataConverter.GetString(new[] { x1, x2, x3, x4, x5, x6, x7, x8 });
+                                RtdbDataConverter.GetString(new[] { name1, name2, name3, name4, name5, name6, name7, name8 });
 
                             var rtgv = this.GetUintFromBoard(modbusTransport, ParameterNames.RtdbGenerateVersion);
                             var fv = this.GetUintFromBoard(modbusTransport, ParameterNames.FirmwareVersion);
@@ -138,10 +138,10 @@ namespace Valbetra.Uvc.Configurator.Models
 
         private uint GetUintFromBoard(ModbusSerialTransport transp, ParameterNames name)
         {
-            var bn = this.rtdbSchema.GetEntry(name);
+            var entry = this.rtdbSchema.GetEntry(name);
             var request = new X03RtuRequestMessage(
                                ModbusSlaveAddress,
-                               new Melbeto.Communication.Modbus.DataTypes.Word((int)bn.Parameter * 2),
+                               new Melbeto.Communication.Modbus.DataTypes.Word((int)entry.Parameter * 2),
                                new Melbeto.Communication.Modbus.DataTypes.Word(2));
             var message = request.ToBytes();
             var rawData = transp.Send(message);

@@ -356,59 +356,59 @@ namespace Valbetra.Uvc.Configurator.Utils
 		/// </summary>
 		private Columns GetColumnId(string h)
 		{
-			if (EqualColumnHeader(h, Number))
+			if (ContainsColumnHeader(h, Number))
 				return Columns.Number;
-			if (EqualColumnHeader(h, TimeStamp))
+			if (ContainsColumnHeader(h, TimeStamp))
 				return Columns.TimeStamp;
-			if (EqualColumnHeader(h, BypassFRelayStatus))
+			if (ContainsColumnHeader(h, BypassFRelayStatus))
 				return Columns.BypassFRelayStatus;
-			if (EqualColumnHeader(h, BypassRRelayStatus))
+			if (ContainsColumnHeader(h, BypassRRelayStatus))
 				return Columns.BypassRRelayStatus;
-			if (EqualColumnHeader(h, Di1InputStatus))
+			if (ContainsColumnHeader(h, Di1InputStatus))
 				return Columns.Di1InputStatus;
-			if (EqualColumnHeader(h, Di2InputStatus))
+			if (ContainsColumnHeader(h, Di2InputStatus))
 				return Columns.Di2InputStatus;
-			if (EqualColumnHeader(h, FanPowerRelayStatus))
+			if (ContainsColumnHeader(h, FanPowerRelayStatus))
 				return Columns.FanPowerRelayStatus;
-			if (EqualColumnHeader(h, LeftSwitchStatus))
+			if (ContainsColumnHeader(h, LeftSwitchStatus))
 				return Columns.LeftSwitchStatus;
-			if (EqualColumnHeader(h, NtcEnableSignal))
+			if (ContainsColumnHeader(h, NtcEnableSignal))
 				return Columns.NtcEnableSignal;
-			if (EqualColumnHeader(h, RightSwitchStatus))
+			if (ContainsColumnHeader(h, RightSwitchStatus))
 				return Columns.RightSwitchStatus;
-			if (EqualColumnHeader(h, Hrc2Temperature))
+			if (ContainsColumnHeader(h, Hrc2Temperature))
 				return Columns.Hrc2Temperature;
-			if (EqualColumnHeader(h, T1Temperature))
+			if (ContainsColumnHeader(h, T1Temperature))
 				return Columns.T1Temperature;
-			if (EqualColumnHeader(h, T2Temperature))
+			if (ContainsColumnHeader(h, T2Temperature))
 				return Columns.T2Temperature;
-			if (EqualColumnHeader(h, T3Temperature))
+			if (ContainsColumnHeader(h, T3Temperature))
 				return Columns.T3Temperature;
-			if (EqualColumnHeader(h, T4Temperature))
+			if (ContainsColumnHeader(h, T4Temperature))
 				return Columns.T4Temperature;
-			if (EqualColumnHeader(h, T1SensorInputVoltage))
+			if (ContainsColumnHeader(h, T1SensorInputVoltage))
 				return Columns.T1SensorInputVoltage;
-			if (EqualColumnHeader(h, T2SensorInputVoltage))
+			if (ContainsColumnHeader(h, T2SensorInputVoltage))
 				return Columns.T2SensorInputVoltage;
-			if (EqualColumnHeader(h, T3SensorInputVoltage))
+			if (ContainsColumnHeader(h, T3SensorInputVoltage))
 				return Columns.T3SensorInputVoltage;
-			if (EqualColumnHeader(h, T4SensorInputVoltage))
+			if (ContainsColumnHeader(h, T4SensorInputVoltage))
 				return Columns.T4SensorInputVoltage;
-			if (EqualColumnHeader(h, Pressure1InputVoltage))
+			if (ContainsColumnHeader(h, Pressure1InputVoltage))
 				return Columns.Pressure1InputVoltage;
-			if (EqualColumnHeader(h, Pressure2InputVoltage))
+			if (ContainsColumnHeader(h, Pressure2InputVoltage))
 				return Columns.Pressure2InputVoltage;
-			if (EqualColumnHeader(h, Fan1TahoIn))
+			if (ContainsColumnHeader(h, Fan1TahoIn))
 				return Columns.Fan1TahoIn;
-			if (EqualColumnHeader(h, Fan2TahoIn))
+			if (ContainsColumnHeader(h, Fan2TahoIn))
 				return Columns.Fan2TahoIn;
-			if (EqualColumnHeader(h, T1SensorError))
+			if (ContainsColumnHeader(h, T1SensorError))
 				return Columns.T1SensorError;
-			if (EqualColumnHeader(h, T2SensorError))
+			if (ContainsColumnHeader(h, T2SensorError))
 				return Columns.T2SensorError;
-			if (EqualColumnHeader(h, T3SensorError))
+			if (ContainsColumnHeader(h, T3SensorError))
 				return Columns.T3SensorError;
-			if (EqualColumnHeader(h, T4SensorError))
+			if (ContainsColumnHeader(h, T4SensorError))
 				return Columns.T4SensorError;
 					
 			return Columns.Unknown;
@@ -417,11 +417,9 @@ namespace Valbetra.Uvc.Configurator.Utils
 		/// <summary>
 		/// Case-insensitive test of whether str1 contains str2.
 		/// </summary>
-		private bool EqualColumnHeader(string str1, string str2)
+		private bool ContainsColumnHeader(string str1, string str2)
 		{
-			var s1 = str1.ToUpperInvariant();
-			var s2 = str2.ToUpperInvariant();
-			return s1.Contains(s2);
+			return str1.ToUpperInvariant().Contains(str2.ToUpperInvariant());
 		}
 
 		#endregion

@@ -15,12 +15,12 @@ namespace Valbetra.Uvc.Configurator.Utils
 		/// </summary>
 		public object Convert( object value, Type targetType, object parameter, CultureInfo culture )
 		{
-			bool isVisible = false;
+			bool isCollapsed = false;
 			if ( value is bool )
 			{
-				isVisible = (bool)value;
+				isCollapsed = (bool)value;
 			}
-			return !isVisible ? Visibility.Visible : Visibility.Collapsed;
+			return !isCollapsed ? Visibility.Visible : Visibility.Collapsed;
 		}
 
 		/// <summary>
