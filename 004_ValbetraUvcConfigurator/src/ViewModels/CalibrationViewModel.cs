@@ -175,7 +175,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             this.entries.Clear();
             if (storage != null)
             {
-                bool firstEntry = false;
+                bool firstEntrySeen = false;
                 foreach (var e in storage.Entries)
                 {
                     if (e == null)
@@ -184,11 +184,11 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                     }
 
                     // Only the first non-null entry is marked Start; every later one is Run.
-                    var evtType = firstEntry ? CalibrationState.Run : CalibrationState.Start;
-                    firstEntry = true;
+                    var calibrationState = firstEntrySeen ? CalibrationState.Run : CalibrationState.Start;
+                    firstEntrySeen = true;
                     // Only bit 0 of Status is taken as the result, e.g. Status 0x0003 gives 1.
                     var result = (CalibrationResult)(e.Status & 1);
-                    this.entries.Add(new CalibrationEntryViewModel(e.TimeStamp, evtType, result, e.ExhaustSpeed, e.InletSpeed));
+                    this.entries.Add(new CalibrationEntryViewModel(e.TimeStamp, calibrationState, result, e.ExhaustSpeed, e.InletSpeed));
                 }
             }
 

@@ -64,8 +64,8 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
             // Only parameters that the constant storage marks as writable are passed on to
             // WriteParameters.
-            var treeTable = InstanceManager.Container.Resolve<RtdbConstStorage>();
-            ParameterRawData[] writableData = xmlRtdbHandler.OnlyWritable(result, treeTable);
+            var constStorage = InstanceManager.Container.Resolve<RtdbConstStorage>();
+            ParameterRawData[] writableData = xmlRtdbHandler.OnlyWritable(result, constStorage);
             OnWriteParameters(writableData);
         }
 

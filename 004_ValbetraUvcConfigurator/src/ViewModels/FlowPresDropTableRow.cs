@@ -5,25 +5,24 @@ namespace Valbetra.Uvc.Configurator.ViewModels
     /// </summary>
     public class FlowPresDropTableRow
     {
-        private readonly FlowPressurePair exh;
+        private readonly FlowPressurePair fan2Pair;
 
         private readonly int flow;
 
-        private readonly FlowPressurePair sup;
+        private readonly FlowPressurePair fan1Pair;
 
         public FlowPresDropTableRow(int flow, double fan1, double fan2)
         {
             this.flow = flow;
 
-            // Fan1 is held in the sup field and Fan2 in exh.
-            sup = new FlowPressurePair(flow, fan1);
-            exh = new FlowPressurePair(flow, fan2);
+            fan1Pair = new FlowPressurePair(flow, fan1);
+            fan2Pair = new FlowPressurePair(flow, fan2);
         }
 
         public int Flow { get { return flow; } }
 
-        public FlowPressurePair Fan1 { get { return sup; } }
+        public FlowPressurePair Fan1 { get { return fan1Pair; } }
 
-        public FlowPressurePair Fan2 { get { return exh; } }
+        public FlowPressurePair Fan2 { get { return fan2Pair; } }
     }
 }

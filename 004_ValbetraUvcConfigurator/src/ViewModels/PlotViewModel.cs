@@ -180,13 +180,13 @@ namespace Valbetra.Uvc.Configurator.ViewModels
             {
                 var converter = new HistoryLogCsvConverter();
 
-                StringBuilder message = converter.Convert(this.storage);
+                StringBuilder csv = converter.Convert(this.storage);
 
                 try
                 {
                     using (TextWriter writer = new StreamWriter(saveFileDlg.FileName))
                     {
-                        writer.Write(message);
+                        writer.Write(csv);
                     }
                 }
                 catch (Exception ex)

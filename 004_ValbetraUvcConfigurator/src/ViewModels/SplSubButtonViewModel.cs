@@ -12,14 +12,14 @@ namespace Valbetra.Uvc.Configurator.ViewModels
     {
         private readonly System.Windows.Input.ICommand selectCmd;
         private readonly string title;
-        private readonly BoardBusinessLogicStates md;
+        private readonly BoardBusinessLogicStates mode;
         private bool _Visible;
         public SplSubButtonViewModel(BoardBusinessLogicStates mode)
         {
             // The command can always execute. Selecting only raises Selected; switching the unit's
             // mode is left to the listeners.
             this.selectCmd = new RelayCommand(this.OnSelect);
-            this.md = mode;
+            this.mode = mode;
             title = GetString(mode);
         }
 
@@ -38,7 +38,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         {
             // Visible starts false, so the button stays hidden until the first UpdateMode call.
             // After that it is hidden only while the unit is in this button's own mode.
-            this.Visible = (curState != this.md);
+            this.Visible = (curState != this.mode);
             // The private setter raises no notification, so bindings see the change only through
             // this call. It fires even when the value did not change.
             RaisePropertyChanged("Visible");
@@ -48,7 +48,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 
         public BoardBusinessLogicStates Mode
         {
-            get { return this.md; }
+            get { return this.mode; }
         }
         public string Title
         {

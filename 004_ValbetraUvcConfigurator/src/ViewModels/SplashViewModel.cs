@@ -59,8 +59,8 @@ namespace Valbetra.Uvc.Configurator.ViewModels
 			// from it.
 			this.descriptors.Clear();
 			var foundDevices = deviceRunner.FindDevice();
-			foreach(var i in foundDevices) {
-				descriptors.Add(i);
+			foreach(var device in foundDevices) {
+				descriptors.Add(device);
 			}
 			// The selection is reset to the first entry even when the list is empty, where
 			// BoardName then returns null.
