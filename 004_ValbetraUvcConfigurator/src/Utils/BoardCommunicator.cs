@@ -364,12 +364,12 @@ namespace Valbetra.Uvc.Configurator.Utils
 
             for (var i = 0; i < monitoringParameters.Length; ++i)
             {
-                var Name = monitoringParameters[i];
+                var name = monitoringParameters[i];
                 try
                 {
                     // Each parameter spans two 16-bit holding registers, so its start register is
                     // its enum value times two: value 7 reads registers 14 and 15.
-                    var request = new X03RtuRequestMessage(modbusSlaveAddress, new Word((int)Name * 2), new Word(2));
+                    var request = new X03RtuRequestMessage(modbusSlaveAddress, new Word((int)name * 2), new Word(2));
                     var requestBytes = request.ToBytes();
 
                     var responseBytes = transport.Send(requestBytes);
@@ -445,8 +445,8 @@ namespace Valbetra.Uvc.Configurator.Utils
         
         private void WriteParameterToRtdb(ParameterRawData prd)
         {
-            var Name = prd.Name;
-            var regAddress = (int)Name*2;
+            var name = prd.Name;
+            var regAddress = (int)name*2;
             var data = prd.Data;
             var registers = new[]{new Word(data.Low), new Word(data.High)};
 
@@ -493,10 +493,10 @@ namespace Valbetra.Uvc.Configurator.Utils
 
             for (var i = 0; i < parameters.Length; i++)
             {
-                var Name = parameters[i];
+                var name = parameters[i];
                 try
                 {
-                    var request = new X03RtuRequestMessage(modbusSlaveAddress, new Word((int)Name * 2), new Word(2));
+                    var request = new X03RtuRequestMessage(modbusSlaveAddress, new Word((int)name * 2), new Word(2));
                     var requestBytes = request.ToBytes();
 
                     var responseBytes = transport.Send(requestBytes);
@@ -509,7 +509,7 @@ namespace Valbetra.Uvc.Configurator.Utils
                         var lowWord = (ushort) response.RegistersData[0];
                         var highWord = (ushort) response.RegistersData[1];
 
-                        data[i] = new ParameterRawData(Name, new RawData(highWord, lowWord));
+                        data[i] = new ParameterRawData(name, new RawData(highWord, lowWord));
                     }
                     else
                     {
@@ -540,10 +540,10 @@ namespace Valbetra.Uvc.Configurator.Utils
                 
                 for (var i = 0; i < targetSet.Length; i++)
                 {
-                    var Name = targetSet[i];
+                    var name = targetSet[i];
                     try
                     {
-                        data[i] = ReadParameterFromRtdb(Name);
+                        data[i] = ReadParameterFromRtdb(name);
                     }
                     catch(Exception ex)
                     {

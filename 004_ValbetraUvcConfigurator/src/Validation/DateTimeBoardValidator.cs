@@ -29,11 +29,9 @@ namespace Valbetra.Uvc.Configurator.Validation
 				return new ValidationResult( false, "App error" );
 			}
 			var dt = (DateTime)value;
-			var dtNow = DateTime.Now;
 			// Positive when the device clock is behind the PC, negative when ahead; both
 			// directions are limited to 300 seconds.
-			var ts = dtNow - dt;
-			var sec = ts.TotalSeconds;
+			var sec = (DateTime.Now - dt).TotalSeconds;
 			if ( sec > 300 || sec < -300 )//  if DateTimeBoard different by FS more 5 minutes (300 sec)
 			{
 				return new ValidationResult( false, "Time of the device is different by more than 5 minutes" );

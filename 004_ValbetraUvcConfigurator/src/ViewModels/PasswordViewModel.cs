@@ -52,10 +52,9 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// </summary>
         private void ValidatePassword(PasswordBox pass)
         {
-            string p = pass.Password;
             // The role name and password are checked by the account manager; a null result means a
             // failed sign-in.
-            var acc = this.accMan.GetAccount(this.user, p);
+            var acc = this.accMan.GetAccount(this.user, pass.Password);
             if (acc != null)
             {
                 this.ShowErrorMessage = false;
