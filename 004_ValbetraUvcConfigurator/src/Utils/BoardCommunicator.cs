@@ -264,41 +264,41 @@ namespace Valbetra.Uvc.Configurator.Utils
 
                 // ReadParameterFromRtdb uses the throwing parser, so any failed read aborts the
                 // whole week read instead of producing a partial program.
-                var Mon_SP_N = ReadParameterFromRtdb(ParameterNames.DayProgram_Monday_0);
-                var Mon_SP_PHI = ReadParameterFromRtdb(ParameterNames.DayProgram_Monday_1);
-                var Mon_DIFFSP2 = ReadParameterFromRtdb(ParameterNames.DayProgram_Monday_2);
+                var mon0 = ReadParameterFromRtdb(ParameterNames.DayProgram_Monday_0);
+                var mon1 = ReadParameterFromRtdb(ParameterNames.DayProgram_Monday_1);
+                var mon2 = ReadParameterFromRtdb(ParameterNames.DayProgram_Monday_2);
 
-                var Tue_SP_N = ReadParameterFromRtdb(ParameterNames.DayProgram_Tuesday_0);
-                var Tue_SP_PHI = ReadParameterFromRtdb(ParameterNames.DayProgram_Tuesday_1);
-                var Tue_DIFFSP2 = ReadParameterFromRtdb(ParameterNames.DayProgram_Tuesday_2);
+                var tue0 = ReadParameterFromRtdb(ParameterNames.DayProgram_Tuesday_0);
+                var tue1 = ReadParameterFromRtdb(ParameterNames.DayProgram_Tuesday_1);
+                var tue2 = ReadParameterFromRtdb(ParameterNames.DayProgram_Tuesday_2);
 
-                var Wed_SP_N = ReadParameterFromRtdb(ParameterNames.DayProgram_Wednesday_0);
-                var Wed_SP_PHI = ReadParameterFromRtdb(ParameterNames.DayProgram_Wednesday_1);
-                var Wed_DIFFSP2 = ReadParameterFromRtdb(ParameterNames.DayProgram_Wednesday_2);
+                var wed0 = ReadParameterFromRtdb(ParameterNames.DayProgram_Wednesday_0);
+                var wed1 = ReadParameterFromRtdb(ParameterNames.DayProgram_Wednesday_1);
+                var wed2 = ReadParameterFromRtdb(ParameterNames.DayProgram_Wednesday_2);
 
-                var Thu_SP_N = ReadParameterFromRtdb(ParameterNames.DayProgram_Thursday_0);
-                var Thu_SP_PHI = ReadParameterFromRtdb(ParameterNames.DayProgram_Thursday_1);
-                var Thu_DIFFSP2 = ReadParameterFromRtdb(ParameterNames.DayProgram_Thursday_2);
+                var thu0 = ReadParameterFromRtdb(ParameterNames.DayProgram_Thursday_0);
+                var thu1 = ReadParameterFromRtdb(ParameterNames.DayProgram_Thursday_1);
+                var thu2 = ReadParameterFromRtdb(ParameterNames.DayProgram_Thursday_2);
 
-                var Fri_SP_N = ReadParameterFromRtdb(ParameterNames.DayProgram_Friday_0);
-                var Fri_SP_PHI = ReadParameterFromRtdb(ParameterNames.DayProgram_Friday_1);
-                var Fri_DIFFSP2 = ReadParameterFromRtdb(ParameterNames.DayProgram_Friday_2);
+                var fri0 = ReadParameterFromRtdb(ParameterNames.DayProgram_Friday_0);
+                var fri1 = ReadParameterFromRtdb(ParameterNames.DayProgram_Friday_1);
+                var fri2 = ReadParameterFromRtdb(ParameterNames.DayProgram_Friday_2);
 
-                var Sat_SP_N = ReadParameterFromRtdb(ParameterNames.DayProgram_Saturday_0);
-                var Sat_SP_PHI = ReadParameterFromRtdb(ParameterNames.DayProgram_Saturday_1);
-                var Sat_DIFFSP2 = ReadParameterFromRtdb(ParameterNames.DayProgram_Saturday_2);
+                var sat0 = ReadParameterFromRtdb(ParameterNames.DayProgram_Saturday_0);
+                var sat1 = ReadParameterFromRtdb(ParameterNames.DayProgram_Saturday_1);
+                var sat2 = ReadParameterFromRtdb(ParameterNames.DayProgram_Saturday_2);
 
-                var Sun_SP_N = ReadParameterFromRtdb(ParameterNames.DayProgram_Sunday_0);
-                var Sun_SP_PHI = ReadParameterFromRtdb(ParameterNames.DayProgram_Sunday_1);
-                var Sun_DIFFSP2 = ReadParameterFromRtdb(ParameterNames.DayProgram_Sunday_2);
+                var sun0 = ReadParameterFromRtdb(ParameterNames.DayProgram_Sunday_0);
+                var sun1 = ReadParameterFromRtdb(ParameterNames.DayProgram_Sunday_1);
+                var sun2 = ReadParameterFromRtdb(ParameterNames.DayProgram_Sunday_2);
 
-                newProg[DayOfWeek.Monday] = DayProgramUtility.Convert(Mon_SP_N, Mon_SP_PHI, Mon_DIFFSP2);
-                newProg[DayOfWeek.Tuesday] = DayProgramUtility.Convert(Tue_SP_N, Tue_SP_PHI, Tue_DIFFSP2);
-                newProg[DayOfWeek.Wednesday] = DayProgramUtility.Convert(Wed_SP_N, Wed_SP_PHI, Wed_DIFFSP2);
-                newProg[DayOfWeek.Thursday] = DayProgramUtility.Convert(Thu_SP_N, Thu_SP_PHI, Thu_DIFFSP2);
-                newProg[DayOfWeek.Friday] = DayProgramUtility.Convert(Fri_SP_N, Fri_SP_PHI, Fri_DIFFSP2);
-                newProg[DayOfWeek.Saturday] = DayProgramUtility.Convert(Sat_SP_N, Sat_SP_PHI, Sat_DIFFSP2);
-                newProg[DayOfWeek.Sunday] = DayProgramUtility.Convert(Sun_SP_N, Sun_SP_PHI, Sun_DIFFSP2);
+                newProg[DayOfWeek.Monday] = DayProgramUtility.Convert(mon0, mon1, mon2);
+                newProg[DayOfWeek.Tuesday] = DayProgramUtility.Convert(tue0, tue1, tue2);
+                newProg[DayOfWeek.Wednesday] = DayProgramUtility.Convert(wed0, wed1, wed2);
+                newProg[DayOfWeek.Thursday] = DayProgramUtility.Convert(thu0, thu1, thu2);
+                newProg[DayOfWeek.Friday] = DayProgramUtility.Convert(fri0, fri1, fri2);
+                newProg[DayOfWeek.Saturday] = DayProgramUtility.Convert(sat0, sat1, sat2);
+                newProg[DayOfWeek.Sunday] = DayProgramUtility.Convert(sun0, sun1, sun2);
 
                 RaiseWeekProgramReaded(newProg);
             }

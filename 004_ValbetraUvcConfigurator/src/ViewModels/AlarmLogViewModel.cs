@@ -125,7 +125,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
                         if (storageEntry.Id == AlarmId.E15_Unit_Restaurado) continue;
                     }
                     AlarmId id = storageEntry.Id;
-                    AlarmFriendlyInfo tmp = GetNameAndDescript(id);
+                    AlarmFriendlyInfo tmp = GetNameAndDescription(id);
                     AlarmEntryViewModel entryViewModel = new AlarmEntryViewModel()
                                                       {
                                                           ID = id,
@@ -151,7 +151,7 @@ namespace Valbetra.Uvc.Configurator.ViewModels
         /// <summary>
         /// Unknown ids fall to the default case, so every id gets a name and description.
         /// </summary>
-        public static AlarmFriendlyInfo GetNameAndDescript(AlarmId id)
+        public static AlarmFriendlyInfo GetNameAndDescription(AlarmId id)
         {
             switch (id)
             {

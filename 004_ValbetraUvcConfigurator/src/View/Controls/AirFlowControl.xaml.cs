@@ -16,7 +16,7 @@ namespace Valbetra.Uvc.Configurator.View.Controls
         /// Clearing all three borders first keeps at most one highlighted; None leaves all cleared,
         /// and an unknown value throws.
         /// </summary>
-        private void afvm_Selected(AirFlowSelection obj)
+        private void ViewModelSelected(AirFlowSelection obj)
         {
             ClearStyle(brdImage);
             ClearStyle(brdPair);
@@ -61,7 +61,7 @@ namespace Valbetra.Uvc.Configurator.View.Controls
             get { return DataContext as AirFlowViewModel; }
             // The previous view model's handler is removed; a null value throws after DataContext
             // is set.
-            set { if (ViewModel != null) ViewModel.Selected -= afvm_Selected; DataContext = value; value.Selected += afvm_Selected;}
+            set { if (ViewModel != null) ViewModel.Selected -= ViewModelSelected; DataContext = value; value.Selected += ViewModelSelected;}
         }
     }
 }
